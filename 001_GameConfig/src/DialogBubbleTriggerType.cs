@@ -1,0 +1,35 @@
+namespace GameConfig
+{
+
+/// <summary>
+/// Values run 1 to 23 without gaps; data stores the number, so members must not be renumbered or
+/// reordered.
+/// </summary>
+public enum DialogBubbleTriggerType 
+{
+    Checkin = 1,
+    ThroughoutConsultation = 2,
+    PhysicalExamComplete = 3,
+    FunctionMissing = 4,
+    IlnessIsLocked = 5,
+    Doubt = 6,
+    TreatmentComplete = 7,
+    PositiveAppraisal = 8,
+    NegativeAppraisal = 9,
+    Rage = 10,
+    AestheticsPositive = 11,
+    AestheticsNegative = 12,
+    NeedWaitingChair = 13,
+    PatienceLossLight = 14,
+    PatienceLossTerrible = 15,
+    DoctorTired = 16,
+    VisitJohn = 17,
+    NeedToilet = 18,
+    CleanCheckin = 19,
+    DirtyCheckin = 20,
+    BeautyCheckin = 21,
+    UglyCheckin = 22,
+    WaitingFacility = 23,
+}
+    
+}
