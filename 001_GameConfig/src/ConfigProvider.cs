@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using GameBase;
 using UnityEngine;
 using Luban;

@@ -12,6 +12,7 @@ public enum CurrencyType
     ResearchPoint = 3,
     Reputation = 4,
     SilverCoin = 5,
+    Soda = 6,
 }
     
 }

@@ -2,7 +2,7 @@ namespace GameConfig
 {
 
 /// <summary>
-/// Values run 1 to 23 without gaps; data stores the number, so members must not be renumbered or
+/// Values run 1 to 45 without gaps; data stores the number, so members must not be renumbered or
 /// reordered.
 /// </summary>
 public enum DialogBubbleTriggerType 
@@ -30,6 +30,28 @@ public enum DialogBubbleTriggerType
     BeautyCheckin = 21,
     UglyCheckin = 22,
     WaitingFacility = 23,
+    WaitingZone = 24,
+    OnlyWaitingZone = 25,
+    WaitingSearchTreatment = 26,
+    WaitingAllocateDoctor = 27,
+    PreDoctor = 28,
+    Wait = 29,
+    Angry = 30,
+    Lost = 31,
+    SearchNextSelect = 32,
+    Assign = 33,
+    AssignStop = 34,
+    CallPatient = 35,
+    GetMedicine = 36,
+    ReadyToTreatment = 37,
+    SearchPatient = 38,
+    CleanFacility = 39,
+    MergeStaff = 40,
+    MergeStaffFemale = 41,
+    ExamineBubble = 42,
+    TreatmentBubble = 43,
+    RepairBubble = 44,
+    CommonResearchBubble = 45,
 }
     
 }

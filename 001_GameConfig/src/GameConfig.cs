@@ -35,6 +35,14 @@ public enum MissionConditionType
     AccumulateNSpecificTypeItems = 26,
     AccumulateNPositiveReviewsWithSpecificDisease = 27,
     EarnMoreThanNDollor = 28,
+    UnlockCertainCount_Zone = 29,
+    UnlockCertainCount_FacilityBase = 30,
+    BuildLevelX_Facility = 31,
+    QuarantineCertainCount_Illness = 32,
+    KillInsiderCount = 33,
+    KillInsider = 34,
+    KillInsiderXTimes = 35,
+    CompleteXNeighborhoodMission = 36,
 }
 
 public enum MissionType
@@ -175,6 +183,9 @@ public enum ZoneFunctionType
     Darts = 21,
     PlayGame = 22,
     Clean = 23,
+    TriageMask = 24,
+    MedicalEquipmentType = 25,
+    Consumable = 26,
 }
 
 public enum ZoneInitStateType
@@ -213,6 +224,8 @@ public enum ZoneType
     JanitorsCloset = 11,
     MaintenanceRoom = 12,
     ExtendZone = 13,
+    Main = 14,
+    Inpatient_Diagnosis_Treatment = 15,
 }
 
 /// <summary>

@@ -10,6 +10,7 @@ public enum IllnessUnlockConditionType
     HospitalLevel = 1,
     MainMission = 2,
     Research = 3,
+    TimeOfNoon = 4,
 }
     
 }

@@ -4,7 +4,6 @@ using Cysharp.Threading.Tasks;
 using GameConfig;
 using GameProto;
 using UnityEngine;
-using Utility;
 
 //听诊节点
 public class AusculationNode : DTNode
@@ -20,7 +19,7 @@ public class AusculationNode : DTNode
     //构造函数
     public AusculationNode(DTNodeMeta dtMetaNode)
     {
-        FunctionType = ZoneFunctionType.Auscultation;
+        FunctionType = ZoneFunctionType.Ausculation;
 
         DTMetaNode = dtMetaNode;
 
@@ -94,7 +93,7 @@ public class AusculationNode : DTNode
         ProcessPatientPayment();
         //研究积分
         ProduceResearchPoint(_staff);
-        GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.Dt, _staff, _patient);
+        GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.PhysicalExamComplete, _staff, _patient);
 
         //患者离开
         PatientLeave();
@@ -154,23 +153,23 @@ public class AusculationNode : DTNode
     {
         // The attribute is in units of 1/10000. For example, 3000 ms with a bonus of 5000 gives
         // 3000 / 1.5 = 2000 ms.
-        return _dtInitTime / (1f + _staff.GetTotalTimeAttribute(AttributeType.DTTimeAdd, _patient.Illness.Config.IllnessType,
-            ProcessType.Auscultation) / 10000f);
+        return _dtInitTime / (1f + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.Config.IllnessType,
+            ProcessType.Diagnostic) / 10000f);
     }
 
     public override float GetTotalTime()
     {
         // This is an estimate without the illness or process bonus that GetDTTime uses.
-        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.DTTimeAdd) / 10000f);
+        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
 
     public override int GetTotalMoney()
     {
         // For example, a multiplier of 100 and a bonus of 2000 + 3000 gives 100 × 1.5 ×
         // CurrencyMultiplier. The result is truncated to int.
-        return (int)(_equipmentLockerFacility.GetAttributeByType(AttributeType.TreatmentMultiplier) *
-               (1.0f + (_doctorChairFacility.GetAttributeByType(AttributeType.MoneyProduction) +
-                        _staff.GetAttributeByType(AttributeType.StaffMoneyProduction)) / 10000) * GameSystemUtils.CurrencyMultiplier);
+        return (int)(_equipmentLockerFacility.GetAttributeByType(AttributeType.AuscultationFee) *
+               (1.0f + (_doctorChairFacility.GetAttributeByType(AttributeType.RevenueIncrease) +
+                        _staff.GetAttributeByType(AttributeType.MarketingExpert)) / 10000) * GameSystemUtils.CurrencyMultiplier);
     }
 
     /// <summary>

@@ -231,7 +231,7 @@ public static class BIReporter
         s_empolyeeHire.zone_instance_id = staff.Owner.Id;
         // Currency is 1 when the hire was paid in coins and 2 for any other item. The same
         // coin-or-other rule is used for training and upgrade costs below.
-        s_empolyeeHire.currency = costInfo.ItemID == ItemId.Coin ? 1 : 2;
+        s_empolyeeHire.currency = costInfo.ItemID == (int)ItemID.Gold ? 1 : 2;
         s_empolyeeHire.employee_quality = (int)staff.Rank;
         Report("empolyee_hire", JsonConvert.SerializeObject(s_empolyeeHire));
     }
@@ -262,7 +262,7 @@ public static class BIReporter
         s_empolyeeTrain.employee_ID = staff.TrainingID;
         s_empolyeeTrain.employee_level = staff.Level;
         s_empolyeeTrain.number = cost;
-        s_empolyeeTrain.currency = staff.TrainingConfig.TrainingCostItem == (int)ItemId.Coin ? 1 : 2;
+        s_empolyeeTrain.currency = staff.TrainingConfig.TrainingCostItem == (int)ItemID.Gold ? 1 : 2;
         Report("empolyee_train", JsonConvert.SerializeObject(s_empolyeeTrain));
     }
 
@@ -277,7 +277,7 @@ public static class BIReporter
         s_employeeUpgrade.employee_ID = staff.TrainingID;
         s_employeeUpgrade.employee_level = staff.Level;
         s_employeeUpgrade.number = cost;
-        s_employeeUpgrade.currency = staff.TrainingConfig.TrainingCostItem == (int)ItemId.Coin ? 1 : 2;
+        s_employeeUpgrade.currency = staff.TrainingConfig.TrainingCostItem == (int)ItemID.Gold ? 1 : 2;
         Report("employee_upgrade", JsonConvert.SerializeObject(s_employeeUpgrade));
     }
 
@@ -346,10 +346,10 @@ public static class BIReporter
         s_circleEventClaim.stageID = GameSystemLocator.PlayerSystem.CurMapID;
         s_circleEventClaim.neighborhood_level = GameSystemLocator.PlayerSystem.NeighborhoodUnlockLevel;
         s_circleEventClaim.circle_event_type = (int)eventFunction;
-        // The staff type and quality are meaningful only for the RareStaff cycle event. Every
+        // The staff type and quality are meaningful only for the DevelopmentProject cycle event. Every
         // other event type sends 0 for both, so values left over from an earlier claim are not
         // reused.
-        if (eventFunction == GameConfig.CycleEventFunction.RareStaff)
+        if (eventFunction == GameConfig.CycleEventFunction.DevelopmentProject)
         {
             s_circleEventClaim.empolyee_type = (int)staffType;
             s_circleEventClaim.empolyee_quality = (int)rankType;

@@ -1,4 +1,4 @@
-using Evroria.SDK;
+using Harerush.SDK;
 
 /// <summary>
 /// 精简的数数BI打点数据类型

@@ -77,7 +77,7 @@ public class BandagingNode : DTNode
         // they rejoin the navmesh from there.
         _patient.NavMeshAgent.enabled = true;
         _patient.ChangeAttachmentAfterTreatment();
-        _staff.ConsumeStamina(FunctionType, AttributeType.BandagingTimeReduce);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
 
         ProcessPatientPayment();
 
@@ -98,13 +98,13 @@ public class BandagingNode : DTNode
 
     float GetDTTime()
     {
-        return _dtInitTime / (1f + _staff.GetTotalTimeAttribute(AttributeType.DTTimeAdd, _patient.Illness.Config.IllnessType,
-            ProcessType.WoundCleaning) / 10000f);
+        return _dtInitTime / (1f + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.Config.IllnessType,
+            ProcessType.Treatment) / 10000f);
     }
 
     public override float GetTotalTime()
     {
-        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.DTTimeAdd) / 10000f);
+        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
 
     protected override void BindFacility(Facility facility)
@@ -114,7 +114,7 @@ public class BandagingNode : DTNode
             case FacilityType.TreatmentChair:
                 _treatmentChair = facility;
                 break;
-            case FacilityType.DoctorDesk:
+            case FacilityType.DocDesk:
                 _doctorDesk = facility;
                 break;
         }
@@ -127,11 +127,11 @@ public class BandagingNode : DTNode
 
     public override int GetTotalMoney()
     {
-        // For example, MoneyAdd 100 with bonuses 1000 + 1000 gives 100 × 1.2 × CurrencyMultiplier,
+        // For example, BandageFee 100 with bonuses 1000 + 1000 gives 100 × 1.2 × CurrencyMultiplier,
         // truncated.
-        return (int)(_treatmentChair.GetAttributeByType(AttributeType.MoneyAdd) *
-               (1.0f + (_doctorDesk.GetAttributeByType(AttributeType.MoneyProduction) +
-                        _staff.GetAttributeByType(AttributeType.StaffMoneyProduction)) / 10000) * GameSystemUtils.CurrencyMultiplier);
+        return (int)(_treatmentChair.GetAttributeByType(AttributeType.BandageFee) *
+               (1.0f + (_doctorDesk.GetAttributeByType(AttributeType.RevenueIncrease) +
+                        _staff.GetAttributeByType(AttributeType.MarketingExpert)) / 10000) * GameSystemUtils.CurrencyMultiplier);
     }
 
     protected override void DTFinished()

@@ -2,8 +2,8 @@ using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using UnityEngine;
 
-[GalsaroEngine.View(GalsaroEngine.UILayer.System, "UP_BlackCurtainView", sortingOrder:10)]
-public class BlackCurtainView : GalsaroEngine.UIView
+[AlkaidEngine.View(AlkaidEngine.UILayer.System, "UP_BlackCurtainView", sortingOrder:10)]
+public class BlackCurtainView : AlkaidEngine.UIView
 {
     private CanvasGroup _canvasGroup;
 

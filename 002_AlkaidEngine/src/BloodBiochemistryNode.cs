@@ -1,9 +1,9 @@
 using System.Threading;
+using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using GameConfig;
 using GameProto;
 using UnityEngine;
-using Utility;
 
 public class BloodBiochemistryNode : DTNode
 {
@@ -69,7 +69,7 @@ public class BloodBiochemistryNode : DTNode
         _staff.PlayAnimation(AnimationHash.Sitting);
 
         //耐力消耗
-        _staff.ConsumeStamina(FunctionType, AttributeType.QualityUp);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
 
         //金币处理
         ProcessPatientPayment();
@@ -112,7 +112,7 @@ public class BloodBiochemistryNode : DTNode
 
         Validate();
 
-        _sharedFacilityQueue = GameSystemLocator.SharedFacilitySystem.GetSharedFacilityQueue(new(Zone.Id, FacilityType.BloodBiochemistryAnalyzer));
+        _sharedFacilityQueue = GameSystemLocator.SharedFacilitySystem.GetSharedFacilityQueue(new(Zone.Id, FacilityType.BloodChemistry));
         // This initial analyzer comes from SharedFacilities[0], so the list must not be empty;
         // GetTotalMoney may read it before any queue hand-out.
         _bloodBiochemistryAnalyzer = GameBase.Singleton<SimulateDirector>.Instance.GetFacilityById(DTMetaNode.SharedFacilities[0].FacilityInstanceID);
@@ -120,7 +120,7 @@ public class BloodBiochemistryNode : DTNode
 
     protected override void BindFacility(Facility facility)
     {
-        if (facility.FacilityType == FacilityType.AuscultationDesk)
+        if (facility.FacilityType == FacilityType.ExamWindow)
         {
             _examWindow = facility;
         }
@@ -141,20 +141,20 @@ public class BloodBiochemistryNode : DTNode
     private float GetBloodAnalysisTime()
     {
       // Both timed steps use the BloodSampling process bonus.
-      return _dtInitTime / (1f + _staff.GetTotalTimeAttribute(AttributeType.DTTimeAdd, _patient.Illness.IllnessType, ProcessType.BloodSampling)/10000f);
+      return _dtInitTime / (1f + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.IllnessType, ProcessType.Examination)/10000f);
     }
 
     private float GetPhlebotomyTime()
     {
-        return _bloodSampleTime / (1f + _staff.GetTotalTimeAttribute(AttributeType.DTTimeAdd, _patient.Illness.IllnessType, ProcessType.BloodSampling)/10000f); 
+        return _bloodSampleTime / (1f + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.IllnessType, ProcessType.Examination)/10000f); 
     }
 
     public override float GetTotalTime()
     {
-        // The estimate is the sum of both phases with only the general DTTimeAdd bonus. For
+        // The estimate is the sum of both phases with only the general EfficiencyPercentage bonus. For
         // example, 1000 + 3000 with a bonus of 10000 gives 500 + 1500 = 2000.
-        var bloodSampleTime = _bloodSampleTime / (1f + _staff.GetAttributeByType(AttributeType.DTTimeAdd) / 10000f);
-        var dtTime = _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.DTTimeAdd) / 10000f);
+        var bloodSampleTime = _bloodSampleTime / (1f + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
+        var dtTime = _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
 
         return bloodSampleTime + dtTime;
     }
@@ -163,7 +163,7 @@ public class BloodBiochemistryNode : DTNode
     {
         // The money comes from the analyzer currently held, which can differ between patients once
         // the queue assigns one.
-        return (int)(_bloodBiochemistryAnalyzer.GetAttributeByType(AttributeType.BloodBioTransferMultiplier) *
-               (1.0f + _examWindow.GetAttributeByType(AttributeType.MoneyProduction) / 10000f + _staff.GetAttributeByType(AttributeType.StaffMoneyProduction) / 10000f)* GameSystemUtils.CurrencyMultiplier);
+        return (int)(_bloodBiochemistryAnalyzer.GetAttributeByType(AttributeType.ChemistryPrice) *
+               (1.0f + _examWindow.GetAttributeByType(AttributeType.RevenueIncrease) / 10000f + _staff.GetAttributeByType(AttributeType.MarketingExpert) / 10000f)* GameSystemUtils.CurrencyMultiplier);
     }
 }

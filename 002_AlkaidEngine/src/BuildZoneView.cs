@@ -130,7 +130,7 @@ public class BuildZoneView : UIView
         // the same cost.
         if (!_beAbleToBuild)
         {
-            GameSystemUtils.OnNotEnoughItem(GameConfig.CurrencyType.Gold, _buildCost);
+            GameSystemUtils.OnNotEnoughItem((int)GameConfig.CurrencyType.Gold, _buildCost);
             return;
         }
 
@@ -147,7 +147,7 @@ public class BuildZoneView : UIView
     {
         // This also runs on every gold change event, so the flag and the cost colour follow the
         // current balance.
-        if (GameSystemLocator.PlayerSystem.HasEnoughItem(CurrencyType.Gold, _buildCost))
+        if (GameSystemLocator.PlayerSystem.HasEnoughItem((int)CurrencyType.Gold, _buildCost))
         {
             _beAbleToBuild = true;
             _costText.color = new Color(0.682352948f, 0.341176480f, 0.0627450943f);

@@ -6,14 +6,6 @@ using UnityEngine.Rendering.Universal;
 using UnityEngine.InputSystem.EnhancedTouch;
 using Touch = UnityEngine.InputSystem.EnhancedTouch.Touch;
 
-public enum CameraControlState
-{
-    FollowActor,     // 跟随角色
-    LockPosition,    // 固定摄像机位置
-    FreeMove,        // 自由移动摄像机
-    FollowLerp,      // 摄像机到角色
-}
-
 // 摄像机移动控制系统
 [LateUpdateAttribute]
 [SystemPriorityAttribute(101)]

@@ -66,9 +66,9 @@ public class CandidateInfoWidget : UIWidget
     private void OnClick_btnHireBtn()
     {
         //2.检查预算够不够
-        if (!GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemIDConst.Gold, _cost))
+        if (!GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemID.Gold, _cost))
         {
-            GameSystemUtils.OnNotEnoughItem((int)ItemIDConst.Gold, _cost);
+            GameSystemUtils.OnNotEnoughItem((int)ItemID.Gold, _cost);
             return;
         }
         
@@ -159,7 +159,7 @@ public class CandidateInfoWidget : UIWidget
     {
         if (_bHired) return;
         
-        if (GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemIDConst.Gold, _cost))
+        if (GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemID.Gold, _cost))
         {
             // Dark blue when the player can afford the hire, red when they cannot.
             _textCount.color = new Color(0.03137255f, 0.24705882f, 0.49411765f);
@@ -190,15 +190,15 @@ public class CandidateInfoWidget : UIWidget
             // None and unlisted ranks leave the rarity icon unchanged.
             case RankType.None:
                 break;
-            case RankType.Legendary:
+            case RankType.Orange:
                 _iconRare.SetSprite("T_ui_yszm_icon_001");
                 break;
             
-            case RankType.Epic:
+            case RankType.Purple:
                 _iconRare.SetSprite("T_ui_yszm_icon_002");
                 break;
             
-            case RankType.Professional:
+            case RankType.Blue:
                 _iconRare.SetSprite("T_ui_yszm_icon_003");
                 break;
             

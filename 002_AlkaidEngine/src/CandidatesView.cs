@@ -65,7 +65,7 @@ public class CandidatesView : UIView
         {
             SDKProvider.Instance.PlayRewardAd("刷新候选人", result =>
             {
-                if (result.State == MaxRewardAdsReturnState.Watched)
+                if (result.State == MaxRewardAdsReturnState.Complete)
                 {
                     GameSystemLocator.StaffRecruitmentSystem.GenerateCandidatesList(_staff.StaffType, true);
                     RefreshCandidate(true);
@@ -161,7 +161,7 @@ public class CandidatesView : UIView
         // which also reads the new NextRefreshTime.
         if ((int)seconds <= 0)
         {
-            GameSystemLocator.StaffRecruitmentSystem.GenerateCandidatesList(_staff.StaffType);
+            GameSystemLocator.StaffRecruitmentSystem.GenerateCandidatesList(_staff.StaffType, false);
             OnRefresh();
             return;
         }

@@ -9,10 +9,10 @@ public class Cleaner : Staff
 
     public int GetSweepCount()
     {
-        // SweepLitterCountAdd is in basis points. Example: base 5 with 2000 gives (int)(5 × 1.2) =
+        // CleaningExpert is in basis points. Example: base 5 with 2000 gives (int)(5 × 1.2) =
         // 6.
         var sweepCount = GameBase.Singleton<ConfigProvider>.Instance.Tables.GameMisicTable.SweepLitter *
-                     (1 + GetAttributeByType(GameConfig.AttributeType.SweepLitterCountAdd) / 10000f);
+                     (1 + GetAttributeByType(GameConfig.AttributeType.CleaningExpert) / 10000f);
         return (int)sweepCount;
     }
     

@@ -87,7 +87,7 @@ public class CleanerNode : DTNode {
         await prog.Wait(GetTime(), this, clt);
         _cleaner.StopSweepBehavior();
 
-        _cleaner.ConsumeStamina(FunctionType, AttributeType.AttributeType69);
+        _cleaner.ConsumeStamina(FunctionType, AttributeType.CleaningHobbyist);
 
         // The vomit agent goes back to the pool before the interrupt check, so it is gone even if
         // the cleaner leaves for the toilet or rest.
@@ -191,7 +191,7 @@ public class CleanerNode : DTNode {
         await prog.Wait(GetTime(), this, clt);
 
         trashBinFacility.OnSweepUp();
-        _cleaner.ConsumeStamina(FunctionType, AttributeType.AttributeType69);
+        _cleaner.ConsumeStamina(FunctionType, AttributeType.CleaningHobbyist);
 
         if (TryToInterrupt()) {
             trashBinFacility.IsInClean = false;
@@ -257,7 +257,7 @@ public class CleanerNode : DTNode {
         // The overflow count drops by the agent's count taken before RemoveLitter, i.e. what it
         // held when this sweep started, not the chunk size.
         trashBinFacility.DecreaseOverFlowCount(pollutantAgent.GetLitterCount());
-        _cleaner.ConsumeStamina(FunctionType, AttributeType.AttributeType69);
+        _cleaner.ConsumeStamina(FunctionType, AttributeType.CleaningHobbyist);
 
         pollutantAgent.RemoveLitter(sweepLitter);
     }
@@ -281,7 +281,7 @@ public class CleanerNode : DTNode {
             _cleaner.AIType = ActorAIType.CleanerRecover;
             var nextRestingNode =
                 GameSystemLocator.HospitalDispatchSystem
-                                 .GetAvailableZoneByZoneType((_cleaner.Subdistrict, ZoneType.WorkerRest))
+                                 .GetAvailableZoneByZoneType((_cleaner.Subdistrict, ZoneType.StaffLounge))
                                 ?.GetAvailableRestingUSNode();
             if (nextRestingNode != null) {
                 // Resting uses the world token, not the job token, so cancelling the cleaning
@@ -336,8 +336,8 @@ public class CleanerNode : DTNode {
     /// </summary>
     float GetTime() {
         return _janitorsClosetFacility.GetAttributeByType(AttributeType.AttributeType54)
-               / (1 + (_cleaner.GetAttributeByType(AttributeType.AttributeType55) +
-                       _cleaner.GetAttributeByType(AttributeType.AttributeType69)
+               / (1 + (_cleaner.GetAttributeByType(AttributeType.EfficiencyPercentage) +
+                       _cleaner.GetAttributeByType(AttributeType.CleaningHobbyist)
                       )
                       / 10000f);
     }
@@ -364,7 +364,7 @@ public class CleanerNode : DTNode {
     }
 
     protected override void BindFacility(Facility facility) {
-        if (facility.FacilityType == FacilityType.JanitorsCloset) {
+        if (facility.FacilityType == FacilityType.Janitorscloset) {
             _janitorsClosetFacility = facility;
         }
     }

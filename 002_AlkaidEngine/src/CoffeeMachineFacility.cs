@@ -56,7 +56,7 @@ public class CoffeeMachineFacility : Facility
 
     public int GetStaminaRecoverValue()
     {
-        return (int)GetAttributeByType(AttributeType.StaminaRecover);
+        return (int)GetAttributeByType(AttributeType.CoffeeRecovery);
     }
 
     /// <summary>
@@ -69,7 +69,7 @@ public class CoffeeMachineFacility : Facility
         _progressCircle = spawnHandle.GameObj.GetComponent<ProgressCircle>();
         _progressCircle.SpawnHandle = spawnHandle;
         _progressCircle.transform.position = _progressCirclePosition;
-        var cookDuration = (int)GetAttributeByType(AttributeType.CookCoffeeDuration);
+        var cookDuration = (int)GetAttributeByType(AttributeType.CoffeeRespawn);
         RefreshProgressCircleActiveState(GameSystemLocator.CameraSystem.CameraSize);
         await _progressCircle.Wait(cookDuration, SimulateDirector.CancelToken);
         _progressCircle = null;

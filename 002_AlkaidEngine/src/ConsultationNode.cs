@@ -22,7 +22,7 @@ public class ConsultationNode : DTNode
     /// </summary>
     public ConsultationNode(DTNodeMeta dtMetaNode)
     {
-        FunctionType = ZoneFunctionType.Consultation;
+        FunctionType = ZoneFunctionType.Consulation;
         DTMetaNode = dtMetaNode;
         // Config DtTime is in seconds. Multiplying by 1000 stores it in milliseconds, for example
         // a DtTime of 3 becomes 3000.
@@ -60,7 +60,7 @@ public class ConsultationNode : DTNode
     {
         switch (facility.FacilityType)
         {
-            case FacilityType.Desk:
+            case FacilityType.ConsultationSuit:
                 _deskFacility = facility;
                 break;
             case FacilityType.DoctorChair:
@@ -103,10 +103,10 @@ public class ConsultationNode : DTNode
             if (dtEquipedDeskChairNode == null)
             {
                 var functionConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ZoneFunctionTypeTable.Get(next);
-                GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.StaffZoneFuncNotCapable, _staff, functionConfig);
+                GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.FunctionMissing, _staff, functionConfig);
                 await UniTask.Delay(1000,  false, PlayerLoopTiming.Update, clt);
 
-                GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.PatientZoneFuncNotCapable, _patient, functionConfig);
+                GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.FunctionMissing, _patient, functionConfig);
                 GameSystemLocator.WarningMsgSystem.RemoveMsg(WarningType.LackFunction, _patient, functionConfig);
 
                 _patient.ResetProcedure();   
@@ -119,11 +119,11 @@ public class ConsultationNode : DTNode
                 
                 // Stamina is charged after the staff has been freed. The other branches pass false
                 // as the third argument.
-                _staff.ConsumeStamina(FunctionType, AttributeType.CT);
+                _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
             }
             else
             {
-                _staff.ConsumeStamina(FunctionType, AttributeType.CT, false);
+                _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast, false);
                 // The next node runs fire-and-forget, so this node does not wait for it. This
                 // staff's AIType is left at Working here.
                 dtEquipedDeskChairNode.Execute(_patient, clt).Forget();
@@ -132,8 +132,8 @@ public class ConsultationNode : DTNode
         else
         {
             PatientLeave();
-            GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.EveryDayIdle, _staff, _patient);
-            _staff.ConsumeStamina(FunctionType, AttributeType.CT, false);
+            GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.ThroughoutConsultation, _staff, _patient);
+            _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast, false);
             // Gives the idle bubble 1.8 s on screen before the staff is freed and the next patient
             // is called.
             await UniTask.Delay(1800, false, PlayerLoopTiming.Update, clt);
@@ -175,7 +175,7 @@ public class ConsultationNode : DTNode
     {
         // Skill is in units of 1/10000. Example: 3000 ms with a skill total of 5000 gives 3000 /
         // 1.5 = 2000 ms.
-        return _dtInitTime / (1f + _staff.GetTotalTimeAttribute(AttributeType.ConsultationSkill, _patient.Illness.Config.IllnessType, ProcessType.Consultation) / 10000f);
+        return _dtInitTime / (1f + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.Config.IllnessType, ProcessType.Diagnostic) / 10000f);
     }
 
     protected override void ProcessPatientPayment()
@@ -192,16 +192,16 @@ public class ConsultationNode : DTNode
     {
         // Estimate from the base skill attribute only, without the illness- and process-specific
         // bonus that GetDTTime uses.
-        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.ConsultationSkill) / 10000f);
+        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
     public override int GetTotalMoney()
     {
         // Fee = reception fee × (1 + (chair multiplier + staff multiplier) / 10000) × currency
         // multiplier, truncated. Example: 100 × (1 + 2000/10000) × 1 = 120.
-        return (int)((float)_deskFacility.GetAttributeByType(AttributeType.ReceptionFee) 
+        return (int)((float)_deskFacility.GetAttributeByType(AttributeType.ConsultationFee) 
                      * (1f 
-                        + (_doctorChairFacility.GetAttributeByType(AttributeType.ServiceFeeMultiplier) 
-                           + _staff.GetAttributeByType(AttributeType.StaffServiceFeeMultiplier)) / 10000f) 
+                        + (_doctorChairFacility.GetAttributeByType(AttributeType.RevenueIncrease) 
+                           + _staff.GetAttributeByType(AttributeType.MarketingExpert)) / 10000f) 
                      * GameSystemUtils.CurrencyMultiplier);
     }
 }

@@ -1,8 +1,9 @@
+using AlkaidEngine;
 using GameConfig;
 using TMPro;
 using UnityEngine.UI;
 
-public class CuredPatientItemWidget : GalsaroEngine.UIWidget
+public class CuredPatientItemWidget : UIWidget
 {
     private Image _imgPatientIcon;
     private TextMeshProUGUI _textCuredCount;

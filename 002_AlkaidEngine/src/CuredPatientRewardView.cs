@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using AlkaidEngine;
 using GameConfig;
 using TMPro;
 using UnityEngine.UI;
@@ -6,8 +7,8 @@ using UnityEngine.UI;
 /// <summary>
 /// Shows the cured-patient reward for the current map and lets the player claim it.
 /// </summary>
-[GalsaroEngine.View(GalsaroEngine.UILayer.Top, "UP_CuredPatientRewardView", sortingOrder:10)]
-public class CuredPatientRewardView : GalsaroEngine.UIView
+[AlkaidEngine.View(AlkaidEngine.UILayer.Top, "UP_CuredPatientRewardView", sortingOrder:10)]
+public class CuredPatientRewardView : AlkaidEngine.UIView
 {
     private readonly List<CuredPatientItemWidget> _itemWidgets = new List<CuredPatientItemWidget>(5);
 

@@ -3,11 +3,9 @@ using Cysharp.Threading.Tasks;
 using System;
 using System.Text;
 using System.Threading;
-using DS;
 using GameBase;
 using GameConfig;
 using TMPro;
-using UI.Animation;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -259,7 +257,7 @@ public class CurrencyWidget : UIWidget
 
         // When soda is hidden only alpha and interactable change. blocksRaycasts is left as it
         // was.
-        if (!GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.ValueAdding))
+        if (!GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.Soda))
         {
             _sodaCanvasGroup.alpha = 0;
             _sodaCanvasGroup.interactable = false;
@@ -294,14 +292,14 @@ public class CurrencyWidget : UIWidget
     private void RefreshButtonByGameFeature()
     {
         GameplayFeatureUnlockSystem featureUnlockCache = GameSystemLocator.GameplayFeatureUnlockSystem;
-        // Gold and diamond buttons share the Currency unlock. The soda button follows
-        // Commercialization, while the soda slot itself follows ValueAdding in RefreshSoda.
-        var isUnlock = featureUnlockCache.IsUnlock(GameplayFeatureType.Currency);
+        // Gold and diamond buttons share the UnlockShop unlock. The soda button follows
+        // ExchangeSoda, while the soda slot itself follows Soda in RefreshSoda.
+        var isUnlock = featureUnlockCache.IsUnlock(GameplayFeatureType.UnlockShop);
         _btnDollar?.gameObject.SetActive(isUnlock);
         _btnDiamond?.gameObject.SetActive(isUnlock);
 
 
-        isUnlock = featureUnlockCache.IsUnlock(GameplayFeatureType.Commercialization);
+        isUnlock = featureUnlockCache.IsUnlock(GameplayFeatureType.ExchangeSoda);
         _btnSoda?.gameObject.SetActive(isUnlock);
     }
 
@@ -398,14 +396,14 @@ public class CurrencyWidget : UIWidget
     {
         switch (config.Id)
         {
-            case GameplayFeatureType.ValueAdding:
+            case GameplayFeatureType.Soda:
                 RefreshSoda();
                 break;
-            case GameplayFeatureType.Currency:
+            case GameplayFeatureType.UnlockShop:
                 _btnDollar.gameObject.SetActive(true);
                 _btnDiamond.gameObject.SetActive(true);
                 break;
-            case GameplayFeatureType.Commercialization:
+            case GameplayFeatureType.ExchangeSoda:
                 _btnSoda.gameObject.SetActive(true);
                 break;
         }
@@ -413,7 +411,7 @@ public class CurrencyWidget : UIWidget
 
     /// <summary>
     /// Returns the world position where reward fly-in effects should land. Currencies with no
-    /// anchor return Vector3.zero, and MapCoin is one of them.
+    /// anchor return Vector3.zero, and SilverCoin is one of them.
     /// </summary>
     public Vector3 GetIconPosByCurrency(CurrencyType currencyType)
     {
@@ -423,7 +421,7 @@ public class CurrencyWidget : UIWidget
                 return _rectDiamondEffAnchor.position;
             case CurrencyType.Gold:
                 return _rectDollarEffAnchor.position;
-            case CurrencyType.MapExp:
+            case CurrencyType.Reputation:
                 return _imgHospitalLevel.transform.position;
             default:
                 return Vector3.zero;
@@ -431,7 +429,7 @@ public class CurrencyWidget : UIWidget
     }
     
     /// <summary>
-    /// Unlike GetIconPosByCurrency, this also maps MapCoin, to the cured-reward icon. Other
+    /// Unlike GetIconPosByCurrency, this also maps SilverCoin, to the cured-reward icon. Other
     /// currencies return null.
     /// </summary>
     public GameObject GetIconGameObjectByCurrency(CurrencyType currencyType)
@@ -442,9 +440,9 @@ public class CurrencyWidget : UIWidget
                 return _imgDiamondIcon.gameObject;
             case CurrencyType.Gold:
                 return _imgDollarIcon.gameObject;
-            case CurrencyType.MapExp:
+            case CurrencyType.Reputation:
                 return _imgHospitalLevel.gameObject;
-            case CurrencyType.MapCoin:
+            case CurrencyType.SilverCoin:
                 return _imgCureReward.gameObject;
             default:
                 return null;

@@ -76,7 +76,7 @@ public class CycleEventDetailView : UIView
             case MaxRewardAdsReturnState.CancelPlay:
                 break;
             // 播放完成
-            case MaxRewardAdsReturnState.Reward:
+            case MaxRewardAdsReturnState.Complete:
             {
                 ConfirmHandleEvent(true);
                 // Both buttons are disabled so the reward cannot be claimed twice while the Gov
@@ -94,9 +94,9 @@ public class CycleEventDetailView : UIView
         // ,苏打事件获得的ad位置 "苏打"   这个ad位置列表已经开启发行，不可改动
         switch (_cycleEventConfig.FunctionType)
         {
-            case CycleEventFunction.Gov:
+            case CycleEventFunction.GovernmentSubsidies:
                 return "政府补贴";
-            case CycleEventFunction.SodaCollect:
+            case CycleEventFunction.SodaSales:
                 return "苏打";
             default:
                 // Other event types get an empty ad placement name.
@@ -108,8 +108,8 @@ public class CycleEventDetailView : UIView
     {
         switch (_cycleEventConfig.FunctionType)
         {
-            case CycleEventFunction.Gov:
-                // For Gov the event is confirmed only after the reward animation finishes. The
+            case CycleEventFunction.GovernmentSubsidies:
+                // For GovernmentSubsidies the event is confirmed only after the reward animation finishes. The
                 // amount 10 is the animation's item count.
                 GameSystemLocator.RewardAnimationSystem.AddItem(
                     this,
@@ -121,7 +121,7 @@ public class CycleEventDetailView : UIView
                         this.Close();
                     });
                 break;
-            case CycleEventFunction.SodaCollect:
+            case CycleEventFunction.SodaSales:
                 GameSystemLocator.CycleEventSystem.ConfirmHandleEvent(_cycleEventConfig, adPlayed);
                 Close();
                 break;

@@ -4,7 +4,6 @@ using System.Threading;
 using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using GameConfig;
-using GameLogic.UIExtensions.SetSprite;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -89,7 +88,7 @@ using UnityEngine.UI;
             _btnPools.Add(eventFrom);
             _btnUsed.Remove(eventFrom);
             eventFrom.transform.parent.gameObject.SetActive(false);
-            if(cycleEventConfig.FunctionType == CycleEventFunction.SkillTraining)
+            if(cycleEventConfig.FunctionType == CycleEventFunction.DevelopmentProject)
                 ModuleLocator.UI.ShowUI<CycleSkillTrainView>(cycleEventConfig);
             else
                 ModuleLocator.UI.ShowUI<CycleEventDetailView>(cycleEventConfig);
@@ -120,14 +119,14 @@ using UnityEngine.UI;
         {
             switch (cycleEventConfig.FunctionType)
             {
-                case CycleEventFunction.Subsidy:
+                case CycleEventFunction.GovernmentSubsidies:
                     if (!GameSystemLocator.GuideSystem.IsGuideCompleted(GuideModuleType.GovernmentSubsidy))
                     {
                         GameEvent.Send(HospitalEvent.OnGovernmentSubsidies, button.gameObject);
                     }
                     break;
                 
-                case CycleEventFunction.SkillTraining:
+                case CycleEventFunction.DevelopmentProject:
                     if (!GameSystemLocator.GuideSystem.IsGuideCompleted(GuideModuleType.StaffDevelopment))
                     {
                         GameEvent.Send(HospitalEvent.StaffDevelopment, button.gameObject);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using GameConfig;
+using GameLogic;
 using Sirenix.Utilities;
 using UnityEngine;
 
@@ -91,12 +92,12 @@ public class CycleEventSystem : GameSystem
     {
         switch (eventConfig.FunctionType)
         {
-            case CycleEventFunction.Fed1:
+            case CycleEventFunction.GovernmentSubsidies:
                 var playerData = GameSystemLocator.PlayerSystem;
                 // A missing level reward row yields zero currency rather than an error.
                 var levelRewardConfig = ConfigProvider.Instance.Tables.NeighborhoodUnlockLevelRewardTable.Get(playerData.NeighborhoodUnlockLevel, playerData.CurMapID);
                 return levelRewardConfig?.BillionaireReward ?? 0;
-            case CycleEventFunction.Fed2:
+            case CycleEventFunction.SodaSales:
                 return ConfigProvider.Instance.Tables.GameMisicTable.SodaCount;
             default:
                 return 0;
@@ -107,9 +108,9 @@ public class CycleEventSystem : GameSystem
     {
         switch (eventConfig.FunctionType)
         {
-            case CycleEventFunction.Fed1:
+            case CycleEventFunction.GovernmentSubsidies:
                 return ConfigProvider.Instance.Tables.ItemConfigTable.Get(1);
-            case CycleEventFunction.Fed2:
+            case CycleEventFunction.SodaSales:
                 return ConfigProvider.Instance.Tables.ItemConfigTable.Get(7);
         }
 
@@ -153,7 +154,7 @@ public class CycleEventSystem : GameSystem
     /// <param name="eventConfig"></param>
     private void ClamEventReward(GameConfig.CycleEventConfig eventConfig)
     {
-        if (eventConfig.FunctionType == CycleEventFunction.AdTrigger)
+        if (eventConfig.FunctionType == CycleEventFunction.DevelopmentProject)
         {
             //员工升阶
             _developmentProjectAuxData.TargetStaff.UpgradeRankByCycleEvent(_developmentProjectAuxData.Skill);
@@ -317,7 +318,7 @@ public class CycleEventSystem : GameSystem
 
     private bool TryToGenerateAuxData(CycleEventInfo cycleEventInfo)
     {
-        if (cycleEventInfo.Config.FunctionType != CycleEventFunction.AdTrigger)
+        if (cycleEventInfo.Config.FunctionType != CycleEventFunction.DevelopmentProject)
         {
             return true;
         }

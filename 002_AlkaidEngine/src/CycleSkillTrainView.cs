@@ -59,14 +59,14 @@ public class CycleSkillTrainView : UIView
     private Image _imgPortraitBg1, _imgPortraitIcon1, _imgRare1, _imgTypeIcon1;
 
     /// <summary>
-    /// The skill is granted only when the reward ad reports Completed. Any other result leaves both
+    /// The skill is granted only when the reward ad reports Complete. Any other result leaves both
     /// buttons active, so the player can try the ad again or refuse.
     /// </summary>
     private void OnClick_btnADClaimBtn()
     {
         SDKProvider.Instance.PlayRewardAd("技能培训项目", (result) =>
         {
-            if (result.State == MaxRewardAdsReturnState.Completed)
+            if (result.State == MaxRewardAdsReturnState.Complete)
             {
                 // Both buttons are disabled before the event is confirmed, so the same event
                 // cannot be confirmed a second time while the result timeline plays.
@@ -150,13 +150,13 @@ public class CycleSkillTrainView : UIView
     {
         switch (rankType)
         {
-            case RankType.D:
+            case RankType.Orange:
                 imgUGUI.SetSprite("T_ui_yszm_icon_001");
                 break;
-            case RankType.C:
+            case RankType.Purple:
                 imgUGUI.SetSprite("T_ui_yszm_icon_002");
                 break;
-            case RankType.B:
+            case RankType.Blue:
                 imgUGUI.SetSprite("T_ui_yszm_icon_003");
                 break;
         }

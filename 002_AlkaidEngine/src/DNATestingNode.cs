@@ -81,7 +81,7 @@ public class DNATestingNode : DTNode
         _staff.PlayAnimation(AnimationHash.Sitting);
 
 
-        _staff.ConsumeStamina(FunctionType, AttributeType.CT, false);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast, false);
 
         //DNA检测台加钱
         ProcessPatientPayment();
@@ -126,7 +126,7 @@ public class DNATestingNode : DTNode
         Validate();
         
         _sharedFacilityQueue = GameSystemLocator.SharedFacilitySystem.GetSharedFacilityQueue(
-            new System.ValueTuple<int, FacilityType>(Zone.Id, FacilityType.DnaAnalyzer));
+            new System.ValueTuple<int, FacilityType>(Zone.Id, FacilityType.DNAAnalysis));
         // This is the default analyzer that fees are read from before the first run. Each run
         // replaces it with the one the queue assigns.
         _dnaAnalyzer = GameBase.Singleton<SimulateDirector>.Instance.GetFacilityById(DTMetaNode.SharedFacilities[0].FacilityInstanceID);
@@ -134,7 +134,7 @@ public class DNATestingNode : DTNode
 
     protected override void BindFacility(Facility facility)
     {
-        if (facility.FacilityType == FacilityType.ExamAdmissionWindow)
+        if (facility.FacilityType == FacilityType.ExamWindow)
         {
             _examWindow = facility;
         }
@@ -159,7 +159,7 @@ public class DNATestingNode : DTNode
     {
         // Same skill divisor as the blood draw. Example: 6000 ms at skill 10000 gives 3000 ms.
         return (int)(_dtInitTime / (1f + _staff.GetTotalTimeAttribute(
-            AttributeType.ConsultationSkill, _patient.Illness.IllnessType, ProcessType.DNATesting) / 10000f));
+            AttributeType.EfficiencyPercentage, _patient.Illness.IllnessType, ProcessType.Examination) / 10000f));
     }
 
     /// <summary>
@@ -169,15 +169,15 @@ public class DNATestingNode : DTNode
     int GetPhlebotomyTime()
     {
         return (int)(_bloodSampleTime / (1f + _staff.GetTotalTimeAttribute(
-            AttributeType.ConsultationSkill, _patient.Illness.IllnessType, ProcessType.DNATesting) / 10000f));
+            AttributeType.EfficiencyPercentage, _patient.Illness.IllnessType, ProcessType.Examination) / 10000f));
     }
 
     public override float GetTotalTime()
     {
         // The estimate adds both phases and uses only the base skill, so it can differ from the
         // real run time.
-        float dt1 = _bloodSampleTime / (1f + _staff.GetAttributeByType(AttributeType.ConsultationSkill) / 10000f);
-        float dt2 = _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.ConsultationSkill) / 10000f);
+        float dt1 = _bloodSampleTime / (1f + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
+        float dt2 = _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
         return dt1 + dt2;
     }
 
@@ -185,9 +185,9 @@ public class DNATestingNode : DTNode
     {
         // Fee = test fee × (1 + (window multiplier + staff multiplier) / 10000) × currency
         // multiplier, truncated to an int.
-        return (int)(((float)_dnaAnalyzer.GetAttributeByType(AttributeType.NMTestingFee) 
-                     * (1f + (float)(_examWindow.GetAttributeByType(AttributeType.ServiceFeeMultiplier)  
-                                     +_staff.GetAttributeByType(AttributeType.StaffServiceFeeMultiplier))/10000f)) 
+        return (int)(((float)_dnaAnalyzer.GetAttributeByType(AttributeType.DNAPrice) 
+                     * (1f + (float)(_examWindow.GetAttributeByType(AttributeType.RevenueIncrease)  
+                                     +_staff.GetAttributeByType(AttributeType.MarketingExpert))/10000f)) 
                      * GameSystemUtils.CurrencyMultiplier);
     }
 }

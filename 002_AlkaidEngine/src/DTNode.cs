@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ProtoHelper;
 using UnityEngine;
 using AlkaidEngine;
 using Cysharp.Threading.Tasks;
@@ -374,7 +375,7 @@ public abstract class DTNode : ServiceNode
 
     protected virtual void PatientLeave()
     {
-        var crm = _staff.GetSkillByAttributeType(AttributeType.Charm);
+        var crm = _staff.GetSkillByAttributeType(AttributeType.CompassionateDoctor);
         // Random in [0, value) is always below value, so the mood bonus applies whenever the staff
         // has the skill, provided GetRandom excludes its upper bound.
         if (crm != null && AlkaidEngine.Utility.Random.GetRandom(0, crm.Config.SubAttrValue) < crm.Config.SubAttrValue)

@@ -172,7 +172,7 @@ public class DialogBubbleWidget : MonoBehaviour
                     _textContent.text = ModuleLocator.Localization.GetString(config.TextPool[index]);
                     break;
                 }
-            case DialogBubbleTriggerType.PreTreatment:
+            case DialogBubbleTriggerType.Doubt:
                 {
                     int index = Random.GetRandom(0, config.TextPool.Count);
                     // userData must be a ZoneFunctionTypeConfig here; a different type turns into
@@ -196,13 +196,13 @@ public class DialogBubbleWidget : MonoBehaviour
                     _textContent.text = ModuleLocator.Localization.GetString(config.TextPool[index]);
                     break;
                 }
-            case DialogBubbleTriggerType.Happy:
+            case DialogBubbleTriggerType.PositiveAppraisal:
                 {
                     int index = Random.GetRandom(0, config.TextPool.Count);
                     _textContent.text = ModuleLocator.Localization.GetString(config.TextPool[index]);
                     break;
                 }
-            case DialogBubbleTriggerType.Sad:
+            case DialogBubbleTriggerType.NegativeAppraisal:
                 {
                     int index = Random.GetRandom(0, config.TextPool.Count);
                     _textContent.text = ModuleLocator.Localization.GetString(config.TextPool[index]);
@@ -240,7 +240,7 @@ public class DialogBubbleWidget : MonoBehaviour
                     _textContent.text = string.Format(ModuleLocator.Localization.GetString(config.TextPool[index]), zone?.ZoneBaseInfo.TypeName.Localize());
                     break;
                 }
-            case DialogBubbleTriggerType.CantAssign:
+            case DialogBubbleTriggerType.PatienceLossTerrible:
             case DialogBubbleTriggerType.Assign:
             case DialogBubbleTriggerType.AssignStop:
             default:
@@ -272,19 +272,19 @@ public class DialogBubbleWidget : MonoBehaviour
                     SetSmallBubble(DialogFarBubbleTriggerType.Checkin);
                     break;
                 }
-            case DialogBubbleTriggerType.PreTreatment:
+            case DialogBubbleTriggerType.Doubt:
                 {
                     ZoneFunctionTypeConfig zoneFunTypeConfig = (ZoneFunctionTypeConfig)userData;
                     _smallBubbles[(int)DialogFarBubbleTriggerType.Doubt]._imgCauseIcon.SetSprite(zoneFunTypeConfig.Icon);
                     SetSmallBubble(DialogFarBubbleTriggerType.Doubt);
                     break;
                 }
-            case DialogBubbleTriggerType.Happy:
+            case DialogBubbleTriggerType.PositiveAppraisal:
                 {
                     SetSmallBubble(DialogFarBubbleTriggerType.PositiveAppraisal);
                     break;
                 }
-            case DialogBubbleTriggerType.Sad:
+            case DialogBubbleTriggerType.NegativeAppraisal:
                 {
                     SetSmallBubble(DialogFarBubbleTriggerType.NegativeAppraisal);
                     break;
@@ -299,7 +299,7 @@ public class DialogBubbleWidget : MonoBehaviour
                     SetSmallBubble(DialogFarBubbleTriggerType.NeedWaitingChair);
                     break;
                 }
-            case DialogBubbleTriggerType.CantAssign:
+            case DialogBubbleTriggerType.PatienceLossTerrible:
                 SetSmallBubble(DialogFarBubbleTriggerType.PatienceLossTerrible);
                 break;
             case DialogBubbleTriggerType.WaitingZone:

@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using UnityEngine.Playables;
 
 /// <summary>

@@ -25,7 +25,7 @@ public class DiamondShelfWidget : UIWidget
         foreach (ShopConfig shopConfig in Table)
         {
             // At most six Diamonds entries are shown, in table order; any later ones are skipped.
-            if (shopConfig.ShelfType == ShelfType.Diamonds && CurrentIndex < 6)
+            if (shopConfig.ShelfType == ShelfType.DiamondShelf && CurrentIndex < 6)
             {
                 var Pre = this.CreateWidgetByPath<DiamondGoodsWidget>(_content.transform, "P_DiamondGoodsWidget");
                 Pre.Init(shopConfig);

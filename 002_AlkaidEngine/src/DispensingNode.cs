@@ -33,7 +33,7 @@ public class DispensingNode : DTNode
         // The cabinet queue is keyed by zone id and facility type, so every node in this zone
         // shares the same cabinets.
         _sharedFacilityQueue = GameSystemLocator.SharedFacilitySystem.GetSharedFacilityQueue(
-            new System.ValueTuple<int, FacilityType>(Zone.Id, FacilityType.MedicineCabinet));
+            new System.ValueTuple<int, FacilityType>(Zone.Id, FacilityType.Cabinet));
         foreach (var staffNode in DTMetaNode.Staffs)
         {
             _staff = Zone.GetStaffByIndex(staffNode.Index);
@@ -103,7 +103,7 @@ public class DispensingNode : DTNode
 
         float inject1S = GetDTTime();
         // Stamina cost is scaled by the step duration in ms, passed as an int.
-        _staff.ConsumeStamina(FunctionType, AttributeType.CT, false, (int)inject1S);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast, false, (int)inject1S);
         await bar.Wait(inject1S, this, clt);
         // The cabinet is released straight after the timed work, before walking back, so other
         // staff can use it sooner. If the token is cancelled before this line, the release does
@@ -126,7 +126,7 @@ public class DispensingNode : DTNode
     float GetDTTime()
     {
         return _dtInitTime / (1f + _staff.GetTotalTimeAttribute(
-            AttributeType.ConsultationSkill, _patient.Illness.IllnessType, ProcessType.Dispensing) / 10000f);
+            AttributeType.EfficiencyPercentage, _patient.Illness.IllnessType, ProcessType.Treatment) / 10000f);
     }
 
     protected override void ProcessPatientPayment()
@@ -158,7 +158,7 @@ public class DispensingNode : DTNode
 
     public override float GetTotalTime()
     {
-        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.ConsultationSkill) / 10000f);
+        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
     public override int GetTotalMoney()
     {
@@ -166,14 +166,14 @@ public class DispensingNode : DTNode
         // Any other function type leaves the price at 0, so no gold is given.
         if (ZoneFunctionType.Dispensing == FunctionType)
         {
-            price = _cabineFacility.GetAttributeByType(AttributeType.DispensingFee);
-        }else if (ZoneFunctionType.ReDispensing == FunctionType)
+            price = _cabineFacility.GetAttributeByType(AttributeType.MedicationFee);
+        }else if (ZoneFunctionType.MixDispense == FunctionType)
         {
-            price = _cabineFacility.GetAttributeByType(AttributeType.RedispensingFee);
+            price = _cabineFacility.GetAttributeByType(AttributeType.MixDispenseFee);
         }
 
         // Example: fee 200, table 1000 and staff 500 give 200 × 1.15 = 230 before the currency
         // multiplier, then the result is truncated.
-        return (int)(price * (1f + (_nurseTableFacility.GetAttributeByType(AttributeType.ServiceFeeMultiplier))/10000f  + _staff.GetAttributeByType(AttributeType.StaffServiceFeeMultiplier)/10000f) * GameSystemUtils.CurrencyMultiplier);
+        return (int)(price * (1f + (_nurseTableFacility.GetAttributeByType(AttributeType.RevenueIncrease))/10000f  + _staff.GetAttributeByType(AttributeType.MarketingExpert)/10000f) * GameSystemUtils.CurrencyMultiplier);
     }
 }

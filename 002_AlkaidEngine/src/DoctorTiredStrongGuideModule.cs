@@ -1,3 +1,5 @@
+using AlkaidEngine;
+
 public class DoctorTiredStrongGuideModule : StrongGuideModule
 {
     public DoctorTiredStrongGuideModule()

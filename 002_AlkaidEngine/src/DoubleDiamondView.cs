@@ -73,14 +73,14 @@ class DoubleDiamondView : UIView
     {
         switch (result.State)
         {
-            // Only NotReady and Watched are handled; any other ad result leaves the popup open
+            // Only NoFill and Complete are handled; any other ad result leaves the popup open
             // with the buttons still active.
-            case MaxRewardAdsReturnState.NotReady:
+            case MaxRewardAdsReturnState.NoFill:
                 string desc = ModuleLocator.Localization.GetString("9400001");
                 ModuleLocator.UI.ShowMessageBox(MsgBoxStyle.OnlyYes, desc, () => {});
                 break;
             
-            case MaxRewardAdsReturnState.Watched:
+            case MaxRewardAdsReturnState.Complete:
                 _btnAD.interactable    = false;
                 _btnRefuse.interactable = false;
                 ClaimMissionReward(true);

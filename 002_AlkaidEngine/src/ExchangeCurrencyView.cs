@@ -58,23 +58,23 @@ class ExchangeCurrencyView : UIView
         if (GameTime.RealtimeSinceStartup - _lastExchangeTime < 0.5f)
             return;
 
-        GameSystemLocator.PlayerSystem.RemoveItem((int)ItemIDConst.Diamond, _diamondCost);
+        GameSystemLocator.PlayerSystem.RemoveItem((int)ItemID.Diamond, _diamondCost);
         switch (_curExchangeType)
         {
             // Gold is credited through the reward animation and reported in its callback, so the
             // event fires only after the animation completes.
             case ExchangeCurrencyType.Dollar:
-                GameSystemLocator.RewardAnimationSystem.AddItem(this, _btnPurchase.image.rectTransform, (int)ItemIDConst.Gold, _exchangeCount,
+                GameSystemLocator.RewardAnimationSystem.AddItem(this, _btnPurchase.image.rectTransform, (int)ItemID.Gold, _exchangeCount,
                     () =>
                     {
-                        ProceduralAnimation.AddCurrency((int)ItemIDConst.Gold, _exchangeCount).Forget();
+                        ProceduralAnimation.AddCurrency((int)ItemID.Gold, _exchangeCount, SimulateDirector.CancelToken).Forget();
                         BIReporter.OnEvent_diamond_exchange_money();
                     });
                 break;
             
             case ExchangeCurrencyType.Soda:    
                 // Soda is added at once with no animation.
-                GameSystemLocator.PlayerSystem.AddItem((int)ItemIDConst.Soda, _exchangeCount);
+                GameSystemLocator.PlayerSystem.AddItem((int)ItemID.Soda, _exchangeCount);
                 BIReporter.OnEvent_diamond_exchange_soda();
                 break;    
         }
@@ -146,11 +146,11 @@ class ExchangeCurrencyView : UIView
         switch (_curExchangeType)
         {
             case ExchangeCurrencyType.Dollar:
-                itemId = (int)ItemIDConst.Gold;
+                itemId = (int)ItemID.Gold;
                 break;
             
             case ExchangeCurrencyType.Soda:
-                itemId = (int)ItemIDConst.Soda;
+                itemId = (int)ItemID.Soda;
                 break;
         }
 
@@ -178,7 +178,7 @@ class ExchangeCurrencyView : UIView
 
     private void RefreshPurchaseBtnState()
     {
-        bool hasEnoughDiamond = GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemIDConst.Diamond, _diamondCost);
+        bool hasEnoughDiamond = GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemID.Diamond, _diamondCost);
         if (!hasEnoughDiamond)
         {
             // The cost is drawn in red when the player lacks diamonds, and the button is also

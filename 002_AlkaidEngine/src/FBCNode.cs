@@ -3,7 +3,6 @@ using AlkaidEngine;
 using GameBase;
 using GameConfig;
 using GameProto;
-using Networking;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 
@@ -63,7 +62,7 @@ public class FBCNode : DTNode
         await _staff.MoveToDestination(_staff.BornTransform.position, clt);
         _staff.RootTransform.rotation = _staff.BornTransform.rotation;
         _staff.PlayAnimation(AnimationHash.Sitting);
-        _staff.ConsumeStamina(FunctionType, AttributeType.AttSpWorkingPower_Since1_0_0);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
         // Payment reads _bloodAnalyzer, so it relies on the analyzer picked from the queue in this
         // run.
         ProcessPatientPayment();
@@ -103,7 +102,7 @@ public class FBCNode : DTNode
         // analyzers.
         _sharedFacilityQueue =
             GameSystemLocator.SharedFacilitySystem.GetSharedFacilityQueue(
-                new(Zone.Id, FacilityType.BloodAnalysisMachine));
+                new(Zone.Id, FacilityType.BloodAnalysis));
         // Assumes at least one shared facility is listed; an empty list throws here.
         _bloodAnalyzer = Singleton<SimulateDirector>.Instance.GetFacilityById(DTMetaNode.SharedFacilities[0]
             .FacilityInstanceID);
@@ -111,7 +110,7 @@ public class FBCNode : DTNode
 
     protected override void BindFacility(Facility facility)
     {
-        if (facility.FacilityType == FacilityType.PatientCollectPoint)
+        if (facility.FacilityType == FacilityType.ExamWindow)
         {
             _examWindow = facility;
         }
@@ -131,12 +130,12 @@ public class FBCNode : DTNode
     private int GetBloodAnalysisTime()
     {
         // Attribute values are in ten-thousandths: 10000 means +100% speed, halving the time.
-        return (int)(_dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.AttSpStaffCheckingSpd_Since1_0_0, _patient.Illness.IllnessType, ProcessType.Examination) / 10000f));
+        return (int)(_dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.IllnessType, ProcessType.Examination) / 10000f));
     }
 
     private int GetPhlebotomyTime()
     {
-        return (int)(_bloodSampleTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.AttSpStaffCheckingSpd_Since1_0_0, _patient.Illness.IllnessType, ProcessType.Examination) / 10000f));
+        return (int)(_bloodSampleTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.IllnessType, ProcessType.Examination) / 10000f));
     }
 
     /// <summary>
@@ -145,8 +144,8 @@ public class FBCNode : DTNode
     /// </summary>
     public override float GetTotalTime()
     {
-        var phTime = _bloodSampleTime / (1 + _staff.GetAttributeByType(AttributeType.AttSpStaffCheckingSpd_Since1_0_0) / 10000f);
-        var aTime = _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.AttSpStaffCheckingSpd_Since1_0_0) / 10000f);
+        var phTime = _bloodSampleTime / (1 + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
+        var aTime = _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
         return phTime + aTime;
     }
 
@@ -156,9 +155,9 @@ public class FBCNode : DTNode
     /// </summary>
     public override int GetTotalMoney()
     {
-        return (int)(_bloodAnalyzer.GetAttributeByType(AttributeType.AttSpTaskProzoneIncome_Since1_0_0) *
-                     (1f + _examWindow.GetAttributeByType(AttributeType.AttSpPatientCollectPointIncome_Since1_0_0) /
-                         10000f + _staff.GetAttributeByType(AttributeType.AttSpTotalIncome_Since1_0_0) / 10000f) *
+        return (int)(_bloodAnalyzer.GetAttributeByType(AttributeType.CBCPrice) *
+                     (1f + _examWindow.GetAttributeByType(AttributeType.RevenueIncrease) /
+                         10000f + _staff.GetAttributeByType(AttributeType.MarketingExpert) / 10000f) *
                      GameSystemUtils.CurrencyMultiplier);
     }
 }

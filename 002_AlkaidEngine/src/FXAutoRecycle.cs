@@ -1,4 +1,5 @@
 using System.Threading;
+using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 

@@ -153,7 +153,7 @@ public class Facility : WorkshopNode
         
         switch (nextInfoConfig.Currency)
         {
-            case CurrencyType.Cash:
+            case CurrencyType.Gold:
                 // The price is rounded to the nearest multiple of CostFix, e.g. a raw 1234 with
                 // CostFix 10 gives 123.4+0.5, cut to 123, times 10 = 1230.
                 cost = (int)(cost * map.PriceExponent * classFactor * GameSystemUtils.CurrencyMultiplier / nextInfoConfig.CostFix + 0.5) *
@@ -181,7 +181,7 @@ public class Facility : WorkshopNode
                         return true;
                     break;
                 }
-                case FacilityUnlockConditionType.RdLevel:
+                case FacilityUnlockConditionType.RDlevel:
                 {
                     if (GameSystemLocator.PlayerSystem.RDLevel < unlockCondition.ConditionValue)
                         return true;
@@ -225,7 +225,7 @@ public class Facility : WorkshopNode
                         return true;
                     break;
                 }
-                case FacilityUpgradeConditionType.RdLevel:
+                case FacilityUpgradeConditionType.RDlevel:
                 {
                     if (GameSystemLocator.PlayerSystem.RDLevel < upgradeCondition.ConditionValue)
                         return true;
@@ -266,7 +266,7 @@ public class Facility : WorkshopNode
                     }
                     break;
                 }
-                case FacilityUpgradeConditionType.RdLevel:
+                case FacilityUpgradeConditionType.RDlevel:
                 {
                     if (GameSystemLocator.PlayerSystem.RDLevel < upgradeCondition.ConditionValue)
                     {
@@ -301,7 +301,7 @@ public class Facility : WorkshopNode
                     }
                     break;
                 }
-                case FacilityUnlockConditionType.RdLevel:
+                case FacilityUnlockConditionType.RDlevel:
                 {
                     if (GameSystemLocator.PlayerSystem.RDLevel < unlockCondition.ConditionValue)
                     {
@@ -457,10 +457,10 @@ public class Facility : WorkshopNode
         {
             _bValidate = true;
             var facilityType = _facilityBaseInfoConfig!.FacilityType;
-            if (facilityType == FacilityType.OperationTable ||
-                facilityType == FacilityType.FacilityForWaitingFree ||
-                facilityType == FacilityType.FacilityForWaitingPaid ||
-                facilityType == FacilityType.FacilityForWaitingSpectialPatient)
+            if (facilityType == FacilityType.Cabinet ||
+                facilityType == FacilityType.BloodAnalysis ||
+                facilityType == FacilityType.BloodChemistry ||
+                facilityType == FacilityType.DNAAnalysis)
             {
                 GameSystemLocator.SharedFacilitySystem.RegisterSharedFacility((Zone.Id, _facilityBaseInfoConfig!.FacilityType), this);
             }
@@ -484,10 +484,10 @@ public static class FacilityFactory
         var baseInfo = Singleton<ConfigProvider>.Instance.Tables.FacilityBaseInfoTable.Get(metaInfo.FacilityBaseID, 1);
         switch (baseInfo.FacilityType)
         {
-            case FacilityType.CoffeeMachine:
+            case FacilityType.Café:
                 return new CoffeeMachineFacility(zone, facilityNode);
-            case FacilityType.TrashBinExamination:
-            case FacilityType.TrashBinOperating:
+            case FacilityType.TrashCanOutside:
+            case FacilityType.TrashCanInside:
                 return new TrashBinFacility(zone, facilityNode);
             default:
                 return new Facility(zone, facilityNode);

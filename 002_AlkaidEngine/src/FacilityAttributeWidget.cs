@@ -1,6 +1,5 @@
-using AlkaidEngine.UIExtension;
+using AlkaidEngine;
 using GameConfig;
-using Homebrew;
 using System;
 using TMPro;
 using UnityEngine;

@@ -125,7 +125,7 @@ public class FacilityItemWidget : UIWidget
         if (!_facility.IsBuildLocked() && _isLocked)
         {
             _isLocked = false;
-            if (_facility.State == FacilityState.InActiveLocked)
+            if (_facility.State == FacilityState.Locked)
             {
                 _plusImage.gameObject.SetActive(false);
             } 

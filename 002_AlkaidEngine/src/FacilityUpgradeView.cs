@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Alkaid;
 using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
@@ -11,11 +10,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameConfig;
 using Harerush.SDK;
-using MetaPart;
-
-using Client;
-using HRUtils;
-using SLGBase;
 
 /// <summary>
 /// Registers the view on the middle UI layer under the prefab name "UP_FacilityUpgradeView"; the
@@ -61,7 +55,7 @@ public class FacilityUpgradeView : UIView
     private List<FacilityItemWidget> _itemWidgets = new List<FacilityItemWidget>();
     private List<FacilityItemWidget> _itemWidgetPool = new List<FacilityItemWidget>(maxNumber);
 
-    private CurrencyType _lastedCurrencyType = CurrencyType.Coin;
+    private CurrencyType _lastedCurrencyType = CurrencyType.Gold;
     private List<ZoneUpgradeRewardWidget> _zoneUpgradeRewardWidgets = new List<ZoneUpgradeRewardWidget>(5);
     /// <summary>
     /// Overwritten in OnRefresh with the camera's max size and restored on close, so the initial 10
@@ -832,13 +826,13 @@ public class FacilityUpgradeView : UIView
         FacilityUnlockCondition condition = _activeFacility.GetUnsatisfiedUnlockCondition();
         switch (condition.ConditionType)
         {
-            case FacilityUnlockConditionType.Hospital:
+            case FacilityUnlockConditionType.HospitalLevel:
                 _facilityUnlockCondition.text = $"Hospital Level {condition.ConditionValue} to unlock";
                 break;
-            case FacilityUnlockConditionType.RD:
+            case FacilityUnlockConditionType.RDlevel:
                 _facilityUnlockCondition.text = $"RD Level {condition.ConditionValue} to unlock";
                 break;
-            case FacilityUnlockConditionType.Zone:
+            case FacilityUnlockConditionType.ZoneLevel:
                 _facilityUnlockCondition.text =
                     $"{_activeFacility.Zone.ZoneInstConfig.Name.Localize()} Lv.{condition.ConditionValue} to unlock";
                 break;
@@ -876,13 +870,13 @@ public class FacilityUpgradeView : UIView
         FacilityUpgradeCondition condition = _activeFacility.GetUnsatisfiedUpgradeCondition();
         switch (condition.ConditionType)
         {
-            case FacilityUpgradeConditionType.Hospital:
+            case FacilityUpgradeConditionType.HospitalLevel:
                 _facilityUnlockCondition.text = $"Hospital Level {condition.ConditionValue} to upgrade";
                 break;
-            case FacilityUpgradeConditionType.RD:
+            case FacilityUpgradeConditionType.RDlevel:
                 _facilityUnlockCondition.text = $"RD Level {condition.ConditionValue} to upgrade";
                 break;
-            case FacilityUpgradeConditionType.Zone:
+            case FacilityUpgradeConditionType.ZoneLevel:
                 _facilityUnlockCondition.text =
                     $"{_activeFacility.Zone.ZoneInstConfig.Name.Localize()} Lv. {condition.ConditionValue} to upgrade";
                 break;
@@ -1551,13 +1545,13 @@ public class FacilityUpgradeView : UIView
         RefreshStarLevel();
         RefreshSKillWidget();
 
-        if (GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.Training))
+        if (GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.StaffTraining))
         {
             _conditionText.enabled = false;
             _btnStaffOperate.interactable = true;
             _btnStaffOperate.image.ToggleGrayscale(false);
             GameplayUnlockConfig gameplayUnlockConfig =
-                GameBase.Singleton<ConfigProvider>.Instance.Tables.GameplayUnlockTable.Get(GameplayFeatureType.Training);
+                GameBase.Singleton<ConfigProvider>.Instance.Tables.GameplayUnlockTable.Get(GameplayFeatureType.StaffTraining);
             // Uses the neighborhood level below the configured one, except at 1 or lower. Example:
             // 4 gives 3, 1 stays 1.
             int level = gameplayUnlockConfig.NeighborhoodLevel <= 1 ? gameplayUnlockConfig.NeighborhoodLevel : gameplayUnlockConfig.NeighborhoodLevel - 1;
@@ -1910,15 +1904,15 @@ public class FacilityUpgradeView : UIView
     {
         switch (rankType)
         {
-            case RankType.Lv1:
+            case RankType.Blue:
                 _staffIconBg.SetSprite("T_ui_common_pattern_011_1");
                 _staffRankCardBg.SetSprite("T_ui_common_pattern_012_1");
                 break;
-            case RankType.Lv2:
+            case RankType.Purple:
                 _staffIconBg.SetSprite("T_ui_common_pattern_011_2");
                 _staffRankCardBg.SetSprite("T_ui_common_pattern_012_2");
                 break;
-            case RankType.Lv3:
+            case RankType.Orange:
                 _staffIconBg.SetSprite("T_ui_common_pattern_011_3");
                 _staffRankCardBg.SetSprite("T_ui_common_pattern_012_3");
                 break;

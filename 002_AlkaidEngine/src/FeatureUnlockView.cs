@@ -1,6 +1,5 @@
 using System;
 using AlkaidEngine;
-using AlkaidEngine.Core.Event;
 using AlkaidEngine.Utility;
 using GameConfig;
 using TMPro;
@@ -106,7 +105,7 @@ public class FeatureUnlockView : UIView
     /// <returns>目标UI对象位置</returns>
     private GameObject GetUnlockTarget()
     {
-        if (_unlockConfig.Id == GameplayFeatureType.Gameplay)
+        if (_unlockConfig.Id == GameplayFeatureType.MissionButton)
         {
             var main = ModuleLocator.UI.GetView<GameMainView>();
             return main.GetGameObjectByFeatureType(_unlockConfig);

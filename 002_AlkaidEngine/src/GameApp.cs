@@ -20,6 +20,10 @@ public class GameApp : Singleton<GameApp>
     
     private void StartGameLogic()
     {
+        // GameApp is no MonoBehaviour, so its frame methods are joined to the engine's frame loop.
+        MonoEventDriver.AddLateUpdateListener(LateUpdate);
+        MonoEventDriver.AddOnApplicationPauseListener(OnApplicationPause);
+
         // Only the English text of each localization row is registered, so every key resolves to
         // its TextEn value.
         foreach (var locbase in Singleton<ConfigProvider>.Instance.Tables.LocalizationConfigTable.DataList)

@@ -2,14 +2,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using GameConfig;
-using GalsaroEngine;
+using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 
 /// <summary>
 /// Developer panel that changes player data directly through the player and simulation systems.
 /// </summary>
-[GalsaroEngine.View(GalsaroEngine.UILayer.Bg, "UP_GameCheatView", blockInput: true, sortingOrder:10)]
-public class GameCheatView : GalsaroEngine.UIView
+[AlkaidEngine.View(AlkaidEngine.UILayer.Bg, "UP_GameCheatView", blockInput: true, sortingOrder:10)]
+public class GameCheatView : AlkaidEngine.UIView
 {
     private Button _btnHospitalLevel;
     private TextMeshProUGUI _textHospitalLevel;
@@ -76,12 +76,12 @@ public class GameCheatView : GalsaroEngine.UIView
 
     private void OnClick_btnAddDollarBtn()
     {
-        GameSystemLocator.PlayerSystem.AddCurrency(CurrencyType.Dollar, 1000000000);
+        GameSystemLocator.PlayerSystem.AddCurrency(CurrencyType.Gold, 1000000000);
     }
 
     private void OnClick_btnAddDiamondBtn()
     {
-        GameSystemLocator.PlayerSystem.AddCurrency(CurrencyType.Diamonds, 100000);
+        GameSystemLocator.PlayerSystem.AddCurrency(CurrencyType.Diamond, 100000);
     }
 
     private void OnClick_btnCloseBtn()

@@ -205,16 +205,16 @@ public class GameMainView : UIView
 
     private void RefreshGamePlayButton()
     {
-        var featureHospital = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.Hospital);
+        var featureHospital = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.MissionButton);
         _btnMission.gameObject.SetActive(featureHospital);
 
-        var featureWorld = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.World);
+        var featureWorld = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.WorldMap);
         _btnWorld.gameObject.SetActive(featureWorld);
 
-        bool featureMedicine = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.Medicine);
+        bool featureMedicine = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.ResearchLaboratory);
         _btnResearch.gameObject.SetActive(featureMedicine);
 
-        var featureShop = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.Shop);
+        var featureShop = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.UnlockShop);
         _btnShopping.gameObject.SetActive(featureShop);
     }
 
@@ -238,8 +238,8 @@ public class GameMainView : UIView
             }
         }
 
-        var featureLevelTarget = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.LevelTarget);
-        // While the LevelTarget feature is locked, the panel is hidden but its contents are still
+        var featureLevelTarget = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.MainMissionTarget);
+        // While the MainMissionTarget feature is locked, the panel is hidden but its contents are still
         // filled in below, so unlocking it later shows current values.
         _goLevelTarget.gameObject.SetActive(featureLevelTarget);
 
@@ -556,16 +556,16 @@ public class GameMainView : UIView
     {
         switch (config.Id)
         {
-            case GameplayFeatureType.World:
+            case GameplayFeatureType.WorldMap:
                 _btnWorld.gameObject.SetActive(true);
                 break;
-            case GameplayFeatureType.Medicine:
+            case GameplayFeatureType.ResearchLaboratory:
                 _btnResearch.gameObject.SetActive(true);
                 break;
-            case GameplayFeatureType.LevelTarget:
+            case GameplayFeatureType.MainMissionTarget:
                 _goLevelTarget.gameObject.SetActive(true);
                 break;
-            case GameplayFeatureType.Shop:
+            case GameplayFeatureType.UnlockShop:
                 _btnShopping.gameObject.SetActive(true);
                 break;
         }
@@ -691,11 +691,11 @@ public class GameMainView : UIView
     #region Recall Refresh
 
     /// <summary>
-    /// Only the Hospital feature maps to a button here. Every other feature returns null.
+    /// Only the MissionButton feature maps to a button here. Every other feature returns null.
     /// </summary>
     public GameObject GetGameObjectByFeatureType(GameplayUnlockConfig unlockConfig)
     {
-        if (unlockConfig.Id == GameplayFeatureType.Hospital)
+        if (unlockConfig.Id == GameplayFeatureType.MissionButton)
         {
             return _btnMission.gameObject;
         }
@@ -707,9 +707,9 @@ public class GameMainView : UIView
     {
         switch (unlockConfig.Id)
         {
-            // Only the Hospital feature is handled here. Other features are shown through
+            // Only the MissionButton feature is handled here. Other features are shown through
             // OnGameFeatureUnlock.
-            case GameplayFeatureType.Hospital:
+            case GameplayFeatureType.MissionButton:
                 _btnMission.gameObject.SetActive(true);
                 break;
             default:

@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using GameConfig;
 
 public static class GameSystemUtils
@@ -6,8 +7,8 @@ public static class GameSystemUtils
     {
         // 0 means no feature prompt applies.
         GameplayFeatureType type = (GameplayFeatureType)0;
-        if (itemID == 1 || itemID == 2) type = GameplayFeatureType.NeedMoney;
-        else if (itemID == 7) type = GameplayFeatureType.Energy;
+        if (itemID == 1 || itemID == 2) type = GameplayFeatureType.UnlockShop;
+        else if (itemID == 7) type = GameplayFeatureType.Soda;
 
         // The shortfall view is shown only when the item maps to a feature that is already
         // unlocked; otherwise the generic not-enough notification is used.

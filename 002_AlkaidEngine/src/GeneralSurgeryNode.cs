@@ -4,7 +4,6 @@ using AlkaidEngine;
 using GameBase;
 using GameConfig;
 using GameProto;
-using Networking;
 using Cysharp.Threading.Tasks;
 using UnityEngine.AI;
 
@@ -59,10 +58,10 @@ public class GeneralSurgeryNode : DTNode
     {
         switch (facility.FacilityType)
         {
-            case FacilityType.SurgicalLamp:
+            case FacilityType.ShadowlessLamp:
                 _shadowlessLamp = facility;
                 break;
-            case FacilityType.DoctorReceptionDesk:
+            case FacilityType.DocDesk:
                 _doctorDesk = facility;
                 break;
         }
@@ -93,7 +92,7 @@ public class GeneralSurgeryNode : DTNode
         _patient.RootTransform.position = _examBedPatientInteractPos.transform.position;
         _patient.NavMeshAgent.enabled = true;
         _patient.ChangeAttachmentAfterTreatment();
-        _staff.ConsumeStamina(FunctionType, AttributeType.AttSpWorkingPower_Since1_0_0);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
         ProcessPatientPayment();
         PatientLeave();
         // Payment and the patient leaving happen before the staff walks back, so the patient does
@@ -106,13 +105,13 @@ public class GeneralSurgeryNode : DTNode
 
     public override float GetTotalTime()
     {
-        return _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.AttSpStaffCheckingSpd_Since1_0_0) / 10000f);
+        return _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
 
     private float GetDTTime()
     {
         // Uses the Treatment bonus for this illness; 10000 in the attribute halves the time.
-        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.AttSpStaffCheckingSpd_Since1_0_0, _patient.Illness.Config.IllnessType, ProcessType.Treatment) / 10000f);
+        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.Config.IllnessType, ProcessType.Treatment) / 10000f);
     }
     
     protected override void ProcessPatientPayment()
@@ -125,8 +124,8 @@ public class GeneralSurgeryNode : DTNode
     /// </summary>
     public override int GetTotalMoney()
     {
-        return (int)(_shadowlessLamp.GetAttributeByType(AttributeType.AttSpTaskGeneralSurgeryIncome_Since1_0_0) *
-                     (1f + _staff.GetAttributeByType(AttributeType.AttSpTotalIncome_Since1_0_0) / 10000f) *
+        return (int)(_shadowlessLamp.GetAttributeByType(AttributeType.GeneralSurgeryFee) *
+                     (1f + _staff.GetAttributeByType(AttributeType.MarketingExpert) / 10000f) *
                      GameSystemUtils.CurrencyMultiplier);
     }
 

@@ -147,7 +147,7 @@ public class GoodsDetailPurchaseView : UIView
         // Consumes the packs first, then plays the reward flight toward the money icon; the popup
         // closes when the animation finishes.
         GameSystemLocator.ShopSystem.UseGoodsItem(_shopConfig, useNumber);
-        GameSystemLocator.RewardAnimationSystem.PlayGoodsRewardAnimation(_shopConfig, CurrencyType.Cash, this._imgMoneyIcon.rectTransform,
+        GameSystemLocator.RewardAnimationSystem.PlayGoodsRewardAnimation(_shopConfig, CurrencyType.Gold, this._imgMoneyIcon.rectTransform,
             ()=>Close(), 400, useNumber);
     }
 
@@ -159,7 +159,7 @@ public class GoodsDetailPurchaseView : UIView
             // Disabled so a second tap during the animation cannot buy again before the popup
             // closes.
             _btnBuy.interactable = false;
-            GameSystemLocator.RewardAnimationSystem.PlayGoodsRewardAnimation(_shopConfig, CurrencyType.Cash, this._imgMoneyIcon.rectTransform,
+            GameSystemLocator.RewardAnimationSystem.PlayGoodsRewardAnimation(_shopConfig, CurrencyType.Gold, this._imgMoneyIcon.rectTransform,
                     () => Close(),800,1);
         }
         else

@@ -83,9 +83,9 @@ public class HospitalDispatchSystem : GameSystem
     public void DynamicBalanceZoneLoadCount((int subdistrict, ZoneType zoneType) zoneKey)
     {
         // 不需要处理的分区类型类型
-        if (zoneKey.zoneType != ZoneType.Outpatient_Diagnosis_Treatment //门诊诊断
+        if (zoneKey.zoneType != ZoneType.GPClinic //门诊诊断
             && zoneKey.zoneType != ZoneType.Inpatient_Diagnosis_Treatment //住院诊断
-            && zoneKey.zoneType != ZoneType.Life_Treatment_Center) //治疗中心
+            && zoneKey.zoneType != ZoneType.TreatmentRoom) //治疗中心
             return;
         
         //找出没有被建造的可用科室
@@ -120,9 +120,9 @@ public class HospitalDispatchSystem : GameSystem
     public void DynamicBalanceZoneLoadCount(Zone zone)
     {
         // 不需要处理的分区类型类型
-        if (zone.ZoneBaseInfo.ZoneType != ZoneType.Outpatient_Diagnosis_Treatment &&
+        if (zone.ZoneBaseInfo.ZoneType != ZoneType.GPClinic &&
             zone.ZoneBaseInfo.ZoneType != ZoneType.Inpatient_Diagnosis_Treatment &&
-            zone.ZoneBaseInfo.ZoneType != ZoneType.Life_Treatment_Center)
+            zone.ZoneBaseInfo.ZoneType != ZoneType.TreatmentRoom)
             return;
         
         // Only the first subdistrict is used as the key, so peers in the zone's other subdistricts
@@ -159,7 +159,7 @@ public class HospitalDispatchSystem : GameSystem
     //寻找可用科室的方法
     public Zone GetToiletZone(int subdistrict)
     {
-        var queryKey = (subdistrict, ZoneFunctionType.Toilet);
+        var queryKey = (subdistrict, ZoneFunctionType.RelieveOneself);
         if (_zoneDicByFunctionType.TryGetValue(queryKey, out var allZoneList))
         {
             // Takes the first registered toilet without checking lock or build state; after
@@ -186,13 +186,13 @@ public class HospitalDispatchSystem : GameSystem
     {
         // Registration does not check availability either; it returns the first zone listed for
         // the patient's subdistrict, or null if none is registered.
-        var queryKey = (patient.Subdistrict, ZoneFunctionType.Registration);
+        var queryKey = (patient.Subdistrict, ZoneFunctionType.Triage);
         if (_zoneDicByFunctionType.TryGetValue(queryKey, out var allZoneList))
         {
-            return (ZoneFunctionType.Registration, allZoneList[0]);
+            return (ZoneFunctionType.Triage, allZoneList[0]);
         }
 
-        return (ZoneFunctionType.Registration, null);
+        return (ZoneFunctionType.Triage, null);
     }
     
     //用于病号寻找 体检区的可用科室

@@ -44,9 +44,9 @@ public class HoverBubbleWidget : MonoBehaviour
     {
         _resHandle = resHandle;
         _followTransform = followTransform;
-        // Only HoverWarning sets an icon, and it then requires userData to be the sprite path
+        // Only WaitingFacility sets an icon, and it then requires userData to be the sprite path
         // string.
-        if (type == GameConfig.DialogBubbleTriggerType.HoverWarning)
+        if (type == GameConfig.DialogBubbleTriggerType.WaitingFacility)
         {
             _image.SetSprite((string)userData);
         }

@@ -81,7 +81,7 @@ public class Illness
             // Unlocked illnesses below max level can be researched further; the rest are complete.
             State = _data.Level < GameSettings.IllnessMaxLevel
                 ? IllnessState.CanDeepResearch
-                : IllnessState.Completed;
+                : IllnessState.MaxLevel;
             return;
         }
         
@@ -121,7 +121,7 @@ public class Illness
             case IllnessUnlockConditionType.TimeOfNoon://暂时还做不了
                 return IllnessState.Locked;
 
-            case IllnessUnlockConditionType.RequiredHospitalLevel://暂时解锁条件只有医院等级
+            case IllnessUnlockConditionType.HospitalLevel://暂时解锁条件只有医院等级
                 return GameSystemLocator.PlayerSystem.HospitalLevel >= Config.ConditionValue
                     ? IllnessState.CanResearch
                     : IllnessState.Locked;

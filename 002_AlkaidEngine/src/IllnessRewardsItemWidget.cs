@@ -1,7 +1,6 @@
 using GameBase;
 using GameConfig;
 using GameProto;
-using Common;
 using AlkaidEngine;
 using TMPro;
 using UnityEngine;

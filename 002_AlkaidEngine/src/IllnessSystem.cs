@@ -94,7 +94,7 @@ public class IllnessSystem : GameSystem
     {
         // Illnesses unlocked by hospital level cannot be researched through this path and are
         // turned down before any item is spent.
-        if (illness.Config.UnLockCondition == IllnessUnlockConditionType.RequiredHospitalLevel)
+        if (illness.Config.UnLockCondition == IllnessUnlockConditionType.HospitalLevel)
             return false;
             
         // 按照配置需求，逐个消耗道具

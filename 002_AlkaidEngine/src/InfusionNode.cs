@@ -22,7 +22,7 @@ public class InfusionNode : DTNode
     public InfusionNode(DTNodeMeta dtNodeMeta)
     {
         // Function type is fixed here rather than read from the meta.
-        FunctionType = ZoneFunctionType.InjectionRoom;
+        FunctionType = ZoneFunctionType.Infusion;
         DTMetaNode = dtNodeMeta;
         _dtInitTime = Singleton<ConfigProvider>.Instance.Tables.ZoneFunctionTypeTable.Get(FunctionType).DtTime * 1000f;
     }
@@ -83,7 +83,7 @@ public class InfusionNode : DTNode
         await _staff.MoveToDestination(_bedStaffInteractPos.transform.position, clt);
         _staff.RootTransform.rotation = _bedStaffInteractPos.transform.rotation;
         await DTUitl.WaitForAnimationFinish(_staff, AnimationHash.AS_PreparationInfusion, clt);
-        _staff.ConsumeStamina(FunctionType, AttributeType.AttSpWorkingPower_Since1_0_0);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
         // The nurse goes to the next job during the drip, so this run keeps only the patient busy.
         StaffGotoCheckNextDT(_staff, clt).Forget();
         var progressCircle = GetAProgressCircle();
@@ -115,20 +115,20 @@ public class InfusionNode : DTNode
 
     private float GetDTTime()
     {
-        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.AttSpStaffCheckingSpd_Since1_0_0, _patient.Illness.IllnessType, ProcessType.Treatment) / 10000f);
+        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.IllnessType, ProcessType.Treatment) / 10000f);
     }
 
     public override float GetTotalTime()
     {
         // Estimate uses the first listed staff, which may not be the one chosen for a run.
-        return _dtInitTime / (1 + _staffList[0].GetAttributeByType(AttributeType.AttSpStaffCheckingSpd_Since1_0_0) / 10000f);
+        return _dtInitTime / (1 + _staffList[0].GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
 
     public override int GetTotalMoney()
     {
-        return (int)(_infusionBed.GetAttributeByType(AttributeType.AttSpTaskInfusionIncome_Since1_0_0) *
-                     (1f + _nurseStation.GetAttributeByType(AttributeType.AttSpPatientCollectPointIncome_Since1_0_0) / 10000f +
-                         _staff.GetAttributeByType(AttributeType.AttSpTotalIncome_Since1_0_0) / 10000f) *
+        return (int)(_infusionBed.GetAttributeByType(AttributeType.InfusionFee) *
+                     (1f + _nurseStation.GetAttributeByType(AttributeType.RevenueIncrease) / 10000f +
+                         _staff.GetAttributeByType(AttributeType.MarketingExpert) / 10000f) *
                      GameSystemUtils.CurrencyMultiplier);
     }
 }

@@ -18,7 +18,7 @@ public class InjectionNode : DTNode
 
     public InjectionNode(DTNodeMeta dtNodeMeta)
     {
-        FunctionType = ZoneFunctionType.ContrastAgentInjectionRoom;
+        FunctionType = ZoneFunctionType.Injection;
         DTMetaNode = dtNodeMeta;
         _dtInitTime = Singleton<ConfigProvider>.Instance.Tables.ZoneFunctionTypeTable.Get(FunctionType).DtTime *
                       1000f;
@@ -53,7 +53,7 @@ public class InjectionNode : DTNode
     {
         switch (facility.FacilityType)
         {
-            case FacilityType.InjectionChair:
+            case FacilityType.TreatmentChair:
                 _treatmentChair = facility;
                 break;
             case FacilityType.NurseStation:
@@ -95,7 +95,7 @@ public class InjectionNode : DTNode
         await InjectionPerform(clt);
         ProcessPatientPayment();
         ProduceResearchPoint(_staff);
-        _staff.ConsumeStamina(FunctionType, AttributeType.AttSpWorkingPower_Since1_0_0);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
         PatientLeave();
         DTFinished();
         StaffGotoCheckNextDT(_staff, clt).Forget();
@@ -125,20 +125,20 @@ public class InjectionNode : DTNode
 
     private float GetDTTime()
     {
-        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.AttSpStaffCheckingSpd_Since1_0_0, _patient.Illness.IllnessType, ProcessType.Treatment) / 10000f);
+        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.IllnessType, ProcessType.Treatment) / 10000f);
     }
 
     public override float GetTotalTime()
     {
         // Estimate and income read the first listed staff, not the one who did the shot.
-        return _dtInitTime / (1 + _staffList[0].GetAttributeByType(AttributeType.AttSpStaffCheckingSpd_Since1_0_0) / 10000f);
+        return _dtInitTime / (1 + _staffList[0].GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
 
     public override int GetTotalMoney()
     {
-        return (int)(_treatmentChair.GetAttributeByType(AttributeType.AttSpTaskInjectionIncome_Since1_0_0) *
-                     (1f + _nurseStation.GetAttributeByType(AttributeType.AttSpPatientCollectPointIncome_Since1_0_0) / 10000f +
-                         _staffList[0].GetAttributeByType(AttributeType.AttSpTotalIncome_Since1_0_0) / 10000f) *
+        return (int)(_treatmentChair.GetAttributeByType(AttributeType.InjectFee) *
+                     (1f + _nurseStation.GetAttributeByType(AttributeType.RevenueIncrease) / 10000f +
+                         _staffList[0].GetAttributeByType(AttributeType.MarketingExpert) / 10000f) *
                      GameSystemUtils.CurrencyMultiplier);
     }
 }

@@ -4,7 +4,6 @@ using AlkaidEngine;
 using GameBase;
 using GameConfig;
 using GameProto;
-using Networking;
 using Cysharp.Threading.Tasks;
 
 /// <summary>
@@ -22,7 +21,7 @@ public class InternalExamNode : DTNode
 
     public InternalExamNode(DTNodeMeta dtMetaNode)
     {
-        FunctionType = ZoneFunctionType.GeneralInternalMedicineCheckRoom;
+        FunctionType = ZoneFunctionType.InternalExam;
         DTMetaNode = dtMetaNode;
         _dtInitTime = Singleton<ConfigProvider>.Instance.Tables.ZoneFunctionTypeTable.Get(FunctionType).DtTime * 1000f;
     }
@@ -62,7 +61,7 @@ public class InternalExamNode : DTNode
     {
         switch (facility.FacilityType)
         {
-            case FacilityType.ConsultationBed:
+            case FacilityType.ExamBed:
                 _examBedFacility = facility;
                 break;
             case FacilityType.DoctorChair:
@@ -91,8 +90,8 @@ public class InternalExamNode : DTNode
         ProduceResearchPoint(_staff);
         // DTActionFinish also runs in PatientLeave, so it happens twice for each patient.
         _patient.DTActionFinish(FunctionType);
-        _staff.ConsumeStamina(FunctionType, AttributeType.AttSpWorkingPower_Since1_0_0);
-        GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.DoctorTreatment, _staff, _patient);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
+        GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.PhysicalExamComplete, _staff, _patient);
         PatientLeave();
         // Two-second pause before the staff is freed and the next patient called.
         await UniTask.Delay(2000, cancellationToken: clt);
@@ -163,20 +162,20 @@ public class InternalExamNode : DTNode
     private float GetDTTime()
     {
         // Uses the Diagnosis bonus, unlike the treatment steps.
-        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.AttSpStaffCheckingSpd_Since1_0_0, _patient.Illness.IllnessType, ProcessType.Diagnosis) / 10000f);
+        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.IllnessType, ProcessType.Diagnostic) / 10000f);
     }
 
     public override float GetTotalTime()
     {
-        return _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.AttSpStaffCheckingSpd_Since1_0_0) / 10000f);
+        return _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
 
     public override int GetTotalMoney()
     {
         // The two bonuses are summed before scaling, e.g. 1500 + 500 gives a factor of 1.2.
-        return (int)(_examBedFacility.GetAttributeByType(AttributeType.AttSpTaskIncome_Since1_0_0) *
-                     (1f + (_doctorChairFacility.GetAttributeByType(AttributeType.AttSpPatientCollectPointIncome_Since1_0_0) +
-                         _staff.GetAttributeByType(AttributeType.AttSpTotalIncome_Since1_0_0)) / 10000f) *
+        return (int)(_examBedFacility.GetAttributeByType(AttributeType.ExamFee) *
+                     (1f + (_doctorChairFacility.GetAttributeByType(AttributeType.RevenueIncrease) +
+                         _staff.GetAttributeByType(AttributeType.MarketingExpert)) / 10000f) *
                      GameSystemUtils.CurrencyMultiplier);
     }
 }

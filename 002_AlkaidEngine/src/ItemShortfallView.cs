@@ -68,7 +68,7 @@ public class ItemShortfallView : UIView
         _textTitle.text = ModuleLocator.Localization.GetString("1701006", "Cash");
         _imgIcon.SetSprite(Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get(itemId).Icon);
         _textDesc.text = ModuleLocator.Localization.GetString("1701008", "Cash");
-        long count = GameSystemLocator.PlayerSystem.GetItemCount((int)CurrencyType.Cash);
+        long count = GameSystemLocator.PlayerSystem.GetItemCount((int)CurrencyType.Gold);
         _textCount.text = (cost - count).ToCurrencyString();
     }
 
@@ -77,7 +77,7 @@ public class ItemShortfallView : UIView
         // Closes this popup before opening the shop; Cash opens it at index 1 and every other id
         // at index 0.
         OnCloseBtn();
-        if (itemId == (int)CurrencyType.Cash)
+        if (itemId == (int)CurrencyType.Gold)
             ModuleLocator.UI.ShowUI<ShopView>(1);
         else 
             ModuleLocator.UI.ShowUI<ShopView>(0);

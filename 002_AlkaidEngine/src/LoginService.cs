@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using AlkaidEngine;
+using Utility = AlkaidEngine.Utility;
 using Cysharp.Threading.Tasks;
 using GameBase;
 using Harerush.SDK;
@@ -60,7 +61,7 @@ public class LoginService
             var message = ModuleLocator.Localization.GetString("9400002");
             ModuleLocator.UI.ShowMessageBox(MsgBoxStyle.OnlyYes,
                 message,
-                onConfirm: () =>
+                yesAction: () =>
                 {
                     SDKProvider.Instance.BindQuery(OnBindQueryResult);
                 });
@@ -86,7 +87,7 @@ public class LoginService
             var message = ModuleLocator.Localization.GetString("9400002");
             ModuleLocator.UI.ShowMessageBox(MsgBoxStyle.OnlyYes,
                 message,
-                onConfirm: () =>
+                yesAction: () =>
                 {
                     // Failures at each step show the same message and retry only that step, so the
                     // flow can loop until it succeeds.
@@ -156,7 +157,7 @@ public class LoginService
             var message = ModuleLocator.Localization.GetString("9400002");
             ModuleLocator.UI.ShowMessageBox(MsgBoxStyle.OnlyYes,
                 message,
-                onConfirm: () =>
+                yesAction: () =>
                 {
                     CheckUserDataVersion().Forget();
                 });
@@ -200,7 +201,7 @@ public class LoginService
             var message = ModuleLocator.Localization.GetString("9400002"); // 当前网络不稳定，同步数据失败，请重试
             ModuleLocator.UI.ShowMessageBox(MsgBoxStyle.OnlyYes,
                 message,
-                onConfirm: () =>
+                yesAction: () =>
                 {
                     LoadLoadUserData().Forget();
                 });

@@ -207,8 +207,8 @@ public class MainMissionView : UIView
             case MissionConditionType.UnlockCertainCount_Zone:
             case MissionConditionType.UnlockCertainCount_FacilityBase:
             case MissionConditionType.BuildLevelX_Facility:
-            case MissionConditionType.UpgradeCertainCount_Facility:
-            case MissionConditionType.LevelUpXTimes:
+            case MissionConditionType.UpgradeFacilitiesNTimes:
+            case MissionConditionType.TrainStaffNTimes:
             {
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), missionConfig.Param1);
                 if (missionState.Value < missionConfig.Param1)
@@ -222,7 +222,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.BuildInstCertainLevel:
+            case MissionConditionType.UpgradeSpecificFacilityToLevelN:
             {
                 FacilityInstConfig facilityInstConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.FacilityInstConfigTable.Get(missionConfig.Param1);
                 FacilityBaseInfoConfig facilityBaseInfoConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.FacilityBaseInfoTable.Get(facilityInstConfig.FacilityBaseID, 1);
@@ -241,7 +241,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.BuildThisZone:
+            case MissionConditionType.BuildSpecificZoneID:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), zone.ZoneInstConfig.Name.Localize());
@@ -258,7 +258,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.BuildLevelX_Zone:
+            case MissionConditionType.UpgradeSpecificZoneToRankN:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), zone.ZoneInstConfig.Name.Localize(), missionConfig.Param2);
@@ -273,7 +273,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.BuildLevelX_SpecificFacility:
+            case MissionConditionType.UpgradeNFacilitiesOfTypeInZoneIDToLevelM:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 FacilityBaseInfoConfig facilityBaseInfoConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.FacilityBaseInfoTable.GetByFacilityType((FacilityType)missionConfig.Param2);
@@ -289,7 +289,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.BuildFacilityXCount:
+            case MissionConditionType.UpgradeNFacilitiesInZoneIDToLevelM:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), zone.ZoneInstConfig.Name.Localize(), missionConfig.Param3, missionConfig.Param2);
@@ -304,7 +304,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.BuildFacilityXLevel:
+            case MissionConditionType.UpgradeNFacilitiesInZoneID:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), zone.ZoneInstConfig.Name.Localize(), missionConfig.Param2);
@@ -319,7 +319,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.BuildXZoneType:
+            case MissionConditionType.ConstructNSpecificTypeZones:
             {
                 ZoneBaseInfoConfig zoneBaseInfoConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ZoneBaseInfoConfigTable.Get(missionConfig.Param1);
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), missionConfig.Param2, zoneBaseInfoConfig.TypeName.Localize());
@@ -334,7 +334,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.RecruitXPersonInZoneType:
+            case MissionConditionType.ConstructNSpecificTypeZonesToLevelM:
             {
                 ZoneBaseInfoConfig zoneBaseInfoConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ZoneBaseInfoConfigTable.Get(missionConfig.Param1);
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), missionConfig.Param3, missionConfig.Param2, zoneBaseInfoConfig.TypeName.Localize());
@@ -351,7 +351,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.RecruitThisStaff:
+            case MissionConditionType.RecruitmentNSpecificTypeStaffsInZoneID:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 StaffTypeInfoConfig staffTypeInfoConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.StaffTypeInfoTable.Get((StaffType)missionConfig.Param2);
@@ -367,7 +367,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.LevelUpThisStaff:
+            case MissionConditionType.TrainingSpecificTypeStaffToLevelMInZoneID:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 StaffTypeInfoConfig staffTypeInfoConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.StaffTypeInfoTable.Get((StaffType)missionConfig.Param2);
@@ -383,7 +383,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.NameThisStaff:
+            case MissionConditionType.PromoteNStaffToLevelMInZoneID:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 StaffTypeInfoConfig staffTypeInfoConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.StaffTypeInfoTable.Get((StaffType)missionConfig.Param2);
@@ -400,7 +400,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.NameXStaffTypeToLevelX:
+            case MissionConditionType.PromoteNEmployeesOfTypeToLevelM:
             {
                 StaffTypeInfoConfig staffTypeInfoConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.StaffTypeInfoTable.Get((StaffType)missionConfig.Param1);
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), missionConfig.Param3, missionConfig.Param2, staffTypeInfoConfig.Name.Localize());
@@ -415,7 +415,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.ResearchCertainCount_Illness:
+            case MissionConditionType.ResearchUnlockSpecificDisease:
             {
                 IllnessConfig illnessConfig =GameBase.Singleton<ConfigProvider>.Instance.Tables.IllnessTable.Get(missionConfig.Param1);
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), illnessConfig.Name.Localize());
@@ -431,7 +431,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.ResearchCertainCount:
+            case MissionConditionType.ResearchUnlockNDiseases:
             {
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), missionConfig.Param1);
                 if (missionState.Value < missionConfig.Param1)
@@ -445,7 +445,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.ResearchXIllnessToYLevel:
+            case MissionConditionType.DeepResearchNDiseasesToLevelM:
             {
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), missionConfig.Param2, missionConfig.Param1);
                 if (missionState.Value < missionConfig.Param2)
@@ -473,7 +473,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.GetItemCount:
+            case MissionConditionType.AccumulateNSpecificTypeItems:
             {
                 // Reuses itemConfig, which by now switches from the reward item to the item the
                 // mission asks for. The reward icon has already been set above, so it is not
@@ -535,7 +535,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.KillInsiderXTimes_Facility:
+            case MissionConditionType.UpgradeNFacilitiesOfType:
             {
                 FacilityBaseInfoConfig facilityBaseInfoConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.FacilityBaseInfoTable.GetByFacilityType((FacilityType)missionConfig.Param1);
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), missionConfig.Param2, facilityBaseInfoConfig.Name.Localize());
@@ -550,7 +550,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.KillInsiderXTimes_Facility_Area:
+            case MissionConditionType.UpgradeNFacilitiesOfTypeToLevelM:
             {
                 FacilityBaseInfoConfig facilityBaseInfoConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.FacilityBaseInfoTable.GetByFacilityType((FacilityType)missionConfig.Param1);
                 missionItem._textMissionContent.text = string.Format(missionConfig.Desc.Localize(), missionConfig.Param3, missionConfig.Param2, facilityBaseInfoConfig.Name.Localize());
@@ -610,16 +610,16 @@ public class MainMissionView : UIView
             default:
                 break;
             case MissionConditionType.BuildLevelX_Facility:
-            case MissionConditionType.UpgradeCertainCount_Facility:
-            case MissionConditionType.LevelUpXTimes:
+            case MissionConditionType.UpgradeFacilitiesNTimes:
+            case MissionConditionType.TrainStaffNTimes:
                 break;
-            case MissionConditionType.BuildInstCertainLevel:
+            case MissionConditionType.UpgradeSpecificFacilityToLevelN:
             {
                 Facility facility = SimulateDirector.Instance.GetFacilityById(missionConfig.Param1);
                 ModuleLocator.UI.ShowUI<FacilityUpgradeView>(facility.Zone, facility);
             }
                 break;
-            case MissionConditionType.BuildThisZone:
+            case MissionConditionType.BuildSpecificZoneID:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 // Only these three states lead somewhere; a zone in any other state opens nothing.
@@ -637,7 +637,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.BuildLevelX_Zone:
+            case MissionConditionType.UpgradeSpecificZoneToRankN:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 if (zone.ZoneState == ZoneState.E_Building)
@@ -658,13 +658,13 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.BuildLevelX_SpecificFacility:
+            case MissionConditionType.UpgradeNFacilitiesOfTypeInZoneIDToLevelM:
             {
                 Zone targetZone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 ModuleLocator.UI.ShowUI<FacilityUpgradeView>(targetZone);
             }
                 break;
-            case MissionConditionType.BuildXZoneType:
+            case MissionConditionType.ConstructNSpecificTypeZones:
             {
                 // When no buildable zone of this type is found, nothing opens but the panel still
                 // closes.
@@ -682,7 +682,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.RecruitThisStaff:
+            case MissionConditionType.RecruitmentNSpecificTypeStaffsInZoneID:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 if (zone != null)
@@ -702,7 +702,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.LevelUpThisStaff:
+            case MissionConditionType.TrainingSpecificTypeStaffToLevelMInZoneID:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 if (zone != null)
@@ -724,7 +724,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.NameThisStaff:
+            case MissionConditionType.PromoteNStaffToLevelMInZoneID:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 Staff targetStaff = null;
@@ -753,7 +753,7 @@ public class MainMissionView : UIView
                 }
             }
                 break;
-            case MissionConditionType.ResearchCertainCount_Illness:
+            case MissionConditionType.ResearchUnlockSpecificDisease:
             {
                 // The research list is opened first, and the illness detail view goes on top of
                 // it.
@@ -762,13 +762,13 @@ public class MainMissionView : UIView
                 ModuleLocator.UI.ShowUI<IllnessDetailView>(illness);
             }
                 break;
-            case MissionConditionType.ResearchXIllnessToYLevel:
+            case MissionConditionType.DeepResearchNDiseasesToLevelM:
             {
                 ModuleLocator.UI.ShowUI<IllnessResearchView>();
             }
                 break;
-            case MissionConditionType.BuildFacilityXCount:
-            case MissionConditionType.BuildFacilityXLevel:
+            case MissionConditionType.UpgradeNFacilitiesInZoneIDToLevelM:
+            case MissionConditionType.UpgradeNFacilitiesInZoneID:
             {
                 Zone zone = SimulateDirector.Instance.GetZoneById(missionConfig.Param1);
                 if (zone != null)
@@ -805,15 +805,15 @@ public class MainMissionView : UIView
     {
         if (conditionType is MissionConditionType.UnlockCertainCount_Zone
             or MissionConditionType.UnlockCertainCount_FacilityBase
-            or MissionConditionType.LevelUpXTimes
-            or MissionConditionType.RecruitXPersonInZoneType
-            or MissionConditionType.KillInsiderXTimes_Facility
-            or MissionConditionType.KillInsiderXTimes_Facility_Area
-            or MissionConditionType.NameXStaffTypeToLevelX
+            or MissionConditionType.TrainStaffNTimes
+            or MissionConditionType.ConstructNSpecificTypeZonesToLevelM
+            or MissionConditionType.UpgradeNFacilitiesOfType
+            or MissionConditionType.UpgradeNFacilitiesOfTypeToLevelM
+            or MissionConditionType.PromoteNEmployeesOfTypeToLevelM
             or MissionConditionType.QuarantineCertainCount_Illness
             or MissionConditionType.KillInsiderXTimes
             or MissionConditionType.KillInsider
-            or MissionConditionType.GetItemCount
+            or MissionConditionType.AccumulateNSpecificTypeItems
             or MissionConditionType.KillInsiderCount)
         {
             return false;
@@ -828,7 +828,7 @@ public class MainMissionView : UIView
     /// </summary>
     private void OnClaimButtonClick(int index)
     {
-        ModuleLocator.Audio.Play(AudioType.Sound, "AU_Sound_Task_Claim");
+        ModuleLocator.Audio.Play(AlkaidEngine.AudioType.Sound, "AU_Sound_Task_Claim");
         // Stored before claiming, so the claimed event handler can redraw the right slot.
         _lastedInteractedIndex = index;
         int missionId = GetCurMissionIDByIndex(index);

@@ -265,58 +265,58 @@ public class MissionSystem : GameSystem
         // completed.
         switch (config.Condition)
         {
-            case MissionConditionType.Facility:
-            case MissionConditionType.Staff:
-            case MissionConditionType.PlayMiniGames:
-            case MissionConditionType.ResearchDisease:
-            case MissionConditionType.ADGetGovernmentSubsidy:
+            case MissionConditionType.UpgradeFacilitiesNTimes:
+            case MissionConditionType.TrainStaffNTimes:
+            case MissionConditionType.PlayPathologyMinigameNTimes:
+            case MissionConditionType.ResearchDiseaseNTimes:
+            case MissionConditionType.ApplyForGovernmentSubsidiesNTimes:
                 return missionData.Value >= config.Param1;
-            case MissionConditionType.FacilityFullyLevel:
+            case MissionConditionType.UpgradeSpecificFacilityToLevelN:
                 return missionData.Value >= config.Param2;
-            case MissionConditionType.ZoneRibbonCutting:
+            case MissionConditionType.BuildSpecificZoneID:
                 // Ribbon cutting is a one-off event, so any positive Value completes it.
                 return missionData.Value > 0;
-            case MissionConditionType.NeighborhoodLevel:
+            case MissionConditionType.UpgradeSpecificZoneToRankN:
                 return missionData.Value >= config.Param2;
-            case MissionConditionType.NeighborhoodSpecificFacility:
+            case MissionConditionType.UpgradeNFacilitiesOfTypeInZoneIDToLevelM:
                 return missionData.Value >= config.Param4;
-            case MissionConditionType.SpecificZoneRibbonCutting:
+            case MissionConditionType.ConstructNSpecificTypeZones:
                 return missionData.Value >= config.Param3;
-            case MissionConditionType.NeighborhoodFacilityLevel:
+            case MissionConditionType.ConstructNSpecificTypeZonesToLevelM:
                 return missionData.Value >= config.Param3;
-            case MissionConditionType.FacilityLevelUp:
+            case MissionConditionType.UpgradeNFacilitiesOfType:
                 return missionData.Value >= config.Param2;
-            case MissionConditionType.RecruitStaff:
+            case MissionConditionType.RecruitmentNSpecificTypeStaffsInZoneID:
                 return missionData.Value >= config.Param3;
-            case MissionConditionType.SpecificTrainStaff:
+            case MissionConditionType.TrainingSpecificTypeStaffToLevelMInZoneID:
                 return missionData.Value >= config.Param3;
-            case MissionConditionType.SpecificFacilityFullyLevel:
+            case MissionConditionType.UpgradeNFacilitiesOfTypeToLevelM:
                 return missionData.Value >= config.Param3;
-            case MissionConditionType.StaffPromote:
+            case MissionConditionType.PromoteNStaffToLevelMInZoneID:
                 return missionData.Value >= config.Param4;
-            case MissionConditionType.StaffLevel:
+            case MissionConditionType.PromoteNEmployeesOfTypeToLevelM:
                 return missionData.Value >= config.Param3;
-            case MissionConditionType.InfectedAreaIllnessItem:
+            case MissionConditionType.ResearchUnlockSpecificDisease:
                 return missionData.Value > 0;
-            case MissionConditionType.InfectedAreaIllnessItemCount:
+            case MissionConditionType.ResearchUnlockNDiseases:
                 return missionData.Value >= config.Param1;
-            case MissionConditionType.ResearchDiseaseAndLevel:
+            case MissionConditionType.DeepResearchNDiseasesToLevelM:
                 return missionData.Value >= config.Param2;
-            case MissionConditionType.TreatPatientCount:
+            case MissionConditionType.CureNPatientsAccumulatively:
                 return missionData.Value >= config.Param1;
-            case MissionConditionType.TreatIllnessPatientCount:
+            case MissionConditionType.CureNPatientsWithSpecificTraitAccumulatively:
                 return missionData.Value >= config.Param2;
-            case MissionConditionType.GetPositiveEvaluationCount:
+            case MissionConditionType.AccumulateNPositiveReviews:
                 return missionData.Value >= config.Param1;
-            case MissionConditionType.GetResourceCount:
+            case MissionConditionType.AccumulateNSpecificTypeItems:
                 return missionData.Value >= config.Param2;
-            case MissionConditionType.NeighborhoodFacilityFullyLevel:
+            case MissionConditionType.UpgradeNFacilitiesInZoneIDToLevelM:
                 return missionData.Value >= config.Param3;
-            case MissionConditionType.NeighborhoodFacilityUpgradeCount:
+            case MissionConditionType.UpgradeNFacilitiesInZoneID:
                 return missionData.Value >= config.Param2;
-            case MissionConditionType.GetPositiveEvaluationIllnessCount:
+            case MissionConditionType.AccumulateNPositiveReviewsWithSpecificDisease:
                 return missionData.Value >= config.Param2;
-            case MissionConditionType.GetAnyResourceCount:
+            case MissionConditionType.EarnMoreThanNDollor:
                 return missionData.Value >= config.Param1;
         }
 
@@ -385,11 +385,11 @@ public class MissionSystem : GameSystem
             
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.GetResourceCount:
+                case MissionConditionType.AccumulateNSpecificTypeItems:
                     if(missionConfig.Param1 != itemID)
                         continue;
                     break;
-                case MissionConditionType.GetAnyResourceCount:
+                case MissionConditionType.EarnMoreThanNDollor:
                     // Any-resource missions count only while they are the current mission of lines
                     // 1 to 3. This stops queued missions from pre-filling.
                     if (!IsMissionInActive(missionConfig.Id))
@@ -419,7 +419,7 @@ public class MissionSystem : GameSystem
 
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.NeighborhoodSpecificFacility:
+                case MissionConditionType.UpgradeNFacilitiesOfTypeInZoneIDToLevelM:
                     if (facility.Zone .Id != missionConfig.Param1) 
                         continue;
                     if (facility.FacilityBaseInfoConfig.FacilityType != (FacilityType)missionConfig.Param2)
@@ -434,7 +434,7 @@ public class MissionSystem : GameSystem
 
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.SpecificFacilityFullyLevel:
+                case MissionConditionType.UpgradeNFacilitiesOfTypeToLevelM:
                     if (facility.FacilityBaseInfoConfig.FacilityType != (FacilityType)missionConfig.Param1)
                         continue;
                     // This is the same split: a newly built facility matches only a level-1
@@ -446,26 +446,26 @@ public class MissionSystem : GameSystem
                     
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.FacilityLevelUp:
+                case MissionConditionType.UpgradeNFacilitiesOfType:
                     if (facility.FacilityBaseInfoConfig.FacilityType != (FacilityType)missionConfig.Param1)
                         continue;
                     
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.NeighborhoodFacilityUpgradeCount:
+                case MissionConditionType.UpgradeNFacilitiesInZoneID:
                     if (facility.Zone.Id != missionConfig.Param1)
                         continue;
                     
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.FacilityFullyLevel:
+                case MissionConditionType.UpgradeSpecificFacilityToLevelN:
                     // This compares against the facility instance Id, not its type.
                     if (missionConfig.Param1 == facility.Id)
                         missionState.Value += 1;
                     break;
-                case MissionConditionType.NeighborhoodFacilityFullyLevel:
-                case MissionConditionType.SpecificZoneRibbonCutting:
-                case MissionConditionType.NeighborhoodFacilityLevel:
+                case MissionConditionType.UpgradeNFacilitiesInZoneIDToLevelM:
+                case MissionConditionType.ConstructNSpecificTypeZones:
+                case MissionConditionType.ConstructNSpecificTypeZonesToLevelM:
                     // These conditions are not advanced by building, but the completion check
                     // still runs.
                     break;
@@ -489,17 +489,17 @@ public class MissionSystem : GameSystem
 
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.Facility:
+                case MissionConditionType.UpgradeFacilitiesNTimes:
                     missionState.Value += 1;
                     // The clamp keeps Value at or below the target. For example, with Param1 = 3,
                     // a fourth upgrade leaves Value at 3.
                     missionState.Value = Mathf.Min(missionState.Value, missionConfig.Param1);
                     break;
-                case MissionConditionType.FacilityFullyLevel:
+                case MissionConditionType.UpgradeSpecificFacilityToLevelN:
                     if (missionConfig.Param1 == facility.Id)
                         missionState.Value += 1;
                     break;
-                case MissionConditionType.NeighborhoodSpecificFacility:
+                case MissionConditionType.UpgradeNFacilitiesOfTypeInZoneIDToLevelM:
                     if (facility.Zone.Id != missionConfig.Param1)
                         continue;
                     if (facility.FacilityBaseInfoConfig.FacilityType != (FacilityType)missionConfig.Param2)
@@ -512,7 +512,7 @@ public class MissionSystem : GameSystem
                     
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.SpecificFacilityFullyLevel:
+                case MissionConditionType.UpgradeNFacilitiesOfTypeToLevelM:
                     if (facility.FacilityBaseInfoConfig.FacilityType != (FacilityType)missionConfig.Param1)
                         continue;
                     // Level 1 is reached only by building, which OnFacilityBuilt already counts.
@@ -523,7 +523,7 @@ public class MissionSystem : GameSystem
 
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.NeighborhoodFacilityFullyLevel:
+                case MissionConditionType.UpgradeNFacilitiesInZoneIDToLevelM:
                     if (facility.Zone.Id != missionConfig.Param1)
                         continue;
                     if (facility.Level != missionConfig.Param2)
@@ -531,8 +531,8 @@ public class MissionSystem : GameSystem
                     
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.ZoneRibbonCutting:
-                case MissionConditionType.NeighborhoodLevel:
+                case MissionConditionType.BuildSpecificZoneID:
+                case MissionConditionType.UpgradeSpecificZoneToRankN:
                     break;
             }
             
@@ -555,14 +555,14 @@ public class MissionSystem : GameSystem
 
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.NeighborhoodLevel:
+                case MissionConditionType.UpgradeSpecificZoneToRankN:
                     // NeighborhoodLevel compares the zone instance Id.
                     if(zone.Id != missionConfig.Param1)
                         continue;
 
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.NeighborhoodFacilityLevel:
+                case MissionConditionType.ConstructNSpecificTypeZonesToLevelM:
                     // This compares the zone's base Id, not the instance Id.
                     if (zone.ZoneBaseInfo.Id != missionConfig.Param1)
                         continue;
@@ -593,13 +593,13 @@ public class MissionSystem : GameSystem
 
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.ZoneRibbonCutting:
+                case MissionConditionType.BuildSpecificZoneID:
                     if(zoneConfig.Id != missionConfig.Param1)
                         continue;
 
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.SpecificZoneRibbonCutting:
+                case MissionConditionType.ConstructNSpecificTypeZones:
                     // SpecificZoneRibbonCutting matches the zone's BaseID, so any instance of that
                     // base zone counts.
                     if (zoneConfig.BaseID != missionConfig.Param1)
@@ -609,7 +609,7 @@ public class MissionSystem : GameSystem
                     break;
                 // NeighborhoodLevel is also advanced by ribbon cutting, which counts the zone's
                 // first level.
-                case MissionConditionType.NeighborhoodLevel:
+                case MissionConditionType.UpgradeSpecificZoneToRankN:
                     if (zoneConfig.Id != missionConfig.Param1)
                         continue;
 
@@ -635,7 +635,7 @@ public class MissionSystem : GameSystem
 
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.StaffPromote:
+                case MissionConditionType.PromoteNStaffToLevelMInZoneID:
                     if(staff.Owner.Id != missionConfig.Param1)
                         continue;
                     if((int)staff.StaffType != missionConfig.Param2)
@@ -645,7 +645,7 @@ public class MissionSystem : GameSystem
 
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.StaffLevel:
+                case MissionConditionType.PromoteNEmployeesOfTypeToLevelM:
                     if ((int)staff.StaffType != missionConfig.Param1)
                         continue;
                     if (staff.Level != missionConfig.Param2)
@@ -673,7 +673,7 @@ public class MissionSystem : GameSystem
 
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.RecruitStaff:
+                case MissionConditionType.RecruitmentNSpecificTypeStaffsInZoneID:
                     if(staff.Owner.Id != missionConfig.Param1)
                         continue;
                     if((int)staff.StaffType != missionConfig.Param2)
@@ -700,11 +700,11 @@ public class MissionSystem : GameSystem
 
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.Staff:
+                case MissionConditionType.TrainStaffNTimes:
                     missionState.Value += 1;
                     missionState.Value = Mathf.Min(missionState.Value, missionConfig.Param1);
                     break;
-                case MissionConditionType.SpecificTrainStaff:
+                case MissionConditionType.TrainingSpecificTypeStaffToLevelMInZoneID:
                     if (staff.Owner.Id != missionConfig.Param1)
                         continue;
                     if ((int)staff.StaffType != missionConfig.Param2)
@@ -732,10 +732,10 @@ public class MissionSystem : GameSystem
             
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.GetPositiveEvaluationCount:
+                case MissionConditionType.AccumulateNPositiveReviews:
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.GetPositiveEvaluationIllnessCount:
+                case MissionConditionType.AccumulateNPositiveReviewsWithSpecificDisease:
                     if (missionConfig.Param1 == patient.IllnessID) 
                         missionState.Value += 1;
                     break;
@@ -758,10 +758,10 @@ public class MissionSystem : GameSystem
             
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.TreatPatientCount:
+                case MissionConditionType.CureNPatientsAccumulatively:
                     missionState.Value += 1;
                     break;
-                case MissionConditionType.TreatIllnessPatientCount:
+                case MissionConditionType.CureNPatientsWithSpecificTraitAccumulatively:
                     if (missionConfig.Param1 == patient.IllnessID)
                     {
                         missionState.Value += 1;
@@ -791,7 +791,7 @@ public class MissionSystem : GameSystem
             
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.TreatPatientCount:
+                case MissionConditionType.CureNPatientsAccumulatively:
                     // This variant adds a batch count in one step. A count of 3 adds 3.
                     missionState.Value += count;
                     break;
@@ -814,7 +814,7 @@ public class MissionSystem : GameSystem
             
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.TreatIllnessPatientCount:
+                case MissionConditionType.CureNPatientsWithSpecificTraitAccumulatively:
                     if (missionConfig.Param1 == illnessID)
                     {
                         missionState.Value += count;
@@ -843,7 +843,7 @@ public class MissionSystem : GameSystem
 
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.PlayMiniGames:
+                case MissionConditionType.PlayPathologyMinigameNTimes:
                     missionState.Value += 1;
                     missionState.Value = Mathf.Min(missionState.Value, missionConfig.Param1);
                     break;
@@ -867,11 +867,11 @@ public class MissionSystem : GameSystem
 
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.ResearchDisease:
+                case MissionConditionType.ResearchDiseaseNTimes:
                     missionState.Value += 1;
                     missionState.Value = Mathf.Min(missionState.Value, missionConfig.Param1);
                     break;
-                case MissionConditionType.ResearchDiseaseAndLevel:
+                case MissionConditionType.DeepResearchNDiseasesToLevelM:
                     // This counts only when the researched illness's current level equals Param1.
                     if (GameSystemLocator.IllnessSystem.GetIllness(illnessID).Level != missionConfig.Param1)
                         continue;
@@ -898,12 +898,12 @@ public class MissionSystem : GameSystem
 
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.InfectedAreaIllnessItem:
+                case MissionConditionType.ResearchUnlockSpecificDisease:
                     // This completes on the first unlock of the configured illness.
                     if (illnessID == missionConfig.Param1)
                         missionState.Value += 1;
                     break;
-                case MissionConditionType.InfectedAreaIllnessItemCount:
+                case MissionConditionType.ResearchUnlockNDiseases:
                     // Every illness unlock counts, whichever illness it is.
                     missionState.Value += 1;
                     break;
@@ -927,7 +927,7 @@ public class MissionSystem : GameSystem
 
             switch (missionConfig.Condition)
             {
-                case MissionConditionType.ADGetGovernmentSubsidy:
+                case MissionConditionType.ApplyForGovernmentSubsidiesNTimes:
                     missionState.Value += 1;
                     missionState.Value = Mathf.Min(missionState.Value, missionConfig.Param1);
                     break;

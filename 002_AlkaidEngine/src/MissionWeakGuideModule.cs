@@ -1,3 +1,5 @@
+using AlkaidEngine;
+using GameLogic;
 using UnityEngine;
 
 public class MissionWeakGuideModule : WeakGuideModule

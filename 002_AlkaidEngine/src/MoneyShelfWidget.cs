@@ -25,9 +25,9 @@ public class MoneyShelfWidget : UIWidget
         int count = 0;
         foreach (var shopConfig in shopConfigList)
         {
-            // Only the first six Currency entries get a widget, matching the six-slot array; later
+            // Only the first six MoneyShelf entries get a widget, matching the six-slot array; later
             // ones are dropped.
-            if (shopConfig.ShelfType == ShelfType.Currency && count < 6)
+            if (shopConfig.ShelfType == ShelfType.MoneyShelf && count < 6)
             {
                 var moneyGoodsItem = CreateWidgetByPath<MoneyGoodsWidget>(_content.transform, "P_MoneyGoodsWidget", true);
                 moneyGoodsItem.Init(shopConfig);

@@ -1,3 +1,5 @@
+using AlkaidEngine;
+
 /// <summary>
 /// Guide for the triage function: intro, two facility upgrades, then the zone upgrade button and
 /// reward. Step 1 pauses time and step 6's exit resumes it.

@@ -1,3 +1,5 @@
+using AlkaidEngine;
+
 /// <summary>
 /// Guides the player from the patient icon, through tips, to building zone 302101.
 /// </summary>

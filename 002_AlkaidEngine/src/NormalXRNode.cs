@@ -3,7 +3,6 @@ using UnityEngine;
 using GameBase;
 using GameConfig;
 using GameProto;
-using Networking;
 using Cysharp.Threading.Tasks;
 
 /// <summary>
@@ -71,10 +70,10 @@ public class NormalXRNode : DTNode
     {
         switch (facility.FacilityType)
         {
-            case FacilityType.MobileXRayMachine:
+            case FacilityType.MobileXRay:
                 _mobileXRay = facility;
                 break;
-            case FacilityType.DoctorReceptionDesk:
+            case FacilityType.DocDesk:
                 _doctorDesk = facility;
                 break;
         }
@@ -103,7 +102,7 @@ public class NormalXRNode : DTNode
         await UniTask.WhenAll(PatientGoToSquareToolAndSitDown(clt), StaffReturnToChair(clt));
         await DTUitl.WaitForAnimationFinish(_staff, AnimationHash.SittingTalking, clt);
         await DTUitl.WaitForAnimationFinish(_patient, AnimationHash.SittingTalking, clt);
-        _staff.ConsumeStamina(FunctionType, AttributeType.AttSpWorkingPower_Since1_0_0);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
         ProcessPatientPayment();
         PatientLeave();
         DTFinished();
@@ -119,12 +118,12 @@ public class NormalXRNode : DTNode
     private float GetDTTime()
     {
         // Uses the Treatment bonus read from the illness config; 10000 halves the time.
-        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.AttSpStaffCheckingSpd_Since1_0_0, _patient.Illness.Config.IllnessType, ProcessType.Treatment) / 10000f);
+        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.Config.IllnessType, ProcessType.Treatment) / 10000f);
     }
 
     public override float GetTotalTime()
     {
-        return _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.AttSpStaffCheckingSpd_Since1_0_0) / 10000f);
+        return _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
 
     protected override void ProcessPatientPayment()
@@ -136,9 +135,9 @@ public class NormalXRNode : DTNode
     {
         // Machine income scaled by the summed desk and staff bonuses, e.g. 200 with 1000 + 1000
         // gives 240 before the currency multiplier.
-        return (int)(_mobileXRay.GetAttributeByType(AttributeType.AttSpTaskMobileXRayIncome_Since1_0_0) *
-                     (1f + (_doctorDesk.GetAttributeByType(AttributeType.AttSpPatientCollectPointIncome_Since1_0_0) +
-                            _staff.GetAttributeByType(AttributeType.AttSpTotalIncome_Since1_0_0)) / 10000f) *
+        return (int)(_mobileXRay.GetAttributeByType(AttributeType.NormalXRayFee) *
+                     (1f + (_doctorDesk.GetAttributeByType(AttributeType.RevenueIncrease) +
+                            _staff.GetAttributeByType(AttributeType.MarketingExpert)) / 10000f) *
                      GameSystemUtils.CurrencyMultiplier);
     }
 

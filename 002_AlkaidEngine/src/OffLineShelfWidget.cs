@@ -33,7 +33,7 @@ public class OffLineShelfWidget : UIWidget
         int count = 3;
         foreach (var shopConfig in shopConfigList)
         {
-            if (shopConfig.ShelfType == ShelfType.Offline && count >= 0)
+            if (shopConfig.ShelfType == ShelfType.OffLineShelf && count >= 0)
             {
                 var offLineGoodsItem = CreateWidgetByPath<OffLineGoodsWidget>(this.rectTransform, "P_OffLineGoodsWidget", true);
                 offLineGoodsItem.Init(shopConfig);

@@ -73,7 +73,7 @@ public class OfflineEarningView : UIView
     }
 
     /// <summary>
-    /// The shortcut to the shop shows while at least one PermanentEfficiency shop item has a count
+    /// The shortcut to the shop shows while at least one OffLineShelf shop item has a count
     /// of zero, and hides once every one is owned.
     /// </summary>
     private void RefreshGetOfflineOftenTips()
@@ -82,7 +82,7 @@ public class OfflineEarningView : UIView
         bool IsAllPurchased = true;
         foreach (GameConfig.ShopConfig config in additionShopConfigs)
         {
-            if (config.ShelfType == GameConfig.ShelfType.PermanentEfficiency && GameSystemLocator.PlayerSystem.GetItemCount(config.GoodsId) == 0)
+            if (config.ShelfType == GameConfig.ShelfType.OffLineShelf && GameSystemLocator.PlayerSystem.GetItemCount(config.GoodsId) == 0)
             {
                 IsAllPurchased = false;
                 break;
@@ -209,7 +209,7 @@ public class OfflineEarningView : UIView
                 break;
             // Only a finished ad grants the doubled claim; an error shows a notice, and any other
             // state does nothing.
-            case MaxRewardAdsReturnState.PlaySuccess:
+            case MaxRewardAdsReturnState.Complete:
                 ClaimOfflineReward(true);
                 break;
         }

@@ -1,5 +1,6 @@
 using AlkaidEngine;
 using Cysharp.Threading.Tasks;
+using GameLogic;
 using UnityEngine;
 
 public class OpenMissionViewWeakGuideModule : WeakGuideModule

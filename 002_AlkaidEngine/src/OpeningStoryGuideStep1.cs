@@ -48,9 +48,9 @@ public class OpeningStoryGuideStep1 : GuideStep
 	    _patient.ExitGuide();
 	    GameSystemLocator.CameraSystem.FollowActor = _patient;
 	    // Reports tutorial completion to three analytics services when this opening step exits.
-	    GameBase.Singleton<SDKProvider>.Instance.TrackAFEvent("af_tutorial_completion", "");
-	    GameBase.Singleton<SDKProvider>.Instance.TrackFirebaseEvent("Tutorial_Completed", "");
-	    GameBase.Singleton<SDKProvider>.Instance.TrackFacebookEvent("fb_mobile_tutorial_completion", "");
+	    SDKProvider.Instance.TrackAFEvent("af_tutorial_completion", "");
+	    SDKProvider.Instance.TrackFirebaseEvent("Tutorial_Completed", "");
+	    SDKProvider.Instance.TrackFacebookEvent("fb_mobile_tutorial_completion", "");
     }
 
     async UniTask ExecuteGuide()

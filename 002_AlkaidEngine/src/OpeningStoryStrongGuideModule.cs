@@ -1,3 +1,5 @@
+using AlkaidEngine;
+
 /// <summary>
 /// Single-step story guide; it starts only after the construction guide is done.
 /// </summary>

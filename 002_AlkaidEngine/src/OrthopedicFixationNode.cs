@@ -64,10 +64,10 @@ public class OrthopedicFixationNode : DTNode
     {
         switch (facility.FacilityType)
         {
-            case FacilityType.XRayLamp:
+            case FacilityType.XrayLamp:
                 _xRayLamp = facility;
                 break;
-            case FacilityType.CheckDesk:
+            case FacilityType.DocDesk:
                 _docDesk = facility;
                 break;
         }
@@ -106,7 +106,7 @@ public class OrthopedicFixationNode : DTNode
         _patient.NavMeshAgent.enabled = true;
         _patient.ChangeAttachmentAfterTreatment();
         
-        _staff.ConsumeStamina(FunctionType, AttributeType.StaminaReduceGeneralDiagnosis);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
 
         // Payment happens before PatientLeave, which may clear or release the patient reference.
         ProcessPatientPayment();
@@ -125,7 +125,7 @@ public class OrthopedicFixationNode : DTNode
     /// </summary>
     public override float GetTotalTime()
     {
-        return _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.DiagnosisTime) / 10000f);
+        return _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
 
     /// <summary>
@@ -133,7 +133,7 @@ public class OrthopedicFixationNode : DTNode
     /// </summary>
     private float GetDTTime()
     {
-        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.DiagnosisTime, _patient.Illness.Config.IllnessType, ProcessType.DiagnosisTime) / 10000f);
+        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.Config.IllnessType, ProcessType.Diagnostic) / 10000f);
     }
 
     protected override void ProcessPatientPayment()
@@ -148,9 +148,9 @@ public class OrthopedicFixationNode : DTNode
     /// </summary>
     public override int GetTotalMoney()
     {
-        return (int)(_xRayLamp.GetAttributeByType(AttributeType.CureMoney) * (1 +
-                                                                              (_docDesk.GetAttributeByType(AttributeType.DiagnosisOutputRate) +
-                                                                               _staff.GetAttributeByType(AttributeType.MoneyCalculations)) / 10000f) *
+        return (int)(_xRayLamp.GetAttributeByType(AttributeType.OrthoFee) * (1 +
+                                                                              (_docDesk.GetAttributeByType(AttributeType.RevenueIncrease) +
+                                                                               _staff.GetAttributeByType(AttributeType.MarketingExpert)) / 10000f) *
                      GameSystemUtils.CurrencyMultiplier);
     }
 

@@ -30,7 +30,7 @@ public static class OutHospitalPatientAI
 			{
 				continue;
 			}
-			if (item.TextType == TextType.BubbleText)
+			if (item.TextType == TextType.Whine)
 			{
 				_bubbleIDs.Add(item.TextID);
 			}

@@ -358,7 +358,7 @@ public class Patient : Actor, IMemory
                 break;
             }
             case LeaveReason.Rage:
-                GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.LeaveByRage, this, null);
+                GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.Rage, this, null);
                 GameEvent.Send(PatientEvent.OnPatientRageLeave, this);
                 await DTUitl.WaitForAnimationFinish(this, AnimationHash.NegativeJudge, GameBase.Singleton<SimulateDirector>.Instance.WorldCTS.Token);
                 break;
@@ -511,7 +511,7 @@ public class Patient : Actor, IMemory
         _pendingFunctionType = ActionFunction;
         _currentInteractZone.OnPatientLeave(this);
         _currentInteractZone = toiletZone;
-        ActionFunction = ZoneFunctionType.HospitalDispatch;
+        ActionFunction = ZoneFunctionType.RelieveOneself;
         _currentInteractZone.PendingLineupActors.Add(this);
         
         GotoCheckingPosition(_currentInteractZone.GetCheckingPoint(), SimulateDirector.CancelToken).Forget();
@@ -1021,7 +1021,7 @@ public class Patient : Actor, IMemory
 
     private void OnDropLitter(object[] arg)
     {
-        if (GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.CleanlinessAffectMood))
+        if (GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.Clean))
         {
             // Litter goes only into the bin whose area the patient is currently in; outside any
             // area nothing is dropped.
@@ -1098,7 +1098,7 @@ public class Patient : Actor, IMemory
             return PatienceExhaustDamage;
         }
         
-        var ratio = _curChair.GetAttributeByType(AttributeType.PatientMoods);
+        var ratio = _curChair.GetAttributeByType(AttributeType.PatiencePossibility);
         // ratio / 10000 is integer division when the attribute is an int, so the multiplier only
         // moves in whole steps: a ratio of 5000 gives 1 + 0 = 1, and a ratio of 15000 gives 1 + 1
         // = 2, which doubles the damage. With a damage of 10, a ratio below 10000 leaves it at 10.
@@ -1115,7 +1115,7 @@ public class Patient : Actor, IMemory
             var waitingChair = _currentInteractZone.GetAWaitingChair();
             if (waitingChair != null && !waitingChair.HasBuilt())
             {
-                GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.Gaming, this, waitingChair);
+                GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.NeedWaitingChair, this, waitingChair);
                 bFirstModifyPatience = false;
                 return;
             }
@@ -1124,7 +1124,7 @@ public class Patient : Actor, IMemory
         // it.
         if (Mood < 30 && moodBeforeModify >= 30)
         {
-            GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.Crying, this, _currentInteractZone);
+            GameSystemLocator.DialogBubbleSystem.ShowDialogBubble(DialogBubbleTriggerType.PatienceLossTerrible, this, _currentInteractZone);
         }
     }
     

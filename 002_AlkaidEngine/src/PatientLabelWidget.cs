@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GameConfig;
 using GameProto;
-using Common;
 using AlkaidEngine;
 using GameBase;
 using TMPro;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GameConfig;
 using GameProto;
-using Common;
 using GameBase;
 using AlkaidEngine;
 using TMPro;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using AlkaidEngine;
 using Sirenix.Utilities;
 using UnityEngine;
 

@@ -170,7 +170,7 @@ public class PatientSpawnSystem : GameSystem
         // With no triage zone, one patient is spawned without a node; otherwise one is spawned per
         // valid triage node.
         var zone = GameSystemLocator.HospitalDispatchSystem
-            .GetZoneByFunction((1, GameConfig.ZoneFunctionType.ToTriage));
+            .GetZoneByFunction((1, GameConfig.ZoneFunctionType.Triage));
         if (zone == null)
         {
             SpawnPatient(null);
@@ -606,13 +606,6 @@ public class PatientSpawnSystem : GameSystem
         differences.Sort((x, y) => x.Count.CompareTo(y.Count));
         return differences;
     }
-}
-
-public class WaitingSlot
-{
-    public Patient Patient;
-    public WaitingPoint WaitingPoint;
-    public bool Reached;
 }
 
 public class PatientWaitingDiff

@@ -1,12 +1,10 @@
 using Coffee.UIEffects;
 using AlkaidEngine;
-using AlkaidEngine.Collision;
 using AlkaidEngine.Utility;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 using GameConfig;
-using AlkaidEngine.Timing;
 using System;
 using GameBase;
 using Random = UnityEngine.Random;

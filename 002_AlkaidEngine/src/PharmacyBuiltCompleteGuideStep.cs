@@ -1,4 +1,5 @@
 using System;
+using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using GameBase;
 using GameConfig;

@@ -1,3 +1,5 @@
+using AlkaidEngine;
+
 /// <summary>
 /// Walks the player through the built pharmacy: intro dialogue, two facility upgrades, staff
 /// training, hiring, then the final dialogue.

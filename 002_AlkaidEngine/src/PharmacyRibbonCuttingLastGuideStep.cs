@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using GameBase;
 using GameConfig;

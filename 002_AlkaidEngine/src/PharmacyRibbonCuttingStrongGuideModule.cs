@@ -1,3 +1,5 @@
+using AlkaidEngine;
+
 /// <summary>
 /// Shows the ribbon cutting once the pharmacy is built, then hands on to the built pharmacy guide.
 /// </summary>

@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using System.Collections.Generic;
 using System.Threading;
@@ -35,8 +36,8 @@ public class PolicemanAIDirector : MonoBehaviour
 
         foreach (var textConfig in GameBase.Singleton<ConfigProvider>.Instance.Tables.OutHospitalBubbleTextTable.DataList)
         {
-            if (textConfig.TextType == GameConfig.TextType.PoliceAngry
-                || textConfig.TextType == GameConfig.TextType.PoliceHappy)
+            if (textConfig.TextType == GameConfig.TextType.KeepOrder
+                || textConfig.TextType == GameConfig.TextType.PacifyPeople)
             {
                 _bubbleTexts.Add(textConfig);
             }
@@ -65,10 +66,10 @@ public class PolicemanAIDirector : MonoBehaviour
             var rand = _bubbleTexts.GetRandomItem();
             switch (rand.TextType)
             {
-                case GameConfig.TextType.PoliceAngry:
+                case GameConfig.TextType.KeepOrder:
                     _animator.CrossFade(AnimationHash.AS_KeepOrder, 0.2f);
                     break;
-                case GameConfig.TextType.PoliceHappy:
+                case GameConfig.TextType.PacifyPeople:
                     _animator.CrossFade(AnimationHash.AS_Reassure, 0.2f);
                     break;
             }

@@ -1,8 +1,9 @@
 using System.Threading;
-using GalsaroEngine;
+using AlkaidEngine;
 using Cinemachine;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
+using GameLogic;
 using UnityEngine;
 using UnityEngine.Playables;
 
@@ -53,7 +54,7 @@ public static class ProceduralAnimation
     {
         BIReporter.OnEvent_end_stage();
         // Input stays locked from here until the dialogue callback sends RegainControl.
-        GameEvent.Send<AppEvent>(AppEvent.LoseControl);
+        GameEvent.Send(AppEvent.LoseControl);
         GameSystemLocator.GuideSystem.Enable = false;
         ModuleLocator.UI.CloseAllWithOut<GameMainView>();
         // The camera move, zoom and effect run strictly one after another because each step is
@@ -68,7 +69,7 @@ public static class ProceduralAnimation
             // dialogue closes.
             Time.timeScale = 1.0f;
             ModuleLocator.UI.ShowUI<WorldMapView>(true);
-            GameEvent.Send<AppEvent>(AppEvent.RegainControl);
+            GameEvent.Send(AppEvent.RegainControl);
             BIReporter.OnEvent_mission_complete_anim_end();
         });
     }
@@ -184,7 +185,7 @@ public static class ProceduralAnimation
 
     public static async UniTaskVoid PlayBuildNextLevelPreviewAnimation()
     {
-        GameEvent.Send<AppEvent>(AppEvent.LoseControl);
+        GameEvent.Send(AppEvent.LoseControl);
         GameEvent.Send(HospitalEvent.BuildNewLevelBegin);
         //添加cinemachineBrain组件到相机
         GameSystemLocator.CameraSystem.Camera.gameObject.GetOrAddComponent<CinemachineBrain>();
@@ -201,7 +202,7 @@ public static class ProceduralAnimation
         // awaited.
         await UniTask.NextFrame();
         await UniTask.WaitForSeconds((float)timeLineDirector.duration);
-        GameEvent.Send<AppEvent>(AppEvent.RegainControl);
+        GameEvent.Send(AppEvent.RegainControl);
     }
 
     public static async UniTaskVoid FirstEnterNewLevelAnimation(int id)

@@ -4,6 +4,7 @@ using AlkaidEngine;
 using AlkaidEngine.Utility;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
+using ProtoHelper;
 using UnityEngine;
 using UnityEngine.UI;
 using GameBase;

@@ -48,7 +48,7 @@ public class RapidResponseModeWidget : UIWidget
 
     public override void OnRefresh()
     {
-        if (GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameConfig.GameplayFeatureType.SodaUsage))
+        if (GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameConfig.GameplayFeatureType.Power))
         {
             _rootCanvasGroup.alpha = 1f;
             _rootCanvasGroup.interactable = true;
@@ -120,7 +120,7 @@ public class RapidResponseModeWidget : UIWidget
 
     private void RefreshSoda()
     {
-        var upLimit = GameBase.Singleton<ConfigProvider>.Instance.Tables.AutoRegenTable.Get(GameConfig.AutoRegenType.SodaRegenTime).UpLimit;
+        var upLimit = GameBase.Singleton<ConfigProvider>.Instance.Tables.AutoRegenTable.Get(GameConfig.AutoRegenType.Soda).UpLimit;
         var soda = GameSystemLocator.PlayerSystem.GetItemCount(SODA_ITEM_ID);
         _sb.Clear();
         if(soda == 0)

@@ -110,13 +110,13 @@ public class RecruitmentItemWidget : UIWidget
     {
         switch (rankType)
         {
-            case RankType.BlueLevel:
+            case RankType.Blue:
                 _imgBaseBg.SetSprite("T_ui_ssjs_pattern_008");
                 break;
-            case RankType.PurpleLevel:
+            case RankType.Purple:
                 _imgBaseBg.SetSprite("T_ui_ssjs_pattern_009");
                 break;
-            case RankType.GoldLevel:
+            case RankType.Orange:
                 _imgBaseBg.SetSprite("T_ui_ssjs_pattern_010");
                 break;
             default:

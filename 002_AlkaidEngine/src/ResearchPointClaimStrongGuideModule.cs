@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using GameConfig;
 
 /// <summary>
@@ -14,13 +15,13 @@ public class ResearchPointClaimStrongGuideModule : StrongGuideModule
 		guideStep.DialogueID = "1199957";
 		guideStep.HollowPath = "m_btnWorld";
 		guideStep.ViewType = typeof(GameMainView);
-		guideStep.DialogueStyle = DialogueUIStyleType.StyleBottom;
+		guideStep.DialogueStyle = (int)DialogueUIStyleType.StyleBottom;
 		_guideSteps.Add(guideStep);
 
 		CommonClickDialogueGuideStep guideStep1 = new CommonClickDialogueGuideStep(this);
 		guideStep1.DialogueID = "1199958";
 		guideStep1.ViewType = typeof(WorldMapView);
-		guideStep1.DialogueStyle = DialogueUIStyleType.StyleBottom;
+		guideStep1.DialogueStyle = (int)DialogueUIStyleType.StyleBottom;
 		// Any tap moves on, and the badge is only highlighted.
 		guideStep1.ClickAnyWhere = true;
 		guideStep1.HollowPath = "MapNode/m_goLevelWidgetRoot/UP_LevelWidget1/m_imgRPbg";
@@ -30,14 +31,14 @@ public class ResearchPointClaimStrongGuideModule : StrongGuideModule
 		guideStep2.DialogueID = "1199959";
 		guideStep2.ViewType = typeof(WorldMapView);
 		guideStep2.HollowPath = "m_goGetResearch/m_btnGetResearch";
-		guideStep2.ArrowStyle = HollowRectCornerType.BottomLeft;
+		guideStep2.ArrowStyle = (int)HollowRectCornerType.BottomLeft;
 		_guideSteps.Add(guideStep2);
 
 		CommonFunctionGuideStep guideStep3 = new CommonFunctionGuideStep(this);
 		guideStep3.DialogueID = "1199960";
 		guideStep3.ViewType = typeof(OfflineEarningView);
 		guideStep3.HollowPath = "Operate/m_btnDouble";
-		guideStep3.ArrowStyle = HollowRectCornerType.TopRight;
+		guideStep3.ArrowStyle = (int)HollowRectCornerType.TopRight;
 		// Tells the earnings view this claim is for research points.
 		guideStep3.UserData = EarningType.ResearchPoint;
 		_guideSteps.Add(guideStep3);

@@ -11,30 +11,30 @@ public static class RestingOrder
         PriorityOrderDic = new()
         {
             {
-                ZoneFunctionType.PlayGames,
+                ZoneFunctionType.PlayGame,
                 new List<ZoneFunctionType>()
                 {
                     ZoneFunctionType.ReadingPaper,
-                    ZoneFunctionType.ThrowingDarts,
-                    ZoneFunctionType.PlayGames
+                    ZoneFunctionType.Darts,
+                    ZoneFunctionType.PlayGame
                 }
             },
             {
                 ZoneFunctionType.ReadingPaper,
                 new List<ZoneFunctionType>()
                 {
-                    ZoneFunctionType.ThrowingDarts,
-                    ZoneFunctionType.PlayGames,
+                    ZoneFunctionType.Darts,
+                    ZoneFunctionType.PlayGame,
                     ZoneFunctionType.ReadingPaper
                 }
             },
             {
-                ZoneFunctionType.ThrowingDarts,
+                ZoneFunctionType.Darts,
                 new List<ZoneFunctionType>()
                 {
-                    ZoneFunctionType.PlayGames,
+                    ZoneFunctionType.PlayGame,
                     ZoneFunctionType.ReadingPaper,
-                    ZoneFunctionType.ThrowingDarts
+                    ZoneFunctionType.Darts
                 }
             }
         };

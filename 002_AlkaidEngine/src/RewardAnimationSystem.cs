@@ -38,7 +38,7 @@ public class RewardAnimationSystem : GameSystem
         _piggyBankPosition = piggyBank.transform.position;
     }
 
-    public void AddItem(UIView fromView,RectTransform fromRect,int itemID, int itemCount,Action delayAction,int delayTimeMS)
+    public void AddItem(UIView fromView,RectTransform fromRect,int itemID, int itemCount,Action delayAction = null,int delayTimeMS = 1000)
     {
         // The action runs after delayTimeMS milliseconds, independent of when the icons land.
         DelayAction(delayAction,  delayTimeMS).Forget();
@@ -64,12 +64,12 @@ public class RewardAnimationSystem : GameSystem
         DelayAction(delayAction,  delayTimeMS).Forget();
         // Shelf types other than these two leave the count at 0, so no icons fly.
         int rewardCount = 0;
-        if (shopConfig.ShelfType == ShelfType.StaffTraining)
+        if (shopConfig.ShelfType == ShelfType.MoneyShelf)
         {
             rewardCount = GameSystemLocator.ShopSystem.GetMoneyReward(goodsId) * useNumber;
                 
         }
-        else if (shopConfig.ShelfType == ShelfType.ExchangeCoins)
+        else if (shopConfig.ShelfType == ShelfType.SilverCoinShelf)
         {
             rewardCount = shopConfig.GoodsQuantity;
         }
@@ -81,13 +81,13 @@ public class RewardAnimationSystem : GameSystem
     {
         switch (itemID)
         {
-            case (int)CurrencyType.E_Coin:
+            case (int)CurrencyType.Gold:
                 AddItem(RewardType.E_Dollar,itemCount,from.position,RewardSpaceType.E_Canvas);
                 break;
-            case (int)CurrencyType.E_Diamond:
+            case (int)CurrencyType.Diamond:
                 AddItem(RewardType.E_Diamond,itemCount,from.position,RewardSpaceType.E_Canvas);
                 break;
-            case (int)CurrencyType.E_LevelExp:
+            case (int)CurrencyType.Reputation:
                 AddItem(RewardType.E_Level,itemCount,from.position,RewardSpaceType.E_Canvas);
                 break;
             default:
@@ -235,13 +235,13 @@ public class RewardAnimationSystem : GameSystem
         switch (type)
         {
             case RewardType.E_Dollar:
-                return GetTargetFromGameMainView(CurrencyType.E_Coin);
+                return GetTargetFromGameMainView(CurrencyType.Gold);
             case RewardType.E_Diamond:
-                return GetTargetFromGameMainView(CurrencyType.E_Diamond);
+                return GetTargetFromGameMainView(CurrencyType.Diamond);
             case RewardType.E_Level:
-                return GetTargetFromGameMainView(CurrencyType.E_Level);
+                return GetTargetFromGameMainView(CurrencyType.Reputation);
             case RewardType.E_CuredReward:
-                return GetTargetFromGameMainView(CurrencyType.E_CuredCount);
+                return GetTargetFromGameMainView(CurrencyType.SilverCoin);
                 
         }
         return null;

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using Cysharp.Threading.Tasks;
-using Evroria.SDK;
+using Harerush.SDK;
 using AlkaidEngine;
+using Utility = AlkaidEngine.Utility;
 using AlkaidEngine.Utility;
 using GameBase;
 using ProtoBuf;
@@ -216,7 +217,7 @@ public class PlayerSaveData : IExtensible
                 continue;
             }
 
-            if (missionConfig.Type == GameConfig.MissionType.MainLine)
+            if (missionConfig.Type == GameConfig.MissionType.Main)
             {
                 MissionState missionData = new MissionState();
                 missionData.Id = missionConfig.Id;

@@ -79,17 +79,3 @@ public class BezierLineAnimation : MonoBehaviour
     }
 }
 
-public enum RewardType
-{
-    E_Dollar,
-    E_Diamond,
-    E_Level,
-    E_CuredReward,
-    E_CuredRewardInScene,
-}
-
-public enum RewardSpaceType
-{
-    E_World,
-    E_Canvas
-}

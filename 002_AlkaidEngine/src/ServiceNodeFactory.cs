@@ -1,5 +1,6 @@
 using AlkaidEngine;
 using GameConfig;
+using ProtoHelper;
 
 /// <summary>
 /// Maps room function types to node implementations; unknown types are logged and get a null node
@@ -11,41 +12,41 @@ public static class ServiceNodeFactory
     {
         switch (nodeMeta.FunctionType)
         {
-            case ZoneFunctionType.Auscultation:
+            case ZoneFunctionType.Ausculation:
                 return new AusculationNode(nodeMeta);
-            case ZoneFunctionType.ExternalInspection:
+            case ZoneFunctionType.Consulation:
                 return new ConsultationNode(nodeMeta);
-            case ZoneFunctionType.InternalInspection:
+            case ZoneFunctionType.InternalExam:
                 return new InternalExamNode(nodeMeta);
             // Both dispensing function types share one node type.
-            case ZoneFunctionType.Drugdispensing1:
-            case ZoneFunctionType.Drugdispensing2:
+            case ZoneFunctionType.Dispensing:
+            case ZoneFunctionType.MixDispense:
                 return new DispensingNode(nodeMeta);
-            case ZoneFunctionType.InjectionRoom:
+            case ZoneFunctionType.Injection:
                 return new InjectionNode(nodeMeta);
-            case ZoneFunctionType.TriageSystem:
+            case ZoneFunctionType.Triage:
                 return new TriageNode(nodeMeta);
-            case ZoneFunctionType.TransfusionRoom:
+            case ZoneFunctionType.Infusion:
                 return new InfusionNode(nodeMeta);
-            case ZoneFunctionType.BloodCellAnalysisInstrument:
+            case ZoneFunctionType.BloodTest:
                 return new FBCNode(nodeMeta);
-            case ZoneFunctionType.BloodBiochemistryAnalyzer:
+            case ZoneFunctionType.BMP:
                 return new BloodBiochemistryNode(nodeMeta);
-            case ZoneFunctionType.DnaTestingInstruments:
+            case ZoneFunctionType.DNATest:
                 return new DNATestingNode(nodeMeta);
-            case ZoneFunctionType.DisinfectionRoom:
+            case ZoneFunctionType.Clean:
                 return new CleanerNode(nodeMeta);
-            case ZoneFunctionType.SkeletalXRayMachine:
+            case ZoneFunctionType.SkeletalXR:
                 return new SkeletalXRNode(nodeMeta);
-            case ZoneFunctionType.ChestXRayMachine:
+            case ZoneFunctionType.NormalXR:
                 return new NormalXRNode(nodeMeta);
-            case ZoneFunctionType.MaxillofacialXRayMachine:
+            case ZoneFunctionType.SkullXR:
                 return new SkullXRNode(nodeMeta);
             case ZoneFunctionType.Bandaging:
                 return new BandagingNode(nodeMeta);
-            case ZoneFunctionType.OrthopedicFixationRoom:
+            case ZoneFunctionType.OrthopedicFixation:
                 return new OrthopedicFixationNode(nodeMeta);
-            case ZoneFunctionType.PhysicalExaminationSurgery:
+            case ZoneFunctionType.GeneralSurgery:
                 return new GeneralSurgeryNode(nodeMeta);
             default:
                 Log.Info("There is a not support function: " + nodeMeta.FunctionType.ToString());
@@ -58,13 +59,13 @@ public static class ServiceNodeFactory
     {
         switch (nodeMeta.FunctionType)
         {
-            case ZoneFunctionType.RestRoom:
+            case ZoneFunctionType.RelieveOneself:
                 return new RestRoomUsageNode(nodeMeta);
-            case ZoneFunctionType.VideoGameConsole:
+            case ZoneFunctionType.PlayGame:
                 return new PlayGameNode(nodeMeta);
-            case ZoneFunctionType.ArcadeMachine:
+            case ZoneFunctionType.Darts:
                 return new DartsNode(nodeMeta);
-            case ZoneFunctionType.RosteringMachine:
+            case ZoneFunctionType.ReadingPaper:
                 return new ReadingPaperNode(nodeMeta);
             default:
                 Log.Info("There is a not support function: " + nodeMeta.FunctionType.ToString());

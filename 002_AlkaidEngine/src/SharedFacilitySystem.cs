@@ -99,7 +99,7 @@ public class SharedFacilityQueue
                 staff.PlayAnimation(AnimationHash.AS_NurseWaiting);
             }
             dialogHandle ??=
-                GameSystemLocator.DialogBubbleSystem.ShowHoverBubble(DialogBubbleTriggerType.DogWantResource, staff,
+                GameSystemLocator.DialogBubbleSystem.ShowHoverBubble(DialogBubbleTriggerType.WaitingFacility, staff,
                     GetFacilityIcon());
         }
     }
@@ -110,11 +110,11 @@ public class SharedFacilityQueue
         {
             case FacilityType.Cabinet:
                 return "T_Icon_PHA_Facility_Cabinet_Lv1";
-            case FacilityType.BloodTester:
+            case FacilityType.BloodAnalysis:
                 return "T_Icon_CL_Facility_Bloodanalyzer_Lv1";
-            case FacilityType.BaaDevice:
+            case FacilityType.BloodChemistry:
                 return "T_Icon_CL_Facility_Baa_Lv1";
-            case FacilityType.ComputerTable:
+            case FacilityType.DNAAnalysis:
                 return "T_Icon_CL_Facility_Computertable_Lv1";
         }
         // Unlisted types fall back to the cabinet icon.

@@ -149,19 +149,19 @@ public class ShopSystem : GameSystem
     {
         switch (shopConfig.ShelfType)
         {
-            case ShelfType.OfflineBenefits:
+            case ShelfType.OffLineShelf:
                 BuyOffLineShelf(shopConfig);
                 break;
-            case ShelfType.StudyQueue:
+            case ShelfType.StudyQueueShelf:
                 BuyStudyQueueShelf(shopConfig);
                 break;
-            case ShelfType.Money:
+            case ShelfType.MoneyShelf:
                 BuyMoneyShelf(shopConfig);
                 break;
-            case ShelfType.SilverCurrency:
+            case ShelfType.SilverCoinShelf:
                 BuySilverCoinShelf(shopConfig);
                 break;
-            case ShelfType.Diamond:
+            case ShelfType.DiamondShelf:
                 BuyDiamondShelf(shopConfig);
                 break;
             default:
@@ -231,21 +231,21 @@ public class ShopSystem : GameSystem
     {
         switch (shopConfig.ShelfType)
         {
-            case ShelfType.OfflineBenefits:
+            case ShelfType.OffLineShelf:
                 UseOffLineShelf(shopConfig.GoodsId, shopConfig, count);
                 break;
-            case ShelfType.StudyQueue:
+            case ShelfType.StudyQueueShelf:
                 UseStudyQueueShelf(shopConfig.GoodsId, shopConfig, count);
                 break;
-            case ShelfType.Money:
+            case ShelfType.MoneyShelf:
                 UseMoneyShelf(shopConfig, count);
                 GameSystemLocator.PlayerSystem.RemoveItem(shopConfig.GoodsId, count);
                 break;
-            case ShelfType.SilverCurrency:
+            case ShelfType.SilverCoinShelf:
                 UseSilverCoinShelf(shopConfig.GoodsId, count);
                 GameSystemLocator.PlayerSystem.RemoveItem(shopConfig.GoodsId, count);
                 break;
-            case ShelfType.Diamond:
+            case ShelfType.DiamondShelf:
                 UseDiamondShelf(shopConfig, count);
                 break;
             default:
@@ -266,7 +266,7 @@ public class ShopSystem : GameSystem
     {
         int count2 = GetMoneyReward(shopConfig.GoodsId, count);
 
-        GameSystemLocator.PlayerSystem.AddCurrency(CurrencyType.Money, count2);
+        GameSystemLocator.PlayerSystem.AddCurrency(CurrencyType.Gold, count2);
 
         BIReporter.OnEvent_purchase_cashpack(shopConfig, count2);
     }
@@ -290,7 +290,7 @@ public class ShopSystem : GameSystem
         int offlineTime = 0;
         foreach (var shopConfig in GameBase.Singleton<ConfigProvider>.Instance.Tables.ShopTable.DataList)
         {
-            if (shopConfig.ShelfType == ShelfType.OfflineBenefits)
+            if (shopConfig.ShelfType == ShelfType.OffLineShelf)
             {
                 if (GameSystemLocator.PlayerSystem.GetItemCount(shopConfig.GoodsId) == 0)
                 {

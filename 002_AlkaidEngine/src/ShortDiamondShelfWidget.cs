@@ -25,7 +25,7 @@ public class ShortDiamondShelfWidget : UIWidget
         {
             // At most six entries are shown; each one uses a child name with the running count
             // appended, from the first entry onward.
-            if (shopConfig.ShelfType == ShelfType.RemediAdS && count < 6)
+            if (shopConfig.ShelfType == ShelfType.DiamondShelf && count < 6)
             {
                 var shelfItem = CreateWidget<ShortDiamondGoodsWidget>(_content.transform, "P_ShortDiamondGoodsWidget" + count, true);
                 shelfItem.Init(shopConfig);

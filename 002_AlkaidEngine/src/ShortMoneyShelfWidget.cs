@@ -27,12 +27,12 @@ public class ShortMoneyShelfWidget : UIWidget
         // 计数器，确保最多只加载 3 个短期商品 
         var currentCount = 0;
 
-        // The table is scanned in order, and only the first three Money entries get a widget. The
+        // The table is scanned in order, and only the first three MoneyShelf entries get a widget. The
         // index in each name keeps the names unique, from 0 to 2.
         foreach (ShopConfig shopConfig in shopConfigs)
         {
             // 筛选出「金钱类短期商品」 并限制只加载 3 个
-            if (shopConfig.ShelfType == ShelfType.Money && currentCount < 3)
+            if (shopConfig.ShelfType == ShelfType.MoneyShelf && currentCount < 3)
             {
                 // 创建商品展示小部件并初始化
                 var goodsWidget = CreateWidget<ShortMoneyGoodsWidget>(_content.transform, $"P_ShortMoneyGoodsWidget{currentCount}");

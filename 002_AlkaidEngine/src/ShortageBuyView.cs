@@ -41,14 +41,14 @@ public class ShortageBuyView : UIView
     }
 
     /// <summary>
-    /// Takes GoodsQuantity from the first RemediAdS entry only; if none exists minCount keeps its
+    /// Takes GoodsQuantity from the first DiamondShelf entry only; if none exists minCount keeps its
     /// earlier value.
     /// </summary>
     private void Init(int id = 0,int coun = 0)
     {
         foreach (var shopConfig in Singleton<ConfigProvider>.Instance.Tables.ShopTable.DataList)
         {
-            if(shopConfig.ShelfType == ShelfType.RemediAdS)
+            if(shopConfig.ShelfType == ShelfType.DiamondShelf)
             {
                 minCount = shopConfig.GoodsQuantity;
                 return;

@@ -132,7 +132,7 @@ public class SimulateDirector : Singleton<SimulateDirector>
     private void OnMouseClick(Vector3 mousePosition)
     {
         var cameraSys = GameSystemLocator.CameraSystem;
-        if (cameraSys.CameraControlState != CameraControlState.Normal)
+        if (cameraSys.CameraControlState != CameraControlState.FreeMove)
         {
             return;
         }

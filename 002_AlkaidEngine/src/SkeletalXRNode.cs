@@ -73,10 +73,10 @@ public class SkeletalXRNode : DTNode
     {
         switch (facility.FacilityType)
         {
-            case FacilityType.CheckDesk:
+            case FacilityType.DocDesk:
                 _doctorDesk = facility;
                 break;
-            case FacilityType.FixedXRayMachine:
+            case FacilityType.FixedXRay:
                 _fixedXRay = facility;
                 break;
         }
@@ -125,7 +125,7 @@ public class SkeletalXRNode : DTNode
         // back.
         await DTUitl.WaitForAnimationFinish(_staff, AnimationHash.SittingTalking, clt);
         await DTUitl.WaitForAnimationFinish(_patient, AnimationHash.SittingTalking, clt);
-        _staff.ConsumeStamina(FunctionType, AttributeType.StaminaReduceGeneralDiagnosis);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
 
         ProcessPatientPayment();
         PatientLeave();
@@ -147,13 +147,13 @@ public class SkeletalXRNode : DTNode
 
     private float GetDTTime()
     {
-        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.DiagnosisTime,
-            _patient.Illness.Config.IllnessType, ProcessType.DiagnosisTime) / 10000f);
+        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage,
+            _patient.Illness.Config.IllnessType, ProcessType.Diagnostic) / 10000f);
     }
 
     public override float GetTotalTime()
     {
-        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.DiagnosisTime) / 10000f);
+        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
 
     /// <summary>
@@ -161,9 +161,9 @@ public class SkeletalXRNode : DTNode
     /// </summary>
     public override int GetTotalMoney()
     {
-        return (int)(_fixedXRay.GetAttributeByType(AttributeType.SkeletalXRayMoney) * (1 +
-                                                                        (_doctorDesk.GetAttributeByType(AttributeType.DiagnosisOutputRate) +
-                                                                         _staff.GetAttributeByType(AttributeType.MoneyCalculations)) / 10000f) *
+        return (int)(_fixedXRay.GetAttributeByType(AttributeType.BoneXRayFee) * (1 +
+                                                                        (_doctorDesk.GetAttributeByType(AttributeType.RevenueIncrease) +
+                                                                         _staff.GetAttributeByType(AttributeType.MarketingExpert)) / 10000f) *
                      GameSystemUtils.CurrencyMultiplier);
     }
 

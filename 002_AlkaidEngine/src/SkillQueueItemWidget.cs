@@ -83,7 +83,7 @@ public class SkillQueueItemWidget : UIWidget
         {
             // The speed-up is applied only when the ad reports that the reward was earned. Skipped
             // or failed ads change nothing.
-            if (maxResult.State == Harerush.SDK.AdsManager.MaxRewardAdsReturnState.USER_EARNED_REWARD)
+            if (maxResult.State == Harerush.SDK.AdsManager.MaxRewardAdsReturnState.Complete)
             {
                 (bool result, float remainTime) = GameSystemLocator.SkillResearchSystem.SpeedUpResearchTask(_skill.ID);
                 if (!result)

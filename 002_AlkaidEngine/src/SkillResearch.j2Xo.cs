@@ -63,16 +63,17 @@ public class SkillResearchView : UIView
     }
 
     /// <summary>
-    /// The five category sections map in order to Dev, Product, Operation, Management and Growth.
+    /// The five category sections map in order to SpecializedSkills, ProcessControl,
+    /// PatientCommunication, LeisureLifestyle and ClinicSupport.
     /// </summary>
     public override void OnRefresh()
     {
         _currencyWidget.OnRefresh();
-        FillSKillItemWidget(_goSkillClass0, _gridContent0.gameObject, SkillType.Dev);
-        FillSKillItemWidget(_goSkillClass1, _gridContent1.gameObject, SkillType.Product);
-        FillSKillItemWidget(_goSkillClass2, _gridContent2.gameObject, SkillType.Operation);
-        FillSKillItemWidget(_goSkillClass3, _gridConten3.gameObject, SkillType.Management);
-        FillSKillItemWidget(_goSkillClass4, _gridConten4.gameObject, SkillType.Growth);
+        FillSKillItemWidget(_goSkillClass0, _gridContent0.gameObject, SkillType.SpecializedSkills);
+        FillSKillItemWidget(_goSkillClass1, _gridContent1.gameObject, SkillType.ProcessControl);
+        FillSKillItemWidget(_goSkillClass2, _gridContent2.gameObject, SkillType.PatientCommunication);
+        FillSKillItemWidget(_goSkillClass3, _gridConten3.gameObject, SkillType.LeisureLifestyle);
+        FillSKillItemWidget(_goSkillClass4, _gridConten4.gameObject, SkillType.ClinicSupport);
     }
     /// <summary>
     /// callRoot is the whole category section and widgetRoot is the grid the cells are created

@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using GameConfig;
 
 /// <summary>
@@ -13,7 +14,7 @@ public class SkillResearchStrongGuideModule : StrongGuideModule
 		guideStep.DialogueID = "1199951";
 		guideStep.HollowPath = "m_btnResearch";
 		guideStep.ViewType = typeof(GameMainView);
-		guideStep.DialogueStyle = DialogueUIStyleType.StyleBottom;
+		guideStep.DialogueStyle = (int)DialogueUIStyleType.StyleBottom;
 		_guideSteps.Add(guideStep);
 
 		SkillSelectGuideStep guideStep1 = new SkillSelectGuideStep(this);
@@ -25,7 +26,7 @@ public class SkillResearchStrongGuideModule : StrongGuideModule
 		guideStep2.DialogueID = "1199953";
 		guideStep2.ViewType = typeof(StaffSkillInfoView);
 		guideStep2.HollowPath = "Content/m_goResearch/m_btnResearch";
-		guideStep2.ArrowStyle = HollowRectCornerType.TopRight;
+		guideStep2.ArrowStyle = (int)HollowRectCornerType.TopRight;
 		_guideSteps.Add(guideStep2);
 	}
 
@@ -34,7 +35,7 @@ public class SkillResearchStrongGuideModule : StrongGuideModule
     /// </summary>
     public override bool IsPrepare()
     {
-		if (GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.SkillResearch))
+		if (GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.ResearchLaboratory))
 			return true;
 
 		return false;

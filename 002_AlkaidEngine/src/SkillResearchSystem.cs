@@ -162,7 +162,7 @@ public class SkillResearchSystem : GameSystem
     }
 
     /// <summary> 技能是否正在研究中 </summary>
-    public (bool isResearching, float reaminTime) GetResearchTaskState(int skillID)
+    public (bool isResearching, float remainTime) GetResearchTaskState(int skillID)
     {
         if (!_saveData.SkillResearchTasks.TryGetValue(skillID, out _))
         {

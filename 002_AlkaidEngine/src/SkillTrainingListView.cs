@@ -75,11 +75,11 @@ public class SkillTrainingListView : UIView
         // throws an invalid cast here.
         var staff = (Staff)((object[])userDatas)[0];
         _skillListEmpty = true;
-        FillSkillItemWidget(_goRankItem0,_gridContent0.gameObject, SkillType.Dev, staff);
-        FillSkillItemWidget(_goRankItem1, _gridContent1.gameObject, SkillType.Product, staff);
-        FillSkillItemWidget(_goRankItem2, _gridContent2.gameObject, SkillType.Operation, staff);
-        FillSkillItemWidget(_goRankItem3, _gridContent3.gameObject, SkillType.Management, staff);
-        FillSkillItemWidget(_goRankItem4, _gridContent4.gameObject, SkillType.Growth, staff);
+        FillSkillItemWidget(_goRankItem0,_gridContent0.gameObject, SkillType.SpecializedSkills, staff);
+        FillSkillItemWidget(_goRankItem1, _gridContent1.gameObject, SkillType.ProcessControl, staff);
+        FillSkillItemWidget(_goRankItem2, _gridContent2.gameObject, SkillType.PatientCommunication, staff);
+        FillSkillItemWidget(_goRankItem3, _gridContent3.gameObject, SkillType.LeisureLifestyle, staff);
+        FillSkillItemWidget(_goRankItem4, _gridContent4.gameObject, SkillType.ClinicSupport, staff);
         // The background shows only when no category produced a single learnable skill.
         _imgBackground_Unavailable.gameObject.SetActive(_skillListEmpty);
     }

@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using UnityEngine;
 
 /// <summary>
@@ -21,7 +22,7 @@ public class SkillTrainingStrongGuideModule : StrongGuideModule
 		SkillTrainingStrongGuideStep3 guideStep2 = new SkillTrainingStrongGuideStep3(this);
 		guideStep2.DialogueID = "1199950";
 		guideStep2.HollowPath = "Content/m_goResearch/m_btnResearch";
-		guideStep2.ArrowStyle = HollowRectCornerType.TopRight;
+		guideStep2.ArrowStyle = (int)HollowRectCornerType.TopRight;
 		_guideSteps.Add(guideStep2);
 
 	}

@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using GameConfig;
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,20 +28,20 @@ public class SkillTrainingStrongGuideStep1:GuideStep
 
         var staff = ui.SelectedStaff;
         var selectStaffIndex = 0;
-        // The skill slot depends on rank: B uses slot 1, A uses slot 2, any other rank slot 0.
+        // The skill slot depends on rank: Purple uses slot 1, Orange uses slot 2, any other rank slot 0.
         switch(staff.Rank)
         {
-            case RankType.B:
+            case RankType.Purple:
                 selectStaffIndex = 1;
                 break;
-            case RankType.A:
+            case RankType.Orange:
                 selectStaffIndex = 2;
                 break;
         }
-        // Rank A gives "m_SkillInfo2" in this path.
+        // Rank Orange gives "m_SkillInfo2" in this path.
         var skillPath = string.Format("StaffViewCanvas/StaffDesc/Skills/m_SkillInfo{0}/m_imgSkillBg", selectStaffIndex);
         guideUIStyle.TargetTransform = ui.rectTransform.Find(skillPath);
-        guideUIStyle.DialogueStyle = DialogueUIStyleType.StyleLeft;
+        guideUIStyle.DialogueStyle = (int)DialogueUIStyleType.StyleLeft;
 
         ModuleLocator.UI.ShowUI<GuideDialogueNotFullScreen>(guideUIStyle);
     }

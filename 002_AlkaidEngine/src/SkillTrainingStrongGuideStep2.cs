@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using GameConfig;
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,7 +27,7 @@ public class SkillTrainingStrongGuideStep2:GuideStep
         GuideUIStyle guideUIStyle = new GuideUIStyle();
         guideUIStyle.DialogContent = ModuleLocator.Localization.GetString(DialogueID);
         guideUIStyle.TargetTransform = ui.rectTransform.Find(HollowPath);
-        guideUIStyle.DialogueStyle = DialogueUIStyleType.StyleBottom;
+        guideUIStyle.DialogueStyle = (int)DialogueUIStyleType.StyleBottom;
         ModuleLocator.UI.ShowUI<GuideDialogueForSkillSelect>(guideUIStyle);
     }
 

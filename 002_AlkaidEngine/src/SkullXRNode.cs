@@ -66,10 +66,10 @@ public class SkullXRNode : DTNode
     {
         switch (facility.FacilityType)
         {
-            case FacilityType.CheckDesk:
+            case FacilityType.DocDesk:
                 _doctorDesk = facility;
                 break;
-            case FacilityType.SkullXRayMachine:
+            case FacilityType.SkullXRay:
                 _skullXRay = facility;
                 break;
         }
@@ -101,7 +101,7 @@ public class SkullXRNode : DTNode
         await UniTask.WhenAll(PatientGoToSquareToolAndSitDown(clt), StaffReturnToChair(clt));
         await DTUitl.WaitForAnimationFinish(_staff, AnimationHash.SittingTalking, clt);
         await DTUitl.WaitForAnimationFinish(_patient, AnimationHash.SittingTalking, clt);
-        _staff.ConsumeStamina(FunctionType, AttributeType.StaminaReduceGeneralDiagnosis);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast);
 
         ProcessPatientPayment();
         PatientLeave();
@@ -123,21 +123,21 @@ public class SkullXRNode : DTNode
 
     private float GetDTTime()
     {
-        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.DiagnosisTime, _patient.Illness.Config.IllnessType, ProcessType.DiagnosisTime) / 10000f);
+        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.Config.IllnessType, ProcessType.Diagnostic) / 10000f);
     }
 
     public override float GetTotalTime()
     {
-        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.DiagnosisTime) / 10000f);
+        return _dtInitTime / (1f + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
 
     public override int GetTotalMoney()
     {
-        // Base price is the machine's MaxillofacialXRayMoney, scaled by desk and staff bonuses in
+        // Base price is the machine's SkullXRayFee, scaled by desk and staff bonuses in
         // ten-thousandths.
-        return (int)(_skullXRay.GetAttributeByType(AttributeType.MaxillofacialXRayMoney) * (1 +
-                                                                        (_doctorDesk.GetAttributeByType(AttributeType.DiagnosisOutputRate) +
-                                                                         _staff.GetAttributeByType(AttributeType.MoneyCalculations)) / 10000f) *
+        return (int)(_skullXRay.GetAttributeByType(AttributeType.SkullXRayFee) * (1 +
+                                                                        (_doctorDesk.GetAttributeByType(AttributeType.RevenueIncrease) +
+                                                                         _staff.GetAttributeByType(AttributeType.MarketingExpert)) / 10000f) *
                      GameSystemUtils.CurrencyMultiplier);
     }
 

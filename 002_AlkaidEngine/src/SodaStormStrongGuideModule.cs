@@ -1,6 +1,6 @@
+using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using GameConfig;
-using GameUI;
 using UnityEngine;
 
 /// <summary>
@@ -32,7 +32,7 @@ public class SodaStormStrongGuideModule : StrongGuideModule
 
     public override bool IsPrepare()
     {
-        return GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.APQuickDispatch);
+        return GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.Power);
     }
 }
 

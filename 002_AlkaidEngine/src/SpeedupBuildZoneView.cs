@@ -1,3 +1,5 @@
+using AlkaidEngine;
+using GameBase;
 using GameConfig;
 using TMPro;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using GameConfig;
 using YooAsset;
 
 using AlkaidEngine;
@@ -53,7 +54,7 @@ public class Staff : Actor
 
     public StaffMetaNode MetaNode;
     public List<int> DependFacilityList; // 依赖设施列表
-    public GameConfig.StaffType StaffType = GameConfig.StaffType.Nurse;
+    public GameConfig.StaffType StaffType = GameConfig.StaffType.TriageNurse;
 
     private int _intervalTime;
     public Staff(Zone owner, StaffMetaNode staffNode)
@@ -186,11 +187,11 @@ public class Staff : Actor
     {
         switch (Rank)
         {
-            case GameConfig.RankType.RankIII:
+            case GameConfig.RankType.Blue:
                 return 0;
-            case GameConfig.RankType.RankII:
+            case GameConfig.RankType.Purple:
                 return 1;
-            case GameConfig.RankType.RankI:
+            case GameConfig.RankType.Orange:
                 return 2;
             default:
                 return 0;
@@ -202,7 +203,7 @@ public class Staff : Actor
         // A skill that is already owned is refused, and so is any skill with the same type and
         // attribute as one already learned. This keeps one value per attribute in the
         // dictionaries.
-        if (skill.State == SkillState.Invalid || skill.State == SkillState.CanUnlock)
+        if (skill.State == SkillState.Locked || skill.State == SkillState.CanUnlock)
         {
             return false;
         }
@@ -312,7 +313,7 @@ public class Staff : Actor
         GameEvent.Send(StaffEvent.OnStaffPromote, this);
     }
 
-    public virtual void ConsumeStamina(GameConfig.ZoneFunctionType functionType, GameConfig.AttributeType skillAttrType = GameConfig.AttributeType.CreateNone, bool isFunctionMissing = false, int duration = 0)
+    public virtual void ConsumeStamina(GameConfig.ZoneFunctionType functionType, GameConfig.AttributeType skillAttrType = GameConfig.AttributeType.None, bool isFunctionMissing = false, int duration = 0)
     {
         int fixedCost = 0;
         if (isFunctionMissing)
@@ -332,7 +333,7 @@ public class Staff : Actor
 
     public void ModifyStamina(int delta, int duration = 0)
     {
-        if (!GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameConfig.GameplayFeatureType.StaffStamina))
+        if (!GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameConfig.GameplayFeatureType.Tired))
         {
             return;
         }
@@ -544,7 +545,7 @@ public class Staff : Actor
 
     private void SetAttributeBySkill(Skill skill)
     {
-        if (skill.Config.AttrType == GameConfig.AttributeType.AnyInZoneProficiency)
+        if (skill.Config.AttrType == GameConfig.AttributeType.DepartmentExpert)
         {
             // TryAdd keeps the first value for a sub-type, so a later skill for the same sub-type
             // is ignored.
@@ -552,15 +553,15 @@ public class Staff : Actor
             return;
         }
         
-        if (skill.Config.AttrType == GameConfig.AttributeType.AnyInProcessProficiency)
+        if (skill.Config.AttrType == GameConfig.AttributeType.ProcessExpert)
         {
             _processExpertAttributeDic.TryAdd((GameConfig.ProcessType)skill.Config.SubAttrType, skill.LevelConfig.SkillAttrValue);
             return;
         }
 
-        if (skill.Config.AttrType == GameConfig.AttributeType.InitShieldCount)
+        if (skill.Config.AttrType == GameConfig.AttributeType.CompassionateDoctor)
         {
-            _attributeSkillDic.TryAdd(GameConfig.AttributeType.InitShieldCount, skill);
+            _attributeSkillDic.TryAdd(GameConfig.AttributeType.CompassionateDoctor, skill);
         }
         
         SetAttributeByType(skill.Config.AttrType, skill.LevelConfig.SkillAttrValue);
@@ -568,9 +569,9 @@ public class Staff : Actor
 
     private void SetAttributeByType(GameConfig.AttributeType attributeType, float value)
     {
-        // CreateNone is the default "no attribute" value, so it is never stored and always reads
+        // None is the default "no attribute" value, so it is never stored and always reads
         // as 0.
-        if (attributeType == GameConfig.AttributeType.CreateNone)
+        if (attributeType == GameConfig.AttributeType.None)
         {
             return;
         }
@@ -591,8 +592,8 @@ public class Staff : Actor
                 continue;
             }
 
-            if (dependFacility.HasAttributeByType(GameConfig.AttributeType.StaffStaminaMax) ||
-                dependFacility.HasAttributeByType(GameConfig.AttributeType.StaffStaminaRecover))
+            if (dependFacility.HasAttributeByType(GameConfig.AttributeType.MaxEnerge) ||
+                dependFacility.HasAttributeByType(GameConfig.AttributeType.EnergeRecover))
             {
                 _staminaFacility = dependFacility;
                 break;
@@ -685,7 +686,7 @@ public class Staff : Actor
         // PendingExeTask keeps AIType away from Idle, so the staff member is not dispatched twice
         // while walking to the toilet.
         AIType = ActorAIType.PendingExeTask;
-        ActionFunction = GameConfig.ZoneFunctionType.Toilet;
+        ActionFunction = GameConfig.ZoneFunctionType.RelieveOneself;
 
         _currentInteractZone = toilet;
         _currentInteractZone.PendingLineupActors.Add(this);
@@ -769,7 +770,7 @@ public class Staff : Actor
             BIReporter.OnEvent_add_mechanism_active(Owner, 1);
 
             // 如果分院没有支持休息的区域, 那么使用通用区域
-            var spawnedZone = GameSystemLocator.HospitalDispatchSystem.GetAvailableZoneByZoneType((_subdistrict, GameConfig.ZoneType.SpawnedArea));
+            var spawnedZone = GameSystemLocator.HospitalDispatchSystem.GetAvailableZoneByZoneType((_subdistrict, GameConfig.ZoneType.StaffLounge));
             var restingNode = spawnedZone?.GetAvailableRestingUSNode();
 
             if (restingNode != null)
@@ -795,9 +796,9 @@ public class Staff : Actor
         await MoveToDestination(_pendingInteractCoffeeMachine.InteractPosition, SimulateDirector.CancelToken);
         RootTransform.rotation = _pendingInteractCoffeeMachine.InteractRotation;
         await DTUitl.WaitForAnimationFinish(this, AnimationHash.AS_StandingDrink,SimulateDirector.CancelToken);
-        // CoffeeRecoverRate is used as a plain fraction, not basis points. Example: 0.2 turns a
+        // CoffeeConnoisseur is used as a plain fraction, not basis points. Example: 0.2 turns a
         // recovery of 30 into 36.
-        var recoverValue = (int)(_pendingInteractCoffeeMachine.GetStaminaRecoverValue() * (1 + GetAttributeByType(GameConfig.AttributeType.CoffeeRecoverRate)));
+        var recoverValue = (int)(_pendingInteractCoffeeMachine.GetStaminaRecoverValue() * (1 + GetAttributeByType(GameConfig.AttributeType.CoffeeConnoisseur)));
         ModifyStamina(recoverValue);
         await MoveToDestination(BornTransform.position, SimulateDirector.CancelToken);
         RootTransform.rotation = BornTransform.rotation;

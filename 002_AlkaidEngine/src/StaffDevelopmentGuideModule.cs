@@ -1,5 +1,5 @@
+using AlkaidEngine;
 using GameConfig;
-using GameUI;
 using UnityEngine;
 
 /// <summary>

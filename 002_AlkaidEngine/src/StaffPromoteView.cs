@@ -154,15 +154,15 @@ public class StaffPromoteView : UIView
     {
         switch (rankType)
         {
-            case RankType.BlueLevel:
+            case RankType.Blue:
                 _imgRankType.SetSprite("T_ui_gyjx_pattern_001_1");
                 break;
 
-            case RankType.PurpleLevel:
+            case RankType.Purple:
                 _imgRankType.SetSprite("T_ui_gyjx_pattern_001_2");
                 break;
 
-            case RankType.GoldLevel:
+            case RankType.Orange:
                 _imgRankType.SetSprite("T_ui_gyjx_pattern_001_3");
                 break;
         }

@@ -146,7 +146,7 @@ public class StaffRecruitmentSystem : GameSystem
 
     /// <summary>
     /// Purple runs first, so an orange pity can upgrade the candidate that was just made purple if
-    /// no yellow is left. The shuffle keeps the upgraded slot from always being the first match.
+    /// no blue is left. The shuffle keeps the upgraded slot from always being the first match.
     /// </summary>
     private void ProcessRankWithPity(CandidatesList list, bool purplePity, bool orangePity)
     {
@@ -166,7 +166,7 @@ public class StaffRecruitmentSystem : GameSystem
     }
 
     /// <summary>
-    /// Skill count follows rank: yellow gets none, purple gets one, and any other rank gets two.
+    /// Skill count follows rank: blue gets none, purple gets one, and any other rank gets two.
     /// This must run after all rank changes, because it overwrites the shared selector.
     /// </summary>
     private void GrantSkillToCandidate(CandidatesList list, StaffTypeInfoConfig infoConfig)
@@ -182,7 +182,7 @@ public class StaffRecruitmentSystem : GameSystem
         
         foreach (var info in list.CandidateInfos)
         {
-            if (info.Rank == (int)RankType.Yellow)
+            if (info.Rank == (int)RankType.Blue)
             {
                 continue;
             }
@@ -324,7 +324,7 @@ public class StaffRecruitmentSystem : GameSystem
         staffData.FamilyNameID= info.FamilyNameID;
         staffData.AppearanceID = info.ApperanceID;
 
-        // Skill ID 0 marks an empty slot, so a yellow hire starts with no skills and a purple hire
+        // Skill ID 0 marks an empty slot, so a blue hire starts with no skills and a purple hire
         // with one.
         if (info.SkillID1 != 0)
         {
@@ -448,16 +448,16 @@ public class StaffRecruitmentSystem : GameSystem
     }
     
     /// <summary>
-    /// Orange pity prefers to upgrade a yellow and only falls back to a purple. Purple pity only
-    /// upgrades a yellow. Null means no candidate matched.
+    /// Orange pity prefers to upgrade a blue and only falls back to a purple. Purple pity only
+    /// upgrades a blue. Null means no candidate matched.
     /// </summary>
     private CandidateInfo GetPityCandidateInfo(CandidatesList list, RankType rank)
     {
         if (rank == RankType.Orange)
         {
-            return GetPityCandidateByRank(list, RankType.Yellow) ?? GetPityCandidateByRank(list, RankType.Purple);
+            return GetPityCandidateByRank(list, RankType.Blue) ?? GetPityCandidateByRank(list, RankType.Purple);
         }
-        return GetPityCandidateByRank(list, RankType.Yellow);
+        return GetPityCandidateByRank(list, RankType.Blue);
     }
     
     private CandidateInfo GetPityCandidateByRank(CandidatesList list, RankType rank)
@@ -512,7 +512,7 @@ public class StaffRecruitmentSystem : GameSystem
         }
             
         // Selector values are rank numbers, weighted by the config for the chosen refresh kind.
-        _randomWeightSelector.Add(dic[RankType.Yellow], (int)RankType.Yellow);
+        _randomWeightSelector.Add(dic[RankType.Blue], (int)RankType.Blue);
         _randomWeightSelector.Add(dic[RankType.Purple], (int)RankType.Purple);
         _randomWeightSelector.Add(dic[RankType.Orange], (int)RankType.Orange);
     }

@@ -1,6 +1,5 @@
 using System;
 using AlkaidEngine;
-using AlkaidEngine.MessageSystem;
 using Coffee.UIEffects;
 using DG.Tweening;
 using GameConfig;

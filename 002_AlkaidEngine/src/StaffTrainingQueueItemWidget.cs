@@ -64,7 +64,7 @@ public class StaffTrainingQueueItemWidget : UIWidget
             maxResult =>
             {
                 // Only a fully shown ad earns the speed-up; any other result does nothing.
-                if (maxResult.State == MaxRewardAdsReturnState.DisplayedSuccess)
+                if (maxResult.State == MaxRewardAdsReturnState.Complete)
                 {
                     (bool r, float remainTime) =
                         GameSystemLocator.StaffTrainingSystem.SpeedupTrainingTask(_taskGUID);

@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using GameConfig;
 using TMPro;
 using UnityEngine;

@@ -1,6 +1,6 @@
+using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using GameConfig;
-using GameUI;
 using UnityEngine;
 
 /// <summary>

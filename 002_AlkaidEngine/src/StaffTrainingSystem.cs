@@ -154,7 +154,7 @@ public class StaffTrainingSystem : GameSystem
             var staff = zone.GetStaffByIndex(task.StaffIndex);
             if (staff != null)
             {
-                BIReporter.OnEvent_train_skill_speed_up(task.SkillID, staff.StaffType);
+                BIReporter.OnEvent_train_skill_speed_up(task.SkillID, staff.StaffType, false);
             }
         }
         

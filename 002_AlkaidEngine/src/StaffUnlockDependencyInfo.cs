@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -68,7 +68,7 @@ public partial class StudyQueueShelfWidget : UIWidget
         foreach (var shopConfig in shopConfigs)
         {
             // 只处理 ShelfType 为 StudyQueue 的商品
-            if (shopConfig.ShelfType == ShelfType.StudyQueue)
+            if (shopConfig.ShelfType == ShelfType.StudyQueueShelf)
             {
                 // 如果玩家没有购买该商品（库存为 0）
                 if (GameSystemLocator.PlayerSystem.GetItemCount(shopConfig.GoodsId) == 0)

@@ -59,13 +59,13 @@ public class SuccessfulPurchaseView : UIView
         // Shelf types without a case here leave every child as it was from the previous refresh.
         switch (_shopConfig.ShelfType)
         {
-            case ShelfType.OffLine:
+            case ShelfType.OffLineShelf:
                 RefreshOffLine();
                 break;
-            case ShelfType.StudyQueue:
+            case ShelfType.StudyQueueShelf:
                 RefreshStudyQueue();
                 break;
-            case ShelfType.Dimond:
+            case ShelfType.DiamondShelf:
                 RefreshDiamond();
                 break;
         }

@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using Cysharp.Threading.Tasks;
 using AlkaidEngine;
 using GameConfig;
-using GameUI;
 
 /// <summary>
 /// Mission and district tutorial bound to map 1; it completes at once when the player is past map 1
@@ -93,7 +92,7 @@ public class TasksAndDistrictsGuideStep1 : GuideStep
         GameSystemLocator.CameraSystem.StopFollowActor();
 
         // Audio
-        ModuleLocator.Audio.Play(AudioType.Voice, "AU_Voice_Emma_Surprise");
+        ModuleLocator.Audio.Play(AlkaidEngine.AudioType.Voice, "AU_Voice_Emma_Surprise");
 
         Time.timeScale = 0;
 

@@ -41,7 +41,7 @@ public class TrashBinFacility : Facility
     protected override void OnSpawned()
     {
         base.OnSpawned();
-        _trashBinCapacity = (int)GetAttributeByType(AttributeType.TrashBinCapacity);
+        _trashBinCapacity = (int)GetAttributeByType(AttributeType.GarbageCapacity);
         _isSmallVisible = true;
         _isMiddleVisible = true;
         _isBigVisible = true;

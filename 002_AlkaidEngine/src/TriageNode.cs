@@ -1,4 +1,5 @@
 using System.Threading;
+using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using GameConfig;
 using UnityEngine;
@@ -20,7 +21,7 @@ public class TriageNode : DTNode
     public TriageNode(DTNodeMeta metaNode)
     {
         this.DTMetaNode = metaNode;
-        this.FunctionType = ZoneFunctionType.TriageSystem;
+        this.FunctionType = ZoneFunctionType.Triage;
 
         _dtInitTime = GameBase.Singleton<ConfigProvider>.Instance.Tables.ZoneFunctionTypeTable.Get(FunctionType).DtTime * 1000f;
     }
@@ -90,7 +91,7 @@ public class TriageNode : DTNode
         await pc.Wait(GetDTTime(), this, clt);
 
         // Mood gain is truncated to int, then clamped into the range 0 to MaxMood.
-        patient.Mood += (int)_triagePC.GetAttributeByType(AttributeType.TriageDegreeIncrease);
+        patient.Mood += (int)_triagePC.GetAttributeByType(AttributeType.MoodRecover);
         patient.Mood = Mathf.Clamp(patient.Mood, 0, patient.MaxMood);
 
         // Entering the hospital happens before PatientLeave so the next procedure sees an admitted
@@ -116,7 +117,7 @@ public class TriageNode : DTNode
 
     private float GetDTTime()
     {
-        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.DiagnosisTime, _patient.Illness.Config.IllnessType, ProcessType.TriageTime) / 10000f);
+        return _dtInitTime / (1 + _staff.GetTotalTimeAttribute(AttributeType.EfficiencyPercentage, _patient.Illness.Config.IllnessType, ProcessType.Triage) / 10000f);
     }
 
     /// <summary>
@@ -129,6 +130,6 @@ public class TriageNode : DTNode
 
     public override float GetTotalTime()
     {
-        return _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.DiagnosisTime) / 10000f);
+        return _dtInitTime / (1 + _staff.GetAttributeByType(AttributeType.EfficiencyPercentage) / 10000f);
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using GalsaroEngine;
+using AlkaidEngine;
 
 public static class UIModuleMessageBoxExtension
 {

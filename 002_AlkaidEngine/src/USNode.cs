@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 using Cysharp.Threading.Tasks;
+using ProtoHelper;
 
 /// <summary>
 /// Service node that becomes available only when every facility listed in its meta node exists in

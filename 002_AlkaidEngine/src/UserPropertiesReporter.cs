@@ -1,4 +1,5 @@
 using System;
+using AlkaidEngine;
 using Harerush.SDK;
 using UnityEngine;
 

@@ -1,3 +1,5 @@
+using AlkaidEngine;
+using GameBase;
 using GameConfig;
 using TMPro;
 using UnityEngine;
@@ -119,7 +121,7 @@ public class WarningMsgDetailView : UIView
             _btnSolution1.gameObject.SetActive(false);
         }
 
-        if (zone.GetAUpgradeableFacility(FacilityFunctionType.EMedicalEquipment) == null)
+        if (zone.GetAUpgradeableFacility(FacilityFunctionType.Base) == null)
         {
             _btnSolution2.gameObject.SetActive(false);
         }
@@ -218,7 +220,7 @@ public class WarningMsgDetailView : UIView
     private void OnClickSolution2()
     {
         Zone zone = _msgParams.UserData[0] as Zone;
-        Facility facility = zone.GetAUpgradeableFacility(FacilityFunctionType.EMedicalEquipment);
+        Facility facility = zone.GetAUpgradeableFacility(FacilityFunctionType.Base);
         ModuleLocator.UI.ShowUI<FacilityUpgradeView>(zone, facility);
         Close();
     }

@@ -1,4 +1,4 @@
-using Runtime.Battle;
+using AlkaidEngine;
 using DG.Tweening;
 using GameConfig;
 using TMPro;

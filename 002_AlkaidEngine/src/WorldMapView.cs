@@ -90,7 +90,7 @@ public class WorldMapView : UIView
 
     private void RefreshResearchPoints()
     {
-        if (!GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.Research))
+        if (!GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.ResearchPointClaim))
         {
             _goGetResearch.gameObject.SetActive(false);
             return;

@@ -1,21 +1,13 @@
+using ProtoHelper;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using GameConfig;
 using System;
 using AlkaidEngine;
+using Utility = AlkaidEngine.Utility;
 using Cysharp.Threading.Tasks;
 using GameProto;
-
-public enum ZoneState
-{
-    E_ParentLocked = 0,
-    E_Locked = 1,     // 看得见建造按钮
-    E_CanUnlock = 2,  // 看得见建造提示icon
-    E_Unlocked = 3,
-    E_Building = 4,
-    E_PendingRibbonCutting = 5,
-}
 
 public class Zone : IComparable<Zone>
 {
@@ -241,7 +233,7 @@ public class Zone : IComparable<Zone>
         
         // Zones configured as already operating skip building and ribbon cutting and open during
         // Init.
-        if (_zoneInstConfig.InitState == ZoneInitStateType.AlreadyOperateAndCommissioned && !_available)
+        if (_zoneInstConfig.InitState == ZoneInitStateType.Built && !_available)
             OnRibbonCuttingComplete();
 
         // Only non-DT zones use a walking queue, so only they get lineup waypoints.
@@ -457,13 +449,13 @@ public class Zone : IComparable<Zone>
         { 
             switch (unlockCondition.Condition)
             {
-                case ZoneUnlockCheckType.Level:
+                case ZoneUnlockCheckType.HospitalLevel:
                 {
                     if(hospitalLevel < unlockCondition.GeValue)
                         return false;
                     break;
                 }
-                case ZoneUnlockCheckType.FirstLevel:
+                case ZoneUnlockCheckType.RDLevel:
                 {
                     if(hospitalLevel < unlockCondition.GeValue)
                         return false;
@@ -683,7 +675,7 @@ public class Zone : IComparable<Zone>
         }
 
         // Zones configured as already operating give no hospital experience when they open.
-        if (_zoneInstConfig.InitState != ZoneInitStateType.AlreadyOperateAndCommissioned)
+        if (_zoneInstConfig.InitState != ZoneInitStateType.Built)
         {
             GameSystemLocator.PlayerSystem.AddExpAndTryLevelUp(1);
         }
@@ -891,7 +883,7 @@ public class Zone : IComparable<Zone>
             GameSystemLocator.HospitalDispatchSystem.DynamicBalanceZoneLoadCount((this.SubDistricts[0], _zoneBaseInfo.ZoneType));
         }
 
-        if (ZoneBaseInfo.ZoneType == ZoneType.TriageTreatmentZonev)
+        if (ZoneBaseInfo.ZoneType == ZoneType.Triage)
         {
             for (int i = 0; i < DTNodes.Count; i++)
             {
@@ -1125,7 +1117,7 @@ public class Zone : IComparable<Zone>
         int facilityCount = 0;
         foreach (var item in _facilities)
         {
-            if (!item.HasBuilt() || item.FacilityBaseInfoConfig.FunctionType != FacilityFunctionType.Bed)
+            if (!item.HasBuilt() || item.FacilityBaseInfoConfig.FunctionType != FacilityFunctionType.Base)
                 continue;
             levelSum += item.Level;
             facilityCount += 1;
@@ -1329,7 +1321,7 @@ public class Zone : IComparable<Zone>
                         Facility pF = GetFacilityByID(facility.FacilityInstanceID);
                         if (!pF.HasBuilt())
                         {
-                            GameSystemLocator.WarningMsgSystem.AddMsg(GameProto.WarningType.LackFacility, this, pF);
+                            GameSystemLocator.WarningMsgSystem.AddMsg(WarningType.LackFacility, this, pF);
                             return;
                         }
                     }
@@ -1339,7 +1331,7 @@ public class Zone : IComparable<Zone>
                         Staff pS = GetStaffByIndex(staff.Index);
                         if (!pS.IsRecruited)
                         {
-                            GameSystemLocator.WarningMsgSystem.AddMsg(GameProto.WarningType.LackStaff, this, pS);
+                            GameSystemLocator.WarningMsgSystem.AddMsg(WarningType.LackStaff, this, pS);
                             return;
                         }
                     }
@@ -1347,7 +1339,7 @@ public class Zone : IComparable<Zone>
                 
                 if(PendingDTPatientList.Count > _zoneBaseInfo.QueueWarningLimit)
                 {
-                    GameSystemLocator.WarningMsgSystem.AddMsg(GameProto.WarningType.QueueMaxLimit, this);
+                    GameSystemLocator.WarningMsgSystem.AddMsg(WarningType.QueueMaxLimit, this, null);
                 }
                 break;
             }
@@ -1371,7 +1363,7 @@ public class Zone : IComparable<Zone>
         {
             switch (mapConfig.ExcludeFeatures[i])
             {
-                case GameplayFeatureType.CoffeeMachine:
+                case GameplayFeatureType.Coffee:
                     rawMaxExp -= levelConfig.CofeeFeatureReduce[(int)this._metaNode.SizeType];
                     break;
                 case GameplayFeatureType.Clean:
@@ -1655,7 +1647,7 @@ public class Zone : IComparable<Zone>
 
     public USNode GetAvailableRestingUSNode()
     {
-        return GetNextRestingUSNode(ZoneFunctionType.RestingArea);
+        return GetNextRestingUSNode(ZoneFunctionType.PlayGame);
     }
 
     public USNode GetNextRestingUSNode(ZoneFunctionType curType)
@@ -1878,7 +1870,7 @@ public class Zone : IComparable<Zone>
         {
             case DTProcedure.Registration:
             {
-                return (true, ZoneFunctionType.Registration);
+                return (true, ZoneFunctionType.Triage);
             }
             case DTProcedure.PhysicalExam:
             {
@@ -1978,7 +1970,7 @@ public class Zone : IComparable<Zone>
         if(PendingDTPatientList.Count > _zoneBaseInfo.QueueWarningLimit)
         {
             _bQueueLimitWarningTrigger = true;
-            GameSystemLocator.WarningMsgSystem.AddMsg(GameProto.WarningType.QueueMaxLimit, this);
+            GameSystemLocator.WarningMsgSystem.AddMsg(WarningType.QueueMaxLimit, this, null);
         }
         else if (_bQueueLimitWarningTrigger)
         {
@@ -2237,7 +2229,7 @@ public class Zone : IComparable<Zone>
     private void ShowCheckingDialogBubble(Patient patient)
     {
         var dialogBubbleSystem = GameSystemLocator.DialogBubbleSystem;
-        DialogBubbleTriggerType bubbleTriggerType = DialogBubbleTriggerType.PatientArrived;
+        DialogBubbleTriggerType bubbleTriggerType = DialogBubbleTriggerType.Checkin;
         bool featureUnlocked = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.Clean);
         if (featureUnlocked)
         {
@@ -2249,11 +2241,11 @@ public class Zone : IComparable<Zone>
             // chance LitterAffectMoodThreshold out of 10000.
             if (max <= cleanliness && Utility.Random.GetRandom(0, 10000) < GameBase.Singleton<ConfigProvider>.Instance.Tables.GameMisicTable.LitterAffectMoodThreshold)
             {
-                bubbleTriggerType = DialogBubbleTriggerType.DirtyLikeTighter;
+                bubbleTriggerType = DialogBubbleTriggerType.CleanCheckin;
             }
             else if (min > cleanliness)
             {
-                bubbleTriggerType = DialogBubbleTriggerType.WhereIsToilet;
+                bubbleTriggerType = DialogBubbleTriggerType.DirtyCheckin;
 
                 int oldMood = patient.Mood;
                 // Dropping below the minimum cleanliness costs mood, and the state bar shows the

@@ -1,7 +1,6 @@
 using AlkaidEngine;
 using DG.Tweening;
 using GameConfig;
-using GameSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,8 +41,8 @@ public class ZoneUpgradeView : UIView
         var levelConfig =
             GameBase.Singleton<ConfigProvider>.Instance.Tables.ZoneLevelConfigTable.Get(currentZone.ZoneBaseInfo.Id,
                 level - 1);
-        // A level either unlocks a function or pays a reward; InvalidId marks a reward-only level.
-        if (levelConfig.UnlockFunction != ZoneFunctionType.InvalidId)
+        // A level either unlocks a function or pays a reward; None marks a reward-only level.
+        if (levelConfig.UnlockFunction != ZoneFunctionType.None)
         {
             _textRewardType.text = "Unlock";
             var function = GameBase.Singleton<ConfigProvider>.Instance.Tables.ZoneFunctionTypeTable

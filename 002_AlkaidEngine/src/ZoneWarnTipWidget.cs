@@ -1,7 +1,6 @@
 using AlkaidEngine;
 using DG.Tweening;
 using GameConfig;
-using GameSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using AlkaidEngine;
 using GameConfig;
+using ProtoHelper;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>

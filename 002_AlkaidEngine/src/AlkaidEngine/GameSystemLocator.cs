@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using AlkaidEngine.Utility;
+using GameLogic;
 using UnityEngine.Events;
 
 namespace AlkaidEngine

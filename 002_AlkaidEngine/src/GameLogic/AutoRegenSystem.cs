@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using AlkaidEngine;
 using GameConfig;
-using GameConfig.Inventory;
-using GameConfig.Unlock;
 
 namespace GameLogic
 {
@@ -54,7 +52,7 @@ namespace GameLogic
                 }
                 
                 int upLimit = config.UpLimit;
-                int curItemCount = GameSystemLocator.PlayerSystem.GetItemCount(config.ItemID);
+                long curItemCount = GameSystemLocator.PlayerSystem.GetItemCount(config.ItemID);
                 if (curItemCount >= upLimit) {
                     continue;
                 }

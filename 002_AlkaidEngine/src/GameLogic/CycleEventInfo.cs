@@ -1,14 +1,11 @@
 using AlkaidEngine;
 using Cysharp.Threading.Tasks;
-using AlkaidEngine.SystemAttr;
 using Coffee.UIEffect;
 using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Core.Easing;
 using GameConfig;
-using GameConfig.CycleEvent;
 using GameProto;
-using Logger = AlkaidEngine.Logger;
 
 namespace GameLogic
 {

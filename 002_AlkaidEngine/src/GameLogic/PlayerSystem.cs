@@ -1042,7 +1042,7 @@ namespace GameLogic
             zoneData.Level++;
 
             // 执行升级操作
-            if (cfg.UnlockFunction != ZoneFunctionType.NONE)
+            if (cfg.UnlockFunction != ZoneFunctionType.None)
             {
                 zoneData.Functions.Add((int)cfg.UnlockFunction);
                 GameEvent.Send(ZoneEvent.OnNewFunctionUnlock, zone.Id, cfg.UnlockFunction);

@@ -79,7 +79,7 @@ namespace ProtoHelper
 
         protected override void BindFacility(Facility facility)
         {
-            if (facility.FacilityType == FacilityType.Darts)
+            if (facility.FacilityType == FacilityType.DartsTarget)
             {
                 this._dartsTarget = facility;
             }
@@ -89,8 +89,8 @@ namespace ProtoHelper
         {
             // The facility value is scaled by the staff's bonus in basis points: 100 with 2000
             // gives 100 * 1.2 = 120.
-            return (int)(_dartsTarget.GetAttributeByType(AttributeType.AttributeType49)
-                   * (1 + _staff.GetAttributeByType(AttributeType.AttributeType67) / 10000f));
+            return (int)(_dartsTarget.GetAttributeByType(AttributeType.DartsRecover)
+                   * (1 + _staff.GetAttributeByType(AttributeType.DartsMaster) / 10000f));
         }
         
         int GetCD()

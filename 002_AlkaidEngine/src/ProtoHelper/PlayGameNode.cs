@@ -80,7 +80,7 @@ namespace ProtoHelper
 
         protected override void BindFacility(Facility facility)
         {
-            if (facility.FacilityType == FacilityType.GamesConsole)
+            if (facility.FacilityType == FacilityType.GameConsole)
             {
                 this._gameConsole = facility;
             }
@@ -90,7 +90,7 @@ namespace ProtoHelper
         {
             // Basis point bonus: 200 with 500 gives 200 * 1.05 = 210.
             return (int)(_gameConsole.GetAttributeByType(AttributeType.AttributeType51)
-                   * (1 + _staff.GetAttributeByType(AttributeType.AttributeType66) / 10000f));
+                   * (1 + _staff.GetAttributeByType(AttributeType.GamingExpert) / 10000f));
         }
 
         int GetCD()

@@ -39,7 +39,7 @@ namespace ProtoHelper
                 case FacilityType.Sofa:
                     _sofa      = facility;
                     break;
-                case FacilityType.Newspaper:
+                case FacilityType.NewsPapers:
                     _newspaper = facility;
                     break;
             }
@@ -94,13 +94,13 @@ namespace ProtoHelper
         int GetStamina()
         {
             // Basis point bonus: 100 with 10000 gives 100 * 2 = 200.
-            return (int)(_sofa.GetAttributeByType(AttributeType.AttributeType47)
-                         * (1 + _staff.GetAttributeByType(AttributeType.AttributeType65) / 10000f));
+            return (int)(_sofa.GetAttributeByType(AttributeType.ReadingRecover)
+                         * (1 + _staff.GetAttributeByType(AttributeType.NewspaperAficionado) / 10000f));
         }
         
         int GetCD()
         {
-            return (int)(_newspaper.GetAttributeByType(AttributeType.AttributeType48));
+            return (int)(_newspaper.GetAttributeByType(AttributeType.ReadingTime));
         }
         
         public override float GetTotalTime()

@@ -1,3 +1,4 @@
+using AlkaidEngine;
 using Cysharp.Threading.Tasks;
 using GameConfig;
 using System.Threading;
@@ -37,7 +38,7 @@ namespace ProtoHelper
         {
             switch (facility.FacilityType)
             {
-                case FacilityType.WaterClosetRoom:
+                case FacilityType.ToiletRoom:
                     _toiletRoom = facility;
                     break;
                 case FacilityType.WashBasin:
@@ -81,7 +82,7 @@ namespace ProtoHelper
 
         float GetCD()
         {
-            return _toiletRoom.GetAttributeByType(AttributeType.AttributeType44);
+            return _toiletRoom.GetAttributeByType(AttributeType.WashingTime);
         }
 
         void ModifyAttribute(Actor actor)
@@ -91,14 +92,14 @@ namespace ProtoHelper
             actor.ToiletNeedValue = 0;
             if (actor is Patient p)
             {
-                var mood = (int)(_washBasin.GetAttributeByType(AttributeType.AttributeType45));
+                var mood = (int)(_washBasin.GetAttributeByType(AttributeType.MoodRecover));
                 p.Mood += mood;
                 return;
             }
            
             if (actor is Staff s)
             {
-                var s2 = (int)(_washBasin.GetAttributeByType(AttributeType.AttributeType46));
+                var s2 = (int)(_washBasin.GetAttributeByType(AttributeType.EnergeRecover));
                 s.ModifyStamina(s2, 0);
                 return;
             }

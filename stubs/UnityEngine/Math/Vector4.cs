@@ -1,4 +1,4 @@
-// Stand-in for Unity's Vector4.
+// Stand-in for Unity's Vector4: four floats (config vec4 values).
 namespace UnityEngine
 {
     public struct Vector4

@@ -1,0 +1,67 @@
+using System;
+
+namespace AlkaidEngine
+{
+    /// <summary>
+    /// The UI layers, bottom to top. Each layer is a canvas under the UI root (Background, Normal, Popup, Tips, Top);
+    /// the other names are aliases the views use for the same layers.
+    /// </summary>
+    public enum UILayer
+    {
+        Background = 0,
+        BG = Background,
+        Bg = Background,
+
+        Normal = 1,
+        NORMAL = Normal,
+        NORM = Normal,
+        UI = Normal,
+        View = Normal,
+        Window = Normal,
+        Middle = Normal,
+
+        Popup = 2,
+        PopUp = Popup,
+        Pop = Popup,
+        UP = Popup,
+        Up = Popup,
+        NodePopup = Popup,
+        Info = Popup,
+        BANK = Popup,
+
+        Tips = 3,
+        Toast = Tips,
+
+        Top = 4,
+        HIGH = Top,
+        System = Top,
+        Dialogue = Top,
+    }
+
+    /// <summary>
+    /// How UIModule shows a view: its layer, its prefab (the view's class name when none is given),
+    /// whether it is full-screen (it hides the views below it) and its order within the layer.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class ViewAttribute : Attribute
+    {
+        public UILayer Layer { get; }
+        public string Location { get; }
+        public bool IsFullScreen { get; }
+        public int SortingOrder { get; }
+
+        public ViewAttribute(UILayer layer, string location, bool isFullScreenView = false, int sortingOrder = 0,
+            bool followInputFocus = false, bool blockInput = false)
+        {
+            Layer = layer;
+            Location = location;
+            IsFullScreen = isFullScreenView;
+            SortingOrder = sortingOrder;
+        }
+
+        public ViewAttribute(int layer, int sortingOrder, bool isGroup = false)
+            : this((UILayer)layer, null, false, sortingOrder)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for Odin's Sirenix.Utilities.LinqExtensions.ForEach: calls the action on each element.
+using System;
+using System.Collections.Generic;
+
+namespace Sirenix.Utilities
+{
+    public static class LinqExtensions
+    {
+        public static IEnumerable<T> ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (T item in source)
+            {
+                action(item);
+            }
+            return source;
+        }
+    }
+}
