@@ -57,7 +57,8 @@ public class SimulateDirector : Singleton<SimulateDirector>
 
     public void SetHospitalName(string name)
     {
-        _hospitalName.text = name;
+        // The landmark's label is registered by the map scene; a world built without one has no label.
+        _hospitalName?.text = name;
     }
 
     public Patient GetFirstPatient()

@@ -1,5 +1,5 @@
 // Stand-in for Unity's scene loading: scenes are not shipped, so a scene load completes, at the next frame, with an
-// empty scene; the objects already there stay.
+// empty scene holding only what a new scene holds by default, its "Main Camera"; the objects already there stay.
 using System;
 
 namespace UnityEngine
@@ -44,7 +44,14 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             AsyncOperation operation = new AsyncOperation();
-            EngineLoop.Context.Post(_ => operation.Complete(), null);
+            EngineLoop.Context.Post(_ =>
+            {
+                GameObject camera = new GameObject("Main Camera");
+                camera.tag = "MainCamera";
+                camera.AddComponent<Camera>();
+                camera.AddComponent<Rendering.Universal.UniversalAdditionalCameraData>();
+                operation.Complete();
+            }, null);
             return operation;
         }
     }

@@ -1,0 +1,153 @@
+// Stand-in for Unity's player: the host's part of the start. It runs the frame loop, the framework setup that
+// Unity's launcher does, and GameApp.Entrance, then takes one command a line from standard input:
+//   wait S            runs S seconds of frames
+//   click PATH        clicks the Button (or Toggle) at PATH below the UI root, e.g. UP_LoginView/m_btnUser
+//   type PATH TEXT    types TEXT into the TMP_InputField at PATH
+//   pause / resume    sends OnApplicationPause(true / false)
+//   ui                prints each open view and the texts of its active text components
+//   quit              quits as the app would (so does the end of input)
+using System;
+using System.Globalization;
+using AlkaidEngine;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static int Main()
+    {
+        EngineLoop.Install();
+        EngineLauncher.Setup();
+        GameApp.Entrance(null);
+        EngineLoop.RunFrames(1);
+
+        string line;
+        while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0)
+                continue;
+            Console.WriteLine("> " + line);
+            try
+            {
+                Run(line);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + e.Message);
+            }
+            Console.Out.Flush();
+        }
+
+        if (!EngineLoop.QuitRequested)
+        {
+            Application.Quit();
+            EngineLoop.RunFrames(1);
+        }
+        return 0;
+    }
+
+    private static void Run(string line)
+    {
+        var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        switch (parts[0])
+        {
+            case "wait":
+                EngineLoop.RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                break;
+            case "click":
+                Click(Find(parts[1]));
+                EngineLoop.RunFrames(1);
+                break;
+            case "type":
+                var input = Find(parts[1]).GetComponent<TMP_InputField>();
+                var text = parts.Length > 2 ? parts[2] : "";
+                input.text = text;
+                input.onEndEdit.Invoke(text);
+                EngineLoop.RunFrames(1);
+                break;
+            case "pause":
+            case "resume":
+                EngineLoop.SendApplicationPause(parts[0] == "pause");
+                EngineLoop.RunFrames(1);
+                break;
+            case "ui":
+                PrintViews();
+                break;
+            case "quit":
+                Application.Quit();
+                EngineLoop.RunFrames(1);
+                break;
+            default:
+                Console.WriteLine("unknown command: " + parts[0]);
+                break;
+        }
+    }
+
+    private static void Click(GameObject go)
+    {
+        if (!go.activeInHierarchy)
+            throw new InvalidOperationException(go.name + " is not active");
+        var toggle = go.GetComponent<Toggle>();
+        if (toggle != null)
+        {
+            toggle.isOn = !toggle.isOn;
+            return;
+        }
+        var button = go.GetComponent<Button>();
+        if (button == null || !button.enabled || !button.interactable)
+            throw new InvalidOperationException(go.name + " has no button that can be clicked");
+        button.onClick.Invoke();
+    }
+
+    /// <summary>
+    /// The first part of PATH names an open view (its object under one of the UI root's layers).
+    /// </summary>
+    private static GameObject Find(string path)
+    {
+        var slash = path.IndexOf('/');
+        var viewName = slash < 0 ? path : path.Substring(0, slash);
+        foreach (var view in Views())
+        {
+            if (Name(view) != viewName)
+                continue;
+            var found = slash < 0 ? view : view.Find(path.Substring(slash + 1));
+            if (found != null)
+                return found.gameObject;
+        }
+        throw new InvalidOperationException("nothing at " + path);
+    }
+
+    private static System.Collections.Generic.IEnumerable<Transform> Views()
+    {
+        foreach (var layerName in new[] { "Background", "Normal", "Popup", "Tips", "Top" })
+        {
+            var layer = ModuleLocator.UI.UIRoot.Find(layerName);
+            for (var j = 0; j < layer.childCount; j++)
+            {
+                var view = layer.GetChild(j);
+                if (view.gameObject.activeInHierarchy)
+                    yield return view;
+            }
+        }
+    }
+
+    private static string Name(Transform t)
+    {
+        return t.name.Replace("(Clone)", "");
+    }
+
+    private static void PrintViews()
+    {
+        foreach (var view in Views())
+        {
+            Console.WriteLine("[" + Name(view) + "]");
+            foreach (var text in view.GetComponentsInChildren<TMP_Text>())
+            {
+                if (!string.IsNullOrEmpty(text.text))
+                    Console.WriteLine("  " + text.text.Replace("\n", " "));
+            }
+        }
+    }
+}
