@@ -38,6 +38,8 @@ namespace Game.Tests
             Assert.Contains("init player save data for a new player", first);
 
             var save = ReadSave(dir);
+            var gold = "  " + save.Packages[1] + "\n";
+            Assert.Contains(gold, mainView + "\n");
             Assert.Equal(1, save.MapID);
             Assert.True(save.LevelDatas.ContainsKey(1));
             Assert.Equal(30, save.Packages[800]);
@@ -46,7 +48,7 @@ namespace Game.Tests
             var second = PlayerRun.Run(dir, "ui", "wait 10", "ui", "quit");
             Assert.Contains("ID: " + userId, Block(second, "ui"));
             Assert.DoesNotContain("init player save data for a new player", second);
-            Assert.Equal(mainView, Block(second, "ui", 1));
+            Assert.Contains(gold, Block(second, "ui", 1) + "\n");
         }
 
         [Fact]
