@@ -18,10 +18,10 @@ namespace Game.Tests
             DataDir = PlayerRun.NewDataDir();
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             EngineLoop.Install();
-            TestWorld.Build();
             EngineLauncher.Setup();
+            TestWorld.Build();
             GameApp.Entrance(null);
-            if (!EngineLoop.RunUntil(() => ModuleLocator.UI.GetView<GameMainView>() != null, 60f))
+            if (!EngineLoop.RunUntil(() => SimulateDirector.Instance.WorldState == SimulateWorldState.InGame && ModuleLocator.UI.GetView<GameMainView>() != null, 60f))
                 throw new InvalidOperationException("the game did not reach its main view");
         }
     }
