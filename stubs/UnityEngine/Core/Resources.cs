@@ -115,7 +115,7 @@ namespace UnityEngine
                 {
                     throw new FormatException(where + ": expected 'path: components'");
                 }
-                string path = line.Substring(0, colon).Trim();
+                string path = line.Substring(0, colon).TrimStart();
                 string[] tokens = line.Substring(colon + 1).Split(new[] { ',', ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                 string nested = Array.Find(tokens, t => t[0] == '@');
                 GameObject template = null;
