@@ -7,7 +7,11 @@ namespace Game.Tests
 {
     /// <summary>
     /// The game keeps process-wide state, so the in-process tests share one game, booted once with the
-    /// player's own setup on a fresh data folder, after TestWorld has built what a map scene would hold.
+    /// player's own setup on a fresh data folder, after TestWorld has built what a map scene would hold; it is
+    /// ready once the game's world build is done and its main view is open.
+    /// Guides: a new player's strong guides (hospital naming, opening story...) would open dialogue views and may
+    /// stop the clock, so the fixture turns the game's guide switch (GuideSystem.Enable, set by the world build) off
+    /// before the first guide is tried; the shared game stays plain. A guide test turns it on and starts its guide.
     /// </summary>
     public sealed class GameFixture
     {
@@ -21,7 +25,10 @@ namespace Game.Tests
             EngineLauncher.Setup();
             TestWorld.Build();
             GameApp.Entrance(null);
-            if (!EngineLoop.RunUntil(() => SimulateDirector.Instance.WorldState == SimulateWorldState.InGame && ModuleLocator.UI.GetView<GameMainView>() != null, 60f))
+            if (!EngineLoop.RunUntil(() => SimulateDirector.Instance.WorldState == SimulateWorldState.InGame, 60f))
+                throw new InvalidOperationException("the game did not build its world");
+            GameSystemLocator.GuideSystem.Enable = false;
+            if (!EngineLoop.RunUntil(() => ModuleLocator.UI.GetView<GameMainView>() != null, 10f))
                 throw new InvalidOperationException("the game did not reach its main view");
         }
     }

@@ -125,12 +125,15 @@ namespace Game.Tests
                 dt.FunctionType = function;
                 dt.Staffs = staffNodes;
                 dt.DeviceProviders = providers;
-                dt.SharedFacilities = new List<FacilityMetaNode>();
-                dt.Facilities = facilities;
+                dt.SharedFacilities = facilities.Where(f => Shared(f)).ToList();
+                dt.Facilities = facilities.Where(f => !Shared(f)).ToList();
                 children.Add(dt);
             }
             Set(zone, "_children", children);
             return zone;
+
+            bool Shared(FacilityMetaNode f) => tables.FacilityBaseInfoTable.Get(tables.FacilityInstConfigTable.Get(f.FacilityInstanceID).FacilityBaseID, 1).FacilityType
+                is FacilityType.Cabinet or FacilityType.BloodAnalysis or FacilityType.BloodChemistry or FacilityType.DNAAnalysis;
         }
 
         private static List<Transform> Points(GameObject zone, string name, Vector3 start, int count)
