@@ -7,8 +7,9 @@ namespace Game.Tests
 {
     /// <summary>
     /// The game keeps process-wide state, so the in-process tests share one game, booted once with the
-    /// player's own setup on a fresh data folder, after TestWorld has built what a map scene would hold; it is
-    /// ready once the game's world build is done and its main view is open.
+    /// player's own setup on a fresh data folder. TestWorld builds what the map scene would hold while the game
+    /// loads that scene (after login, when its world build starts), so the game's own world build finds it; the
+    /// game is ready once the world is built and its main view is open.
     /// Guides: a new player's strong guides (hospital naming, opening story...) would open dialogue views and may
     /// stop the clock, so the fixture turns the game's guide switch (GuideSystem.Enable, set by the world build) off
     /// before the first guide is tried; the shared game stays plain. A guide test turns it on and starts its guide.
@@ -23,8 +24,10 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             EngineLoop.Install();
             EngineLauncher.Setup();
-            TestWorld.Build();
             GameApp.Entrance(null);
+            if (!EngineLoop.RunUntil(() => SimulateDirector.Instance.WorldState == SimulateWorldState.Loading, 60f))
+                throw new InvalidOperationException("the game did not start its world build");
+            TestWorld.Build();
             if (!EngineLoop.RunUntil(() => SimulateDirector.Instance.WorldState == SimulateWorldState.InGame, 60f))
                 throw new InvalidOperationException("the game did not build its world");
             GameSystemLocator.GuideSystem.Enable = false;

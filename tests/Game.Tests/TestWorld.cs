@@ -10,7 +10,7 @@ namespace Game.Tests
     /// Builds the GameObjects that the map-1 scene would hold, for the game's own world build to find: the
     /// district root 901101 with the zones 401101 (triage), 101101 (GP clinic), 301101 (pharmacy), 302101 and 501101
     /// (toilets), their facilities, staff and service nodes, the patient spawn and waiting points, the landmark
-    /// sign, the piggy bank and the level ribbon.
+    /// sign and the piggy bank.
     /// </summary>
     public static class TestWorld
     {
@@ -56,6 +56,18 @@ namespace Game.Tests
             var sign = Go("HospitalName", Go("LandMark", null, new Vector3(0, 0, -20)).transform, Vector3.zero);
             sign.AddComponent<TextMeshPro>();
             sign.AddComponent<HospitalNameBridge>();
+
+            // Inactive while its serialized fields are set, so that its Awake finds them.
+            var piggy = new GameObject("PiggyBank");
+            piggy.SetActive(false);
+            piggy.transform.position = new Vector3(-6, 0, -12);
+            piggy.layer = LayerMask.NameToLayer("PiggyBank");
+            piggy.AddComponent<BoxCollider>();
+            var trigger = piggy.AddComponent<PiggyBankTrigger>();
+            Set(trigger, "_clickEffect", Go("ClickEffect", piggy.transform, piggy.transform.position));
+            Set(trigger, "_jumpEffect", Go("JumpEffect", piggy.transform, piggy.transform.position));
+            Set(trigger, "_animator", piggy.AddComponent<Animator>());
+            piggy.SetActive(true);
         }
 
         private static ZoneMetaNode Zone(Transform parent, int id, Vector3 position, float size, params (StaffType type, bool recruited)[] staff)
