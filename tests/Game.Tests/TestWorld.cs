@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Builds the GameObjects that the map-1 scene would hold, for the game's own world build to find: the
-    /// district root 901101 with the zones 401101 (triage), 101101 (GP clinic), 301101 (pharmacy), 302101 and 501101
+    /// district root 901101 with the zones 401101 (triage), 101101 and 101102 (GP clinics), 301101 (pharmacy), 302101 and 501101
     /// (toilets), their facilities, staff and service nodes, the patient spawn and waiting points, the landmark
     /// sign and the piggy bank.
     /// </summary>
@@ -21,14 +21,16 @@ namespace Game.Tests
             var meta = root.AddComponent<SimulationWorldMeta>();
             meta.SceneCenterGo = Go("SceneCenter", root.transform, Vector3.zero);
 
-            var district = Zone(root.transform, 901101, Vector3.zero, 40f);
+            // The zones sit in a row before the scene camera (at the origin, looking along +z), so a click finds each.
+            var district = Zone(root.transform, 901101, new Vector3(0, 0, 20), 90f);
             var zones = new List<FactoryNode>
             {
-                Zone(district.transform, 401101, new Vector3(-12, 0, 0), 8f, (StaffType.TriageNurse, true), (StaffType.TriageNurse, false)),
-                Zone(district.transform, 101101, new Vector3(0, 0, 0), 8f, (StaffType.Doctor, false), (StaffType.Doctor, false)),
-                Zone(district.transform, 301101, new Vector3(12, 0, 0), 8f, (StaffType.TreatmentNurse, false)),
-                Zone(district.transform, 302101, new Vector3(0, 0, 12), 8f, (StaffType.TreatmentNurse, false)),
-                Zone(district.transform, 501101, new Vector3(12, 0, 12), 8f),
+                Zone(district.transform, 401101, new Vector3(-30, 0, 20), 8f, (StaffType.TriageNurse, true), (StaffType.TriageNurse, false)),
+                Zone(district.transform, 101101, new Vector3(-20, 0, 20), 8f, (StaffType.Doctor, false), (StaffType.Doctor, false)),
+                Zone(district.transform, 101102, new Vector3(-10, 0, 20), 8f, (StaffType.Doctor, false)),
+                Zone(district.transform, 301101, new Vector3(0, 0, 20), 8f, (StaffType.TreatmentNurse, false)),
+                Zone(district.transform, 302101, new Vector3(10, 0, 20), 8f, (StaffType.TreatmentNurse, false)),
+                Zone(district.transform, 501101, new Vector3(20, 0, 20), 8f),
             };
             Set(district, "_children", zones);
             Set(meta, "_nodes", new List<FactoryNode> { district });

@@ -1,20 +1,108 @@
+using System.Linq;
 using AlkaidEngine;
+using GameLogic;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>The world's jobs on the shared game (TestWorld): the world build, zones, facilities and staff.</summary>
     [Collection("Game")]
     public class WorldTests
     {
-        [Fact]
-        public void WorldBuildRegistersTheZonesInTheirStates()
+        private static PlayerSystem Player => GameSystemLocator.PlayerSystem;
+
+        private static Zone Zone(int id) => SimulateDirector.Instance.GetZoneById(id);
+
+        // A tap on the zone in the 3D view, through the game's click raycast.
+        private static void TapZone(int id)
         {
-            EngineLoop.RunSeconds(60);
-            var director = SimulateDirector.Instance;
-            Assert.Equal(ZoneState.E_Unlocked, director.GetZoneById(401101).ZoneState);
-            Assert.Equal(ZoneState.E_CanUnlock, director.GetZoneById(301101).ZoneState);
-            Assert.Equal(ZoneState.E_Locked, director.GetZoneById(302101).ZoneState);
+            var screen = GameSystemLocator.CameraSystem.Camera.WorldToScreenPoint(Zone(id).SceneRoot.transform.position);
+            GameEvent.Send(InputEvent.OnMouseClick, screen);
+            EngineLoop.RunFrames(2);
+        }
+
+        private static T View<T>() where T : UIView => ModuleLocator.UI.GetView<T>();
+
+        private static void Click<T>(string path) where T : UIView
+        {
+            View<T>().rectTransform.Find(path).GetComponent<Button>().onClick.Invoke();
+            EngineLoop.RunFrames(2);
+        }
+
+        private static void SetItem(int id, long count)
+        {
+            Player.RemoveItem(id, (int)Player.GetItemCount(id));
+            Player.AddItem(id, (int)count);
+        }
+
+        [Fact]
+        public void WorldBuildGivesEachZoneItsStateWithItsFacilitiesAndStaff()
+        {
+            Assert.Equal(ZoneState.E_Unlocked, Zone(401101).ZoneState);
+            Assert.Equal(ZoneState.E_Unlocked, Zone(501101).ZoneState);
+            Assert.Equal(ZoneState.E_Locked, Zone(302101).ZoneState);
+            var desk = SimulateDirector.Instance.GetFacilityById(40110101);
+            Assert.NotNull(desk.FacilityGo);
+            var nurse = Zone(401101).GetStaffByIndex(0);
+            Assert.True(nurse.IsRecruited);
+            Assert.NotNull(nurse.RootTransform);
+            Assert.False(Zone(401101).GetStaffByIndex(1).IsRecruited);
+            Assert.Contains(401101, Player.CurLevelData.Zones.Keys);
+        }
+
+        [Fact]
+        public void ALockedZoneCannotBeBuilt()
+        {
+            TapZone(302101);
+            Assert.Null(View<BuildZoneView>());
+        }
+
+        [Fact]
+        public void BuildingAZoneWithTooLittleGoldPromptsAndChangesNothing()
+        {
+            var gold = Player.Gold;
+            SetItem(1, 10);
+            TapZone(101102);
+            Click<BuildZoneView>("BtnBuild");
+
+            Assert.Equal(10, Player.Gold);
+            Assert.Equal(ZoneState.E_CanUnlock, Zone(101102).ZoneState);
+            Assert.DoesNotContain(101102, Player.GetBuildingTask().Keys);
+            Assert.Contains(ModuleLocator.UI.UIRoot.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text == "Not enough Cash!");
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+            SetItem(1, gold);
+        }
+
+        [Fact]
+        public void BuildSpeedUpAndCutTheRibbonOfAZone()
+        {
+            var zone = Zone(101102);
+            SetItem(1, 100000);
+            SetItem(2, 1000);
+            TapZone(101102);
+            var cost = zone.GetBuildCost();
+            Click<BuildZoneView>("BtnBuild");
+
+            Assert.Equal(100000 - cost, Player.Gold);
+            Assert.Equal(ZoneState.E_Building, zone.ZoneState);
+            Assert.InRange(Player.GetBuildingTask()[101102] - TimeUtil.GetCurrentTimestampInSeconds(), 59, 60);
+            Assert.Null(View<BuildZoneView>());
+
+            TapZone(101102);
+            Click<SpeedupBuildZoneView>("BtnLevelUp");
+            Assert.InRange(Player.Diamond, 1000 - 61 * GameBase.Singleton<ConfigProvider>.Instance.Tables.GameMisicTable.SpeedingupBuildUnitCost - 1, 999);
+            Assert.Equal(ZoneState.E_PendingRibbonCutting, zone.ZoneState);
+
+            var exp = Player.CurLevelData.HospitalExp + Player.HospitalLevel * 1000;
+            TapZone(101102);
+            EngineLoop.RunSeconds(2);
+            Assert.Equal(ZoneState.E_Unlocked, zone.ZoneState);
+            Assert.Equal(1, Player.GetZoneLevel(101102));
+            Assert.Equal(1, Player.GetFacilityLevel(10110201));
+            Assert.True(Player.CurLevelData.HospitalExp + Player.HospitalLevel * 1000 > exp);
         }
     }
 }
