@@ -104,5 +104,56 @@ namespace Game.Tests
             Assert.Equal(1, Player.GetFacilityLevel(10110201));
             Assert.True(Player.CurLevelData.HospitalExp + Player.HospitalLevel * 1000 > exp);
         }
+    
+        // Selects the facility's item in the open FacilityUpgradeView, then taps the level-up button.
+        private static void LevelUp(int facilityId)
+        {
+            var items = (System.Collections.Generic.List<FacilityItemWidget>)typeof(FacilityUpgradeView)
+                .GetField("_itemWidgets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(View<FacilityUpgradeView>());
+            items.First(i => i.Facility.Id == facilityId).rectTransform.Find("BtnSelect").GetComponent<Button>().onClick.Invoke();
+            Click<FacilityUpgradeView>("FacilityViewCanvas/UpgradeDesc/BtnLevelUp");
+        }
+
+        [Fact]
+        public void BuildAndUpgradeFacilitiesUnderTheirConditions()
+        {
+            var zone = Zone(101101);
+            var chair = SimulateDirector.Instance.GetFacilityById(10110102);
+            var locked = SimulateDirector.Instance.GetFacilityById(10110103);
+            SetItem(1, 100000);
+            TapZone(101101);
+            var (level, exp) = (chair.Level, zone.Exp);
+            var (_, cost) = chair.GetUpgradeCostInfo();
+            LevelUp(10110102);
+
+            Assert.Equal(level + 1, chair.Level);
+            Assert.Equal(level + 1, Player.GetFacilityLevel(10110102));
+            Assert.Equal(100000 - cost, Player.Gold);
+            Assert.True(zone.Exp == exp + 1 || zone.Exp == 0);
+
+            Assert.True(locked.IsBuildLocked());
+            LevelUp(10110103);
+            Assert.Equal(0, locked.Level);
+            Assert.Equal(100000 - cost, Player.Gold);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
+
+        [Fact]
+        public void RankUpAZoneGivesItsFacilitiesAndHospitalExp()
+        {
+            var zone = Zone(401101);
+            SetItem(1, 100000);
+            TapZone(401101);
+            while (zone.Exp < zone.MaxExp)
+                LevelUp(new[] { 40110101, 40110102 }.First(id => SimulateDirector.Instance.GetFacilityById(id).Level < 3));
+            var (level, hospitalExp, hospitalLevel) = (zone.Level, Player.CurLevelData.HospitalExp, Player.HospitalLevel);
+            Click<FacilityUpgradeView>("FacilityViewCanvas/ZoneDesc/ZoneUpgradeBtn");
+
+            Assert.Equal(level + 1, zone.Level);
+            Assert.Equal(level + 1, Player.GetZoneLevel(401101));
+            Assert.Equal(1, SimulateDirector.Instance.GetFacilityById(40110103).Level);
+            Assert.True(Player.CurLevelData.HospitalExp > hospitalExp || Player.HospitalLevel > hospitalLevel);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
     }
 }
