@@ -43,7 +43,7 @@ namespace Game.Tests
         {
             Assert.Equal(ZoneState.E_Unlocked, Zone(401101).ZoneState);
             Assert.Equal(ZoneState.E_Unlocked, Zone(501101).ZoneState);
-            Assert.Equal(ZoneState.E_Locked, Zone(302101).ZoneState);
+            Assert.Equal(Player.HospitalLevel < 3 ? ZoneState.E_Locked : ZoneState.E_CanUnlock, Zone(302101).ZoneState);
             var desk = SimulateDirector.Instance.GetFacilityById(40110101);
             Assert.NotNull(desk.FacilityGo);
             var nurse = Zone(401101).GetStaffByIndex(0);
@@ -153,6 +153,68 @@ namespace Game.Tests
             Assert.Equal(level + 1, Player.GetZoneLevel(401101));
             Assert.Equal(1, SimulateDirector.Instance.GetFacilityById(40110103).Level);
             Assert.True(Player.CurLevelData.HospitalExp > hospitalExp || Player.HospitalLevel > hospitalLevel);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
+    
+        // Opens the staff tab of the zone's FacilityUpgradeView and taps the staff member's slot.
+        private static void OpenStaff(int zoneId, int index)
+        {
+            TapZone(zoneId);
+            View<FacilityUpgradeView>().rectTransform.Find("ToggleGroup/m_staffToggle").GetComponent<Toggle>().isOn = true;
+            var slots = (System.Collections.Generic.List<RecruitmentItemWidget>)typeof(FacilityUpgradeView)
+                .GetField("_recruitmentItemWidgets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(View<FacilityUpgradeView>());
+            slots.First(w => w.StaffInst.Index == index).rectTransform.Find("m_btnClick").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.RunFrames(2);
+        }
+
+        [Fact]
+        public void RecruitStaffFromCandidatesRefreshedThroughAnAd()
+        {
+            SetItem(1, 100000);
+            OpenStaff(401101, 1);
+            Click<FacilityUpgradeView>("StaffViewCanvas/StaffDesc/TrainingContent/BtnOperate");
+            var recruitment = GameSystemLocator.StaffRecruitmentSystem;
+            var offered = recruitment.GetCandidatesList(GameConfig.StaffType.TriageNurse).CandidateInfos.ToList();
+            Assert.Equal(3, offered.Count);
+
+            Click<CandidatesView>("img_PopupBg/StaffContent/m_btnRefresh");
+            Assert.Equal(offered, recruitment.GetCandidatesList(GameConfig.StaffType.TriageNurse).CandidateInfos);
+            Harerush.SDK.Debug.StandIn.SetNextAdAnswer(Harerush.SDK.AdsManager.MaxRewardAdsReturnState.Complete);
+            Click<CandidatesView>("img_PopupBg/StaffContent/m_btnRefresh");
+            EngineLoop.RunSeconds(0.5f); // the cards turn one by one
+            var candidate = recruitment.GetCandidatesList(GameConfig.StaffType.TriageNurse).CandidateInfos[0];
+            Assert.DoesNotContain(candidate, offered);
+
+            Click<CandidatesView>("img_PopupBg/StaffContent/Content/m_StaffInfo_0/m_btnHire");
+            Assert.Null(View<CandidatesView>());
+            Assert.True(Player.Gold < 100000);
+            var saved = Player.CurLevelData.Zones[401101].StaffDatas[1];
+            Assert.Equal(candidate.FirstNameID, saved.FirstNameID);
+            Assert.True(Zone(401101).GetStaffByIndex(1).IsRecruited);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
+
+        [Fact]
+        public void TrainStaffUntilPromotedForHospitalExp()
+        {
+            var nurse = Zone(401101).GetStaffByIndex(0);
+            SetItem(1, 100000);
+            OpenStaff(401101, 0);
+            var level = nurse.Level;
+            while (nurse.GetOperateType() == StaffOperateType.Training)
+            {
+                var (gold, exp) = (Player.Gold, nurse.Exp);
+                Click<FacilityUpgradeView>("StaffViewCanvas/StaffDesc/TrainingContent/BtnOperate");
+                Assert.True(Player.Gold < gold);
+                Assert.Equal(exp + nurse.TrainingConfig.AddExpByTranning, nurse.Exp);
+            }
+            var hospital = Player.CurLevelData.HospitalExp + Player.HospitalLevel * 1000;
+            Click<FacilityUpgradeView>("StaffViewCanvas/StaffDesc/BtnPromote");
+
+            Assert.Equal(level + 1, nurse.Level);
+            Assert.Equal(0, nurse.Exp);
+            Assert.True(Player.CurLevelData.HospitalExp + Player.HospitalLevel * 1000 > hospital);
+            Assert.NotNull(View<StaffPromoteView>());
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
         }
     }
