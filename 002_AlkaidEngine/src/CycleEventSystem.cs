@@ -376,9 +376,8 @@ public class CycleEventSystem : GameSystem
             //没有蓝色员工时从紫色员工中选取
             staffs = SimulateDirector.Instance.GetStaffListByRank(RankType.Purple);
         }
-        // An empty blue list falls back to purple; if that is also empty the check below does not
-        // return null, so the random pick runs on an empty list.
-        if (staffs.Count == 0 && staffRankType == RankType.Purple)
+        // An empty blue list falls back to purple; if that is also empty there is no staff to pick.
+        if (staffs.Count == 0)
         {
             return null;
         }

@@ -90,6 +90,7 @@ public class FacilityUpgradeView : UIView
 
     private ZoneUpgradeEffectWidget _zoneUpgradeEffectWidget;
     private ZoneWarnTipWidget _zoneWarnTipWidget;
+    private RapidResponseModeWidget _rapidResponseModeWidget;
 
     #endregion
 
@@ -184,6 +185,7 @@ public class FacilityUpgradeView : UIView
     {
         _zoneUpgradeEffectWidget = CreateWidget<ZoneUpgradeEffectWidget>("ZoneUpgradeEffectWidget", true);
         _zoneWarnTipWidget = CreateWidget<ZoneWarnTipWidget>("ZoneWarnTipWidget", true);
+        _rapidResponseModeWidget = CreateWidget<RapidResponseModeWidget>("m_widgetRapidResponseMode", true);
     }
 
     /// <summary>
@@ -427,6 +429,8 @@ public class FacilityUpgradeView : UIView
         
         // The upgrade effect widget is only shown while the zone is in rapid response mode.
         _zoneUpgradeEffectWidget.gameObject.SetActive(_activeZone.RapidResponseMode);
+        _rapidResponseModeWidget.ActivedZone = _activeZone;
+        _rapidResponseModeWidget.OnRefresh();
     }
 
     public override void RegisterEvent()

@@ -116,6 +116,7 @@ public class RapidResponseModeWidget : UIWidget
 
     public override void OnUpdate()
     {
+        UpdateRapidResponseModeProgress();
     }
 
     private void RefreshSoda()

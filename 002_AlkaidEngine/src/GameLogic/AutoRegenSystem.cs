@@ -86,11 +86,10 @@ namespace GameLogic
         
         private void RegenItem(AutoRegenConfig config, long deltaTime)
         {
-            // Example: 350 s elapsed with a 100000 ms interval gives 3 items, then capped to
-            // UpLimit. The cap is the limit itself, not the room left, so the count can go past
-            // UpLimit.
+            // Example: 350 s elapsed with a 100000 ms interval gives 3 items, then capped to the
+            // room left below UpLimit.
             int needRegenCount = (int)(deltaTime / (config.RegenerationInterval / 1000));
-            needRegenCount = Math.Clamp(needRegenCount, 0, config.UpLimit);
+            needRegenCount = Math.Clamp(needRegenCount, 0, config.UpLimit - (int)GameSystemLocator.PlayerSystem.GetItemCount(config.ItemID));
             GameSystemLocator.PlayerSystem.AddItem(config.ItemID, needRegenCount);
         }
 
