@@ -30,6 +30,16 @@ namespace Game.Tests
             return GameSystemLocator.PlayerSystem.GetItemCount(id);
         }
 
+        private static Button PopButton(string icon)
+        {
+            foreach (var button in Find<GameMainView>("CycleEventPopButtonWidget").GetComponentsInChildren<Button>())
+            {
+                if (button.image.sprite?.name == icon)
+                    return button;
+            }
+            return null;
+        }
+
         [Fact]
         public void OfflineEarningsAreDoubledByACompletedAd()
         {
@@ -64,17 +74,8 @@ namespace Game.Tests
             EngineLoop.Install();
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
             GameSystemLocator.PlayerSystem.AddItem(7, 5); // at the limit, so none regenerates meanwhile
-            Button pop = null;
-            Assert.True(EngineLoop.RunUntil(() =>
-            {
-                foreach (var button in Find<GameMainView>("CycleEventPopButtonWidget").GetComponentsInChildren<Button>())
-                {
-                    if (button.image.sprite?.name == "icon_cycle_event_2")
-                        pop = button;
-                }
-                return pop != null;
-            }, 120f));
-            pop.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => PopButton("icon_cycle_event_2") != null, 120f));
+            PopButton("icon_cycle_event_2").onClick.Invoke();
             EngineLoop.RunFrames(1);
             var soda = Item(7);
 

@@ -69,7 +69,7 @@ namespace Game.Tests
             var dir = ReturningPlayer(save => save.LevelDatas.Add(2, new LevelData { MapID = 2, HospitalLevel = 1, NeighborhoodUnlockLevel = 1, MissionData = new MissionModuleData() }));
             var before = ReadSave(dir).Packages[1];
 
-            var output = PlayerRun.Run(dir, "wait 30", "ui", "wait 32", "ui", "wait 65", "quit");
+            var output = PlayerRun.Run(dir, "wait 30", "ui", "wait 33", "ui", "wait 65", "quit");
 
             Assert.DoesNotContain("[UP_LevelIdleGainsView]", Block(output, "ui"));
             Assert.Contains("[UP_LevelIdleGainsView]\n  60", Block(output, "ui", 1));
