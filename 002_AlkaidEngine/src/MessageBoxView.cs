@@ -49,8 +49,8 @@ class MessageBoxView : UIView
 
     private void OnClick_btnYesBtn()
     {
-        _yesAction?.Invoke();  // 调用 YES 按钮的回调
         Close();
+        _yesAction?.Invoke();  // 调用 YES 按钮的回调
     }
 
     private void OnClick_btnNoBtn()

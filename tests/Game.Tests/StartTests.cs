@@ -1,5 +1,9 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
+using GameConfig;
+using Luban;
 using ProtoBuf;
 using Xunit;
 
@@ -10,7 +14,7 @@ namespace Game.Tests
     /// </summary>
     public class StartTests
     {
-        private static string Block(string output, string command, int nth = 0)
+        internal static string Block(string output, string command, int nth = 0)
         {
             var parts = output.Split("> " + command + "\n");
             var block = parts[nth + 1];
@@ -18,7 +22,7 @@ namespace Game.Tests
             return end < 0 ? block : block.Substring(0, end);
         }
 
-        private static PlayerSaveData ReadSave(string dir)
+        internal static PlayerSaveData ReadSave(string dir)
         {
             using var file = File.OpenRead(Path.Combine(dir, "playerData.save"));
             return Serializer.Deserialize<PlayerSaveData>(file);
@@ -32,18 +36,22 @@ namespace Game.Tests
             var first = PlayerRun.Run(dir, "ui", "wait 10", "ui", "quit");
             var userId = Regex.Match(Block(first, "ui"), @"ID: (\w+)").Groups[1].Value;
             Assert.NotEmpty(userId);
-            Assert.Contains("[UP_LoginView]", Block(first, "ui"));
+            Assert.Contains("[UP_LoginView]\n  Check user data...", Block(first, "ui"));
             var mainView = Block(first, "ui", 1);
             Assert.Contains("[UP_GameMainView]", mainView);
             Assert.Contains("init player save data for a new player", first);
 
+            var tables = new Tables(file => new ByteBuf(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Assets", "Config", file + ".bytes"))));
             var save = ReadSave(dir);
             var gold = "  " + save.Packages[1] + "\n";
             Assert.Contains(gold, mainView + "\n");
             Assert.Equal(1, save.MapID);
-            Assert.True(save.LevelDatas.ContainsKey(1));
+            Assert.Equal(tables.MapConfigTable.Get(1).Gold, save.Packages[1]);
+            Assert.Equal(tables.GameMisicTable.SodaInitCount, save.Packages[7]);
             Assert.Equal(30, save.Packages[800]);
-            Assert.NotEmpty(save.IllnessDatas);
+            Assert.Equal(tables.MissionTable.DataList.Where(m => m.MapID == 1 && m.Type == MissionType.Main).Select(m => m.Id),
+                save.LevelDatas[1].MissionData.MainMissions.Select(m => m.Id));
+            Assert.Equal(tables.IllnessTable.DataList.Select(i => i.Id), save.IllnessDatas.Select(i => i.Id));
 
             var second = PlayerRun.Run(dir, "ui", "wait 10", "ui", "quit");
             Assert.Contains("ID: " + userId, Block(second, "ui"));
