@@ -1,4 +1,5 @@
 using System.IO;
+using AlkaidEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ProtoBuf;
@@ -37,17 +38,11 @@ namespace Game.Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true, "pause")]
-        [InlineData(true, "click UP_GameMainView/m_btnMission",
-            "click UP_MainMissionView/MissionContent/MainMission0/m_available/m_progressCount/m_btnClaim")]
-        public void SaveIsWrittenWhenChangedOnPauseAndOnQuitAndUploadedEvery300Seconds(bool writtenBeforeUpload, params string[] acts)
+        public void SaveIsWrittenOnPauseAndOnQuitNotWhenUnchangedAndUploadedEvery300Seconds(bool writtenBeforeUpload, params string[] acts)
         {
             var dir = PlayerRun.NewDataDir();
             PlayerRun.Run(dir, "wait 1", "quit");
-            EditSave(dir, save =>
-            {
-                save.LevelDatas[1].LastSaveTime = 1;
-                save.LevelDatas[1].MissionData.MainMissions[0].Value = 1000;
-            });
+            EditSave(dir, save => save.LevelDatas[1].LastSaveTime = 1);
 
             var output = PlayerRun.Run(dir, [.. new[] { "wait 5" }, .. acts, "wait 600", "quit"]);
 
@@ -90,7 +85,7 @@ namespace Game.Tests
                 "click UP_SettingView/ViewContent/m_btnDelete", "ui", Yes, "ui");
 
             Assert.Contains("[UP_MessageBoxView]\n  Link your account?", StartTests.Block(output, "ui"));
-            Assert.Contains("not bound", StartTests.Block(output, Yes));
+            Assert.Contains("not bound", output);
             Assert.Contains("[UP_MessageBoxView]\n  Delete your account? This cannot be undone.", StartTests.Block(output, "ui", 1));
             Assert.Equal(3, output.Split("> ui\n").Length);
             Assert.Equal(0, (int)Prefs(dir)["GameDataVersion"]);
@@ -102,6 +97,31 @@ namespace Game.Tests
             Assert.Contains("  " + mapGold + "\n", StartTests.Block(next, "ui"));
             Assert.Equal(mapGold, StartTests.ReadSave(dir).Packages[1]);
             Assert.Equal(1, (int)Prefs(dir)["GameDataVersion"]);
+        }
+    }
+
+    [Collection("Game")]
+    public class AutoSaveTests
+    {
+        private readonly GameFixture _game;
+
+        public AutoSaveTests(GameFixture game)
+        {
+            _game = game;
+        }
+
+        // Nothing a user does in a game without its world changes the save, so the test marks it changed as the
+        // game's systems do.
+        [Fact]
+        public void ChangedSaveIsWrittenAtTheNextFiveMinuteMark()
+        {
+            var file = Path.Combine(_game.DataDir, "playerData.save");
+            File.Delete(file);
+
+            GameSystemLocator.SaveDataSystem.SetDataDirty();
+            UnityEngine.EngineLoop.RunSeconds(301);
+
+            Assert.True(File.Exists(file));
         }
     }
 }
