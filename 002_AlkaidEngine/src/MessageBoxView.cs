@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using System;
 
 /// <summary>
-/// The Yes and No callbacks run first, then the box closes, so a callback that opens another
-/// message box runs before this one closes.
+/// The box closes before its Yes callback runs, so a Yes callback that opens another message box
+/// shows it; the No callback runs first, then the box closes.
 /// </summary>
 [View((UILayer)4, "UP_MessageBoxView", false, 10)]
 class MessageBoxView : UIView
