@@ -44,7 +44,7 @@ namespace Game.Tests
             PlayerRun.Run(dir, "wait 1", "quit");
             EditSave(dir, save => save.LevelDatas[1].LastSaveTime = 1);
 
-            var output = PlayerRun.Run(dir, [.. new[] { "wait 5" }, .. acts, "wait 600", "quit"]);
+            var output = PlayerRun.Run(dir, ["wait 5", .. acts, "wait 600", "quit"]);
 
             Assert.Equal("2", File.ReadAllText(StoreFile(dir, ".version")));
             Assert.Equal(2, (int)Prefs(dir)["GameDataVersion"]);
