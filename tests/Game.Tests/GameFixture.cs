@@ -7,7 +7,12 @@ namespace Game.Tests
 {
     /// <summary>
     /// The game keeps process-wide state, so the in-process tests share one game, booted once with the
-    /// player's own setup on a fresh data folder, after TestWorld has built what a map scene would hold.
+    /// player's own setup on a fresh data folder. TestWorld builds what the map scene would hold while the game
+    /// loads that scene (after login, when its world build starts), so the game's own world build finds it; the
+    /// game is ready once the world is built and its main view is open.
+    /// Guides: a new player's strong guides (hospital naming, opening story...) would open dialogue views and may
+    /// stop the clock, so the fixture turns the game's guide switch (GuideSystem.Enable, set by the world build) off
+    /// before the first guide is tried; the shared game stays plain. A guide test turns it on and starts its guide.
     /// </summary>
     public sealed class GameFixture
     {
@@ -18,10 +23,15 @@ namespace Game.Tests
             DataDir = PlayerRun.NewDataDir();
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             EngineLoop.Install();
-            TestWorld.Build();
             EngineLauncher.Setup();
             GameApp.Entrance(null);
-            if (!EngineLoop.RunUntil(() => ModuleLocator.UI.GetView<GameMainView>() != null, 60f))
+            if (!EngineLoop.RunUntil(() => SimulateDirector.Instance.WorldState == SimulateWorldState.Loading, 60f))
+                throw new InvalidOperationException("the game did not start its world build");
+            TestWorld.Build();
+            if (!EngineLoop.RunUntil(() => SimulateDirector.Instance.WorldState == SimulateWorldState.InGame, 60f))
+                throw new InvalidOperationException("the game did not build its world");
+            GameSystemLocator.GuideSystem.Enable = false;
+            if (!EngineLoop.RunUntil(() => ModuleLocator.UI.GetView<GameMainView>() != null, 10f))
                 throw new InvalidOperationException("the game did not reach its main view");
         }
     }
