@@ -1,4 +1,3 @@
-using System.Reflection;
 using AlkaidEngine;
 using Harerush.SDK.AdsManager;
 using Harerush.SDK.Debug;
@@ -44,17 +43,11 @@ namespace Game.Tests
         public void OfflineEarningsAreDoubledByACompletedAd()
         {
             EngineLoop.Install(); // game code this test calls awaits on the game's loop, not xunit's context
-            // The offer waits for any running guide; this test's player is past it while coming back.
-            var active = typeof(GuideSystem).GetField("_curActiveStrongGuideModule", BindingFlags.NonPublic | BindingFlags.Instance);
-            var guide = active.GetValue(GameSystemLocator.GuideSystem);
-            active.SetValue(GameSystemLocator.GuideSystem, null);
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
             EngineLoop.SendApplicationPause(true);
             GameSystemLocator.SaveDataSystem.CurData.GameLastSaveTime -= 30;
             EngineLoop.SendApplicationPause(false);
-            var shown = EngineLoop.RunUntil(() => ModuleLocator.UI.GetView<OfflineEarningView>() != null, 5f);
-            active.SetValue(GameSystemLocator.GuideSystem, guide);
-            Assert.True(shown);
+            Assert.True(EngineLoop.RunUntil(() => ModuleLocator.UI.GetView<OfflineEarningView>() != null, 5f));
             var offered = long.Parse(Find<OfflineEarningView>("ResearchContent/m_textAccumulatedPoint").GetComponent<TextMeshProUGUI>().text.TrimStart('+'));
             var gold = Item(1);
 
@@ -85,6 +78,54 @@ namespace Game.Tests
 
             Assert.Equal(soda + 2, Item(7));
             Assert.Null(ModuleLocator.UI.GetView<CycleEventDetailView>());
+        }
+
+        [Fact]
+        public void StaffDevelopmentProjectRaisesAStaffRankWithASkillFreeTheFirstTime()
+        {
+            EngineLoop.Install();
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+            Assert.True(EngineLoop.RunUntil(() => PopButton("icon_cycle_event_3") != null, 150f));
+            // Until its guide is done, the project on map 1 picks the first staff member of the triage zone.
+            var staff = SimulateDirector.Instance.GetZoneById(401101).Staff[0];
+            var rank = staff.Rank;
+            PopButton("icon_cycle_event_3").onClick.Invoke();
+            EngineLoop.RunFrames(1);
+            var skill = GameSystemLocator.CycleEventSystem.DevelopmentProjectAuxData.skill;
+
+            Click<CycleSkillTrainView>("PanelCanvasGroup/m_btnADClaim");
+            EngineLoop.RunSeconds(3);
+            Click<CycleSkillTrainView>("ResultView/StaffViewCanvas");
+            EngineLoop.RunFrames(1);
+
+            Assert.Equal(rank + 1, staff.Rank);
+            Assert.Same(skill, staff.Skills[0]);
+            Assert.True(GameSystemLocator.SaveDataSystem.CheckEventMask(32));
+            Assert.Null(ModuleLocator.UI.GetView<CycleSkillTrainView>());
+        }
+
+        [Fact]
+        public void ASodaStartsTheZoneRapidResponseModeForItsDuration()
+        {
+            EngineLoop.Install();
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+            var zone = SimulateDirector.Instance.GetZoneById(401101);
+            Assert.True(EngineLoop.RunUntil(() => !zone.RapidResponseMode && zone.IsRapidResponseModeAvailable(), 60f));
+            GameSystemLocator.PlayerSystem.AddItem(7, 5); // at the limit, so none regenerates meanwhile
+            var soda = Item(7);
+            ModuleLocator.UI.ShowUI<FacilityUpgradeView>(zone);
+            EngineLoop.RunFrames(1);
+
+            Click<FacilityUpgradeView>("m_widgetRapidResponseMode/m_btnRapidResponseMode");
+            EngineLoop.RunSeconds(10.5f);
+
+            Assert.Equal(soda - 1, Item(7));
+            Assert.True(zone.RapidResponseMode);
+            Assert.Equal("00:19", Find<FacilityUpgradeView>("m_widgetRapidResponseMode/m_canvasGroupCountDown/m_textDurationCountDown").GetComponent<TextMeshProUGUI>().text);
+            Assert.NotEqual(0, GameSystemLocator.PlayerSystem.GetRapidResponseModeExpireTime(zone.Id));
+            EngineLoop.RunSeconds(20);
+            Assert.False(zone.RapidResponseMode);
+            Click<FacilityUpgradeView>("BtnRaycastBg");
         }
     }
 }
