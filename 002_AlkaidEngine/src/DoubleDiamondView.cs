@@ -90,11 +90,11 @@ class DoubleDiamondView : UIView
 
     private void ClaimMissionReward(bool watchedAD = false)
     {
-        GameSystemLocator.MissionSystem.ClaimMissionReward(_missionConfig.Id, watchedAD);
+        // Only marks the mission claimed: the currency is added once, when the fly-in ends below.
+        GameSystemLocator.MissionSystem.ClaimMissionReward(_missionConfig.Id, watchedAD, false);
         
         ItemRewardInfo rewardInfo = _missionConfig.Rewards[0];
-        // The doubled amount here is only for display, reporting and the animation; the claim call
-        // above gets only the watchedAD flag, e.g. a reward of 50 shows and animates 100.
+        // With the ad watched, e.g. a reward of 50 shows, animates and adds 100.
         var rewardCount           = watchedAD ? rewardInfo.Count * 2 : rewardInfo.Count;
         BIReporter.OnEvent_diamond_clam(watchedAD, rewardCount);
         

@@ -260,6 +260,7 @@ public class ShopSystem : GameSystem
 
     private void UseStudyQueueShelf(int goodsId, ShopConfig shopConfig, int count = 1)
     {
+        GameSystemLocator.PlayerSystem.AddItem(shopConfig.GoodsId, 1);
     }
 
     private void UseMoneyShelf(ShopConfig shopConfig, int count = 1)

@@ -268,7 +268,14 @@ public class SkillResearchSystem : GameSystem
 
     public bool TaskQueueFull()
     {
-        return _allResearchTasks.Count >= 2;
+        // Two slots, and one more for each study-queue pack owned (ShopTable StudyQueueShelf rows).
+        int queueSize = 2;
+        foreach (var shopConfig in GameBase.Singleton<ConfigProvider>.Instance.Tables.ShopTable.DataList)
+        {
+            if (shopConfig.ShelfType == GameConfig.ShelfType.StudyQueueShelf)
+                queueSize += (int)GameSystemLocator.PlayerSystem.GetItemCount(shopConfig.GoodsId) * shopConfig.GoodsQuantity;
+        }
+        return _allResearchTasks.Count >= queueSize;
     }
     /// 尝试直接完成任务
     public bool TryToFinishTaskImmediately(int skillID, int diamondCost)

@@ -1,49 +1,251 @@
-using System;
+using System.IO;
+using System.Linq;
 using AlkaidEngine;
+using GameBase;
 using GameConfig;
+using Harerush.SDK.AdsManager;
 using Harerush.SDK.Debug;
+using ProtoBuf;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// The shop, purchases, currency exchange, not-enough prompts and the ad-doubled reward, in the shared game.
+    /// </summary>
     [Collection("Game")]
     public class ShopTests
     {
-        private readonly ITestOutputHelper _out;
-        public ShopTests(GameFixture fixture, ITestOutputHelper output) { _out = output; }
+        private const string DiamondShelf = "ShelvesView/Viewport/Content/DiamondShelf/ShelvesView";
+        private const string MoneyShelf = "ShelvesView/Viewport/Content/MoneyShelf/ShelvesView";
+        private readonly GameFixture _game;
 
-        private static void Click(UIBase view, string path)
+        public ShopTests(GameFixture game)
         {
-            view.FindChildComponent<Button>(path).onClick.Invoke();
+            _game = game;
+            // xUnit gives each test its own SynchronizationContext: awaits begun here must resume in the frame loop.
+            EngineLoop.Install();
+        }
+
+        private static UIView View(string name) => ModuleLocator.UI.GetView(typeof(GameMainView).Assembly.GetType(name));
+
+        private static string Texts(UIBase view) =>
+            string.Join("\n", view.transform.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+
+        private static void Click(UIBase owner, string path)
+        {
+            var button = owner.FindChildComponent<Button>(path);
+            Assert.True(button.interactable && button.gameObject.activeInHierarchy, path + " cannot be clicked");
+            button.onClick.Invoke();
             EngineLoop.RunFrames(2);
         }
 
-        [Fact]
-        public void Explore()
+        private static void ClickGoods(ShopView shop, string shelf, int index, string button)
         {
-            while (!GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.UnlockShop))
-                GameSystemLocator.PlayerSystem.AddItem(3, 1);
-            EngineLoop.RunSeconds(1);
-            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
-            var main = ModuleLocator.UI.GetView<GameMainView>();
-            Click(main, "m_btnShopping");
-            var shop = ModuleLocator.UI.GetView<ShopView>();
-            Dump(shop.transform, "");
-            long d0 = GameSystemLocator.PlayerSystem.Diamond;
-            Click(shop, "ShelvesView/Viewport/Content/DiamondShelf/ShelvesView/P_DiamondGoodsWidget(Clone)/m_btnClick");
-            _out.WriteLine("diamonds " + d0 + " -> " + GameSystemLocator.PlayerSystem.Diamond + " top " + ModuleLocator.UI.GetTopWindow());
-            StandIn.SetNextPurchaseAnswer(true);
-            Click(shop, "ShelvesView/Viewport/Content/DiamondShelf/ShelvesView/P_DiamondGoodsWidget(Clone)/m_btnClick");
-            _out.WriteLine("diamonds " + d0 + " -> " + GameSystemLocator.PlayerSystem.Diamond + " top " + ModuleLocator.UI.GetTopWindow());
+            var goods = shop.FindChild(shelf).GetChild(index);
+            var clicked = goods.Find(button).GetComponent<Button>();
+            Assert.True(clicked.interactable && clicked.gameObject.activeInHierarchy);
+            clicked.onClick.Invoke();
+            EngineLoop.RunFrames(2);
         }
 
-        private void Dump(Transform t, string indent)
+        /// <summary>The shop and the soda exchange come with hospital level 3; then only the main view is open.</summary>
+        private static GameMainView MainViewWithShop()
         {
-            _out.WriteLine(indent + t.name + (t.gameObject.activeSelf ? "" : " (inactive)"));
-            for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), indent + "  ");
+            var unlocks = GameSystemLocator.GameplayFeatureUnlockSystem;
+            while (!unlocks.IsUnlock(GameplayFeatureType.UnlockShop) || !unlocks.IsUnlock(GameplayFeatureType.ExchangeSoda))
+                GameSystemLocator.PlayerSystem.AddItem((int)ItemID.Reputation, 1);
+            EngineLoop.RunFrames(2);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+            return ModuleLocator.UI.GetView<GameMainView>();
+        }
+
+        private static ShopView OpenShop()
+        {
+            Click(MainViewWithShop(), "m_btnShopping");
+            var shop = ModuleLocator.UI.GetView<ShopView>();
+            Assert.True(shop.Visible);
+            return shop;
+        }
+
+        private static void SetItem(int item, long count)
+        {
+            var player = GameSystemLocator.PlayerSystem;
+            player.AddItem(item, (int)(count - player.GetItemCount(item)));
+        }
+
+        private static float Scroll(ShopView shop) => shop.FindChildComponent<ScrollRect>("ShelvesView").normalizedPosition.y;
+
+        [Fact]
+        public void DiamondPackIsGrantedSavedAndUploadedOnlyWhenPaid()
+        {
+            var player = GameSystemLocator.PlayerSystem;
+            var shop = OpenShop();
+            long diamonds = player.Diamond;
+            int version = PlayerPrefs.GetInt("GameDataVersion", 0);
+
+            ClickGoods(shop, DiamondShelf, 0, "m_btnClick");
+            Assert.Equal(diamonds, player.Diamond);
+            Assert.Null(ModuleLocator.UI.GetView<SuccessfulPurchaseView>());
+            Assert.Null(ModuleLocator.UI.GetView<DisablePurchaseView>());
+
+            StandIn.SetNextPurchaseAnswer(true);
+            ClickGoods(shop, DiamondShelf, 0, "m_btnClick");
+            Assert.Equal(diamonds + 100, player.Diamond);
+            var success = ModuleLocator.UI.GetView<SuccessfulPurchaseView>();
+            Assert.Contains("+100", Texts(success));
+            Assert.Null(ModuleLocator.UI.GetView<DisablePurchaseView>());
+            using (var file = File.OpenRead(Path.Combine(_game.DataDir, "playerData.save")))
+                Assert.Equal(diamonds + 100, Serializer.Deserialize<PlayerSaveData>(file).Packages[2]);
+            Assert.Equal(version + 1, PlayerPrefs.GetInt("GameDataVersion", 0));
+            var upload = Path.Combine(_game.DataDir, "sdk", "gamedata", player.UserID + ".version");
+            Assert.Equal((version + 1).ToString(), File.ReadAllText(upload));
+
+            Click(success, "m_btnCloseBackground");
+            EngineLoop.RunSeconds(1);
+            Assert.Null(ModuleLocator.UI.GetView<SuccessfulPurchaseView>());
+            Click(shop, "ShopTitle/m_btnClose");
+            Assert.Null(ModuleLocator.UI.GetView<ShopView>());
+        }
+
+        [Fact]
+        public void PaidOfflinePackRaisesTheOfflineLimitAndIsOwned()
+        {
+            var player = GameSystemLocator.PlayerSystem;
+            var shop = OpenShop();
+            var limit = shop.FindChildComponent<TextMeshProUGUI>("ShelvesView/Viewport/Content/OffLineShelf/ShelfTitle/Image/m_textMaxOffLineTime");
+            int hours = GameSystemLocator.ShopSystem.CalculateMaxOffLineTime() / 60;
+            Assert.Equal($"Max offline time: {hours} h", limit.text);
+
+            StandIn.SetNextPurchaseAnswer(true);
+            Click(shop, "ShelvesView/Viewport/Content/OffLineShelf/P_OffLineGoodsWidget(Clone)/BuyButton/m_btnBuy");
+            Assert.Equal(1, player.GetItemCount(804));
+            Assert.Equal($"Max offline time: {hours + 2} h", limit.text);
+            Assert.False(shop.FindChildComponent<Button>("ShelvesView/Viewport/Content/OffLineShelf/P_OffLineGoodsWidget(Clone)/BuyButton/m_btnBuy").interactable);
+            Assert.Contains("Offline Limit <color=#C9FFA5>+2H</color>", Texts(ModuleLocator.UI.GetView<SuccessfulPurchaseView>()));
+
+            player.RemoveItem(804, 1);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
+
+        [Fact]
+        public void PaidStudyQueuePackAddsAResearchQueueSlot()
+        {
+            var player = GameSystemLocator.PlayerSystem;
+            var shop = OpenShop();
+
+            StandIn.SetNextPurchaseAnswer(true);
+            Click(shop, "ShelvesView/Viewport/Content/StudyQueueShelf/P_StudyQueueGoodsWidget/BuyButton/m_btnBuy");
+            Assert.Equal(1, player.GetItemCount(803));
+            Assert.False(shop.FindChild("ShelvesView/Viewport/Content/StudyQueueShelf").gameObject.activeSelf);
+            Assert.Contains("Researcher <color=#C9FFA5>+1</color>", Texts(ModuleLocator.UI.GetView<SuccessfulPurchaseView>()));
+
+            player.RemoveItem(803, 1);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CashPackCostsDiamondsOrSendsThePlayerToTheDiamondShelf(bool enough)
+        {
+            var player = GameSystemLocator.PlayerSystem;
+            var shop = OpenShop();
+            var pack = Singleton<ConfigProvider>.Instance.Tables.ShopTable.DataList.First(c => c.ShelfType == ShelfType.MoneyShelf);
+            SetItem((int)ItemID.Diamond, enough ? pack.DiamondPrice : pack.DiamondPrice - 1);
+            long gold = player.Gold;
+            int reward = GameSystemLocator.ShopSystem.GetMoneyReward(pack.GoodsId);
+            Assert.True(reward > 0);
+
+            ClickGoods(shop, MoneyShelf, 0, "m_btnClick");
+            var detail = ModuleLocator.UI.GetView<GoodsDetailPurchaseView>();
+            Assert.Equal(!enough, detail.FindChildComponent<TextMeshProUGUI>("Bg/BuyGoods/m_btnBuy/m_textPrice").color.Equals(Color.red));
+            Click(detail, "Bg/BuyGoods/m_btnBuy");
+            EngineLoop.RunSeconds(1);
+
+            Assert.Null(ModuleLocator.UI.GetView<GoodsDetailPurchaseView>());
+            Assert.Equal(enough ? 0 : pack.DiamondPrice - 1, player.Diamond);
+            Assert.Equal(enough ? gold + reward : gold, player.Gold);
+            Assert.Equal(enough ? 1f : 0f, Scroll(shop));
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
+
+        [Fact]
+        public void DiamondsAreExchangedForSodaWhileThereAreEnough()
+        {
+            var player = GameSystemLocator.PlayerSystem;
+            var misc = Singleton<ConfigProvider>.Instance.Tables.GameMisicTable;
+            SetItem((int)ItemID.Diamond, misc.ExchangeSodaNeedDiamond);
+            long soda = player.Soda;
+
+            Click(MainViewWithShop(), "CurrencyTopWidget/Soda/m_btnClick");
+            var exchange = View("ExchangeCurrencyView");
+            Assert.Contains("Buy Soda", Texts(exchange));
+            Click(exchange, "ViewContent/m_btnPurchase");
+
+            Assert.Equal(0, player.Diamond);
+            Assert.Equal(soda + misc.ExchangeSodaCount, player.Soda);
+            Assert.False(exchange.FindChildComponent<Button>("ViewContent/m_btnPurchase").interactable);
+            Click(exchange, "m_btnTaptoClose");
+            Assert.Null(View("ExchangeCurrencyView"));
+        }
+
+        [Theory]
+        [InlineData((int)ItemID.Gold, 1f / 3)]
+        [InlineData((int)ItemID.Diamond, 0f)]
+        public void ShortOfCashOrDiamondsOnceTheShopIsOpenLeadsToItsShelf(int item, float scroll)
+        {
+            MainViewWithShop();
+            GameSystemUtils.OnNotEnoughItem(item, (int)GameSystemLocator.PlayerSystem.GetItemCount(item) + 50);
+            var shortfall = ModuleLocator.UI.GetView<ItemShortfallView>();
+            Assert.Contains("50", Texts(shortfall).Split('\n'));
+
+            Click(shortfall, "m_btnGO");
+            Assert.Null(ModuleLocator.UI.GetView<ItemShortfallView>());
+            Assert.Equal(scroll, Scroll(ModuleLocator.UI.GetView<ShopView>()), 3);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
+
+        [Fact]
+        public void ShortOfAnItemWithoutAShopGetsANotification()
+        {
+            GameSystemUtils.OnNotEnoughItem((int)ItemID.ResearchPoint, 10);
+            EngineLoop.RunUntil(() => false, 1.5f);
+
+            var texts = ModuleLocator.UI.UIRoot.GetComponentsInChildren<PopupNotificationWidget>()
+                .Select(w => w.transform.Find("m_textNotifyContent").GetComponent<TextMeshProUGUI>().text);
+            Assert.Contains("Not enough Research Points!", texts);
+            Assert.Null(ModuleLocator.UI.GetView<ItemShortfallView>());
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void MissionDiamondsAreDoubledByACompletedAd(bool watchAd)
+        {
+            var player = GameSystemLocator.PlayerSystem;
+            var mission = Singleton<ConfigProvider>.Instance.Tables.MissionTable.DataList.First(m => m.Rewards[0].ItemID == (int)ItemID.Diamond);
+            ModuleLocator.UI.ShowUI(typeof(GameMainView).Assembly.GetType("DoubleDiamondView"), mission);
+            var view = View("DoubleDiamondView");
+            long diamonds = player.Diamond;
+
+            if (watchAd)
+            {
+                Click(view, "m_btnAD");
+                var box = View("MessageBoxView");
+                Assert.Contains("No ad is ready. Try again later.", Texts(box));
+                Click(box, "m_imgbackground/buttonContent/m_btnYes");
+                Assert.Equal(diamonds, player.Diamond);
+                StandIn.SetNextAdAnswer(MaxRewardAdsReturnState.Complete);
+            }
+            Click(view, watchAd ? "m_btnAD" : "m_btnRefuse");
+            EngineLoop.RunSeconds(2);
+
+            Assert.Equal(diamonds + mission.Rewards[0].Count * (watchAd ? 2 : 1), player.Diamond);
+            Assert.Null(View("DoubleDiamondView"));
         }
     }
 }

@@ -17,11 +17,11 @@ namespace AlkaidEngine
         NORM = Normal,
         UI = Normal,
         View = Normal,
-        Window = Normal,
         Middle = Normal,
 
         Popup = 2,
         PopUp = Popup,
+        Window = Popup, // the shop, a full-screen window over the full-screen main view (Normal, order 10)
         Pop = Popup,
         UP = Popup,
         Up = Popup,
