@@ -193,32 +193,56 @@ namespace Game.Tests
             Assert.Null(View("ExchangeCurrencyView"));
         }
 
-        [Theory]
-        [InlineData((int)ItemID.Gold, 1f / 3)]
-        [InlineData((int)ItemID.Diamond, 0f)]
-        public void ShortOfCashOrDiamondsOnceTheShopIsOpenLeadsToItsShelf(int item, float scroll)
+        [Fact]
+        public void TooLittleCashToBuildAZoneLeadsThroughTheShortfallPromptToTheCashShelf()
         {
+            var player = GameSystemLocator.PlayerSystem;
             MainViewWithShop();
-            GameSystemUtils.OnNotEnoughItem(item, (int)GameSystemLocator.PlayerSystem.GetItemCount(item) + 50);
+            long gold = player.Gold;
+            SetItem((int)ItemID.Gold, 0);
+            ModuleLocator.UI.ShowUI<BuildZoneView>(SimulateDirector.Instance.GetZoneById(301101));
+            var build = ModuleLocator.UI.GetView<BuildZoneView>();
+            string cost = build.FindChildComponent<TextMeshProUGUI>("BtnBuild/Horizontal/TextCost").text;
+
+            Click(build, "BtnBuild");
             var shortfall = ModuleLocator.UI.GetView<ItemShortfallView>();
-            Assert.Contains("50", Texts(shortfall).Split('\n'));
+            Assert.Contains("Not enough Cash", Texts(shortfall));
+            Assert.Contains(cost, Texts(shortfall).Split('\n'));
+            Assert.Equal(0, player.Gold);
 
             Click(shortfall, "m_btnGO");
             Assert.Null(ModuleLocator.UI.GetView<ItemShortfallView>());
-            Assert.Equal(scroll, Scroll(ModuleLocator.UI.GetView<ShopView>()), 3);
+            Assert.Equal(1f / 3, Scroll(ModuleLocator.UI.GetView<ShopView>()), 3);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+            SetItem((int)ItemID.Gold, gold);
+        }
+
+        [Fact]
+        public void TooFewDiamondsOnceTheShopIsOpenLeadToTheDiamondShelf()
+        {
+            MainViewWithShop();
+            GameSystemUtils.OnNotEnoughItem((int)ItemID.Diamond, (int)GameSystemLocator.PlayerSystem.Diamond + 50);
+            var shortfall = ModuleLocator.UI.GetView<ItemShortfallView>();
+            Assert.Contains("Not enough Diamond", Texts(shortfall));
+            Assert.Contains("50", Texts(shortfall).Split('\n'));
+
+            Click(shortfall, "m_btnGO");
+            Assert.Equal(0f, Scroll(ModuleLocator.UI.GetView<ShopView>()));
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
         }
 
         [Fact]
-        public void ShortOfAnItemWithoutAShopGetsANotification()
+        public void ShortOfAnItemWithoutAShopGetsANotificationThatGoesAway()
         {
             GameSystemUtils.OnNotEnoughItem((int)ItemID.ResearchPoint, 10);
-            EngineLoop.RunUntil(() => false, 1.5f);
+            EngineLoop.RunSeconds(1.5f);
+            string Notified() => string.Join("\n", ModuleLocator.UI.UIRoot.GetComponentsInChildren<PopupNotificationWidget>()
+                .Select(w => w.transform.Find("m_textNotifyContent").GetComponent<TextMeshProUGUI>().text));
 
-            var texts = ModuleLocator.UI.UIRoot.GetComponentsInChildren<PopupNotificationWidget>()
-                .Select(w => w.transform.Find("m_textNotifyContent").GetComponent<TextMeshProUGUI>().text);
-            Assert.Contains("Not enough Research Points!", texts);
+            Assert.Contains("Not enough Research Points!", Notified());
             Assert.Null(ModuleLocator.UI.GetView<ItemShortfallView>());
+            EngineLoop.RunSeconds(3);
+            Assert.DoesNotContain("Not enough Research Points!", Notified());
         }
 
         [Theory]

@@ -132,6 +132,15 @@ namespace UnityEngine
                 return _transform;
             }
             Component c = (Component)Activator.CreateInstance(componentType);
+            // Unity's serializer never leaves a serialized AnimationCurve null: an unset one is an empty curve.
+            foreach (FieldInfo field in componentType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (field.FieldType == typeof(AnimationCurve) && field.GetValue(c) == null
+                    && (field.IsPublic || field.IsDefined(typeof(SerializeField), false)))
+                {
+                    field.SetValue(c, new AnimationCurve());
+                }
+            }
             c.go = this;
             components.Add(c);
             if (c is Collider collider)
