@@ -7,7 +7,7 @@ namespace GameConfig
 public enum ItemType 
 {
     Diamond = 2,
-    Key = 6,
+    Key = 4, // research points: the skill research views show and check item 4 ("STAR跟研究点是同一个资源")
 }
     
 }

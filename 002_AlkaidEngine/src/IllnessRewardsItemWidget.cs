@@ -124,6 +124,8 @@ public class IllnessRewardsItemWidget : UIWidget
     {
         // The claim record is a bit mask with one bit per reward index, so reward 3 passes 8.
         _illness.SetClaimRecord(1 << _rewardIndex);
+        var reward = _illness.Config.CuredRewards[_rewardIndex];
+        GameSystemLocator.PlayerSystem.AddItem(reward.ItemID, (int)reward.ItemCount);
         ReceiveRewards(false);
         _btnInteract.interactable = false;
     }

@@ -53,8 +53,9 @@ public class LevelInfoWidget : UIWidget
 
     private void OnClick_btnClickBtn()
     {
-        if (_bindedLevelData == null)
+        if (_bindedLevelData == null || _bindedLevelData.MapID == GameSystemLocator.PlayerSystem.CurMapID)
             return;
+        GameEvent.Send(ViewEvent.OnRequestToOtherMap, _bindedLevelData.MapID);
     }
 
     public void Refresh(Map mapConfig)

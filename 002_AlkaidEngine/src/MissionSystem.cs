@@ -125,8 +125,8 @@ public class MissionSystem : GameSystem
     /// </summary>
     /// <param name="missionID">领取奖励的任务ID</param>
     /// <param name="rewardDouble">是否领取双倍奖励</param>
-    /// <param name="giveDirectly">领取的奖励，是否直接给予</param>
-    public void ClaimMissionReward(int missionID, bool rewardDouble = false, bool giveDirectly = true)
+    /// <param name="giveDirectly">领取的奖励，是否直接给予 (the views add it themselves with their reward animation)</param>
+    public void ClaimMissionReward(int missionID, bool rewardDouble = false, bool giveDirectly = false)
     {
         // The reward config is looked up with PlayerSystem.CurMapID. GetMissionConfig uses the
         // saved MapID instead.

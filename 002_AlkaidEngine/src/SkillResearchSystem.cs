@@ -211,6 +211,7 @@ public class SkillResearchSystem : GameSystem
 
         if (!HasEnoughItem((int)GameConfig.ItemType.Key, skill.Config.UnlockCost))
         {
+            GameSystemUtils.OnNotEnoughItem((int)GameConfig.ItemType.Key, skill.Config.UnlockCost);
             return false;
         }
         RemoveItem((int)GameConfig.ItemType.Key, skill.Config.UnlockCost);
@@ -248,6 +249,7 @@ public class SkillResearchSystem : GameSystem
 
         if (!HasEnoughItem((int)GameConfig.ItemType.Key, skill.LevelConfig.UpgradeItemCost))
         {
+            GameSystemUtils.OnNotEnoughItem((int)GameConfig.ItemType.Key, skill.LevelConfig.UpgradeItemCost);
             return false;
         }
         RemoveItem((int)GameConfig.ItemType.Key, skill.LevelConfig.UpgradeItemCost);
