@@ -65,7 +65,7 @@ namespace Game.Tests
                 "click UP_GameMainView/m_btnWorld", "ui", "quit");
 
             // The world map is locked below level 2 and the incomplete mission has no claim button.
-            Assert.Contains("error: System.InvalidOperationException: m_btnWorld is not active", output);
+            Assert.Contains("error: m_btnWorld is not active", output);
             Assert.Contains("m_btnClaim is not active", output);
             Assert.Contains("[UP_DoubleDiamondView]\n  +10", output);
             Assert.Contains("[UP_UnlockNewPatientView]\n  Lv.2\n  Flu Patient", output);
