@@ -75,6 +75,17 @@ public class GuideSystem : GameSystem
         _strongGuideModules.Add(new NewPatientAwarenessStrongGuideModule());
         //药房建造完成台词播完后的演出
         _strongGuideModules.Add(new PharmacyBuiltCompleteStrongGuideModule());
+        _strongGuideModules.Add(new TasksAndDistrictsStrongGuideModule());
+        _strongGuideModules.Add(new UrgeToUrinateStrongGuideModule());
+        _strongGuideModules.Add(new DoctorTiredStrongGuideModule());
+        _strongGuideModules.Add(new SodaStormStrongGuideModule());
+        _strongGuideModules.Add(new CrazyFluStrongGuideModule());
+        _strongGuideModules.Add(new NewDTFunctionGuideModule());
+        _strongGuideModules.Add(new UnlockNewMapStrongGuideModule());
+        _strongGuideModules.Add(new SkillTrainingStrongGuideModule());
+        _strongGuideModules.Add(new SkillResearchStrongGuideModule());
+        _strongGuideModules.Add(new ResearchPointClaimStrongGuideModule());
+        _strongGuideModules.Add(new CleanUpStrongGuideModule());
     }
 
     /// <summary>

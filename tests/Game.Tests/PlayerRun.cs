@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -16,7 +17,9 @@ namespace Game.Tests
             return dir;
         }
 
-        public static string Run(string dataDir, params string[] commands)
+        public static string Run(string dataDir, params string[] commands) => Run(new Dictionary<string, string>(), dataDir, commands);
+
+        public static string Run(IDictionary<string, string> environment, string dataDir, params string[] commands)
         {
             // tests/Game.Tests/bin/<Configuration>/<tfm>/ -> stubs/UnityPlayer/bin/<Configuration>/<tfm>/
             var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
@@ -31,6 +34,8 @@ namespace Game.Tests
                 UseShellExecute = false,
             };
             info.Environment["GAME_DATA_DIR"] = dataDir;
+            foreach (var pair in environment)
+                info.Environment[pair.Key] = pair.Value;
             using var process = Process.Start(info);
             var stderr = process.StandardError.ReadToEndAsync();
             foreach (var command in commands)
