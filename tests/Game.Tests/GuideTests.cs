@@ -44,6 +44,61 @@ namespace Game.Tests
                 Click(bubble, "m_btnSelect0");
         }
 
+        private static Transform OpenView(string prefab)
+        {
+            foreach (var layer in new[] { "Background", "Normal", "Popup", "Tips", "Top" })
+            {
+                var view = ModuleLocator.UI.UIRoot.Find(layer + "/" + prefab);
+                if (view != null && view.gameObject.activeInHierarchy)
+                    return view;
+            }
+            return null;
+        }
+
+        // Follows the running guide as a user: taps on through its dialogues and clicks what its pointer points at.
+        private static void FollowGuide(float maxSeconds)
+        {
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                var pointer = OpenView("UP_GuideFunctionView") ?? OpenView("UP_GuideDialogueView");
+                var target = pointer?.Find("m_hollowMask/m_passEventImage").GetComponent<UIPassEventImage>().TargetTransform;
+                if (target != null && target.parent.GetComponent<Toggle>() is Toggle toggle)
+                    toggle.isOn = true;
+                else if (target != null)
+                    target.gameObject.GetComponentInChildren<Button>().onClick.Invoke();
+                else if (pointer != null)
+                    pointer.Find("m_btnTaptoClose").GetComponent<Button>().onClick.Invoke();
+                else if (ModuleLocator.UI.GetView<DialogueView>() is DialogueView dialogue)
+                    Click(dialogue, "ClickButton");
+                return !Guides.IsGuiding();
+            }, maxSeconds), "the guide did not end");
+        }
+
+        [Fact]
+        public void GpcConstructionGuideLeadsThroughItsButtonsThenTheOpeningStoryPlays()
+        {
+            Guides.Enable = true;
+            try
+            {
+                Assert.True(Guides.TryToStartGuide(GuideModuleType.GPCConstructionGuide));
+                FollowGuide(60f);
+                Assert.True(Guides.IsGuideCompleted(GuideModuleType.GPCConstructionGuide));
+
+                Assert.True(Guides.TryToStartGuide(GuideModuleType.OpeningStory));
+                var dialogue = WaitView<DialogueView>();
+                Assert.NotNull(SimulateDirector.Instance.GetFirstPatient());
+                EngineLoop.RunSeconds(1);
+                Assert.NotEmpty(dialogue.transform.Find("ScrollView/Viewport/Content").GetComponentsInChildren<TextMeshProUGUI>()[1].text);
+                FollowGuide(60f);
+                Assert.True(Guides.IsGuideCompleted(GuideModuleType.OpeningStory));
+                Assert.Equal(1f, Time.timeScale);
+            }
+            finally
+            {
+                Guides.Enable = false;
+            }
+        }
+
         [Fact]
         public void HospitalEntitleGuideNamesTheHospitalAndIsNotRepeated()
         {

@@ -5,7 +5,8 @@ using UnityEngine.UI;
 namespace AlkaidEngine
 {
     /// <summary>
-    /// Lets a click through to TargetTransform: the target's button acts as usual, then OnClickAction runs.
+    /// Lets a click through to TargetTransform: the button on or inside the target acts as usual, then OnClickAction
+    /// runs.
     /// bClickAnyWhere is the guide's "any click goes on" setting; clicks here reach buttons only, so the
     /// target's button is what a click goes to either way.
     /// </summary>
@@ -16,6 +17,7 @@ namespace AlkaidEngine
 
         private RectTransform _targetTransform;
         private Button _targetButton;
+        private Toggle _targetToggle;
 
         public RectTransform TargetTransform
         {
@@ -24,8 +26,12 @@ namespace AlkaidEngine
             {
                 _targetButton?.onClick.RemoveListener(OnTargetClick);
                 _targetTransform = value;
-                _targetButton = value != null ? value.GetComponent<Button>() : null;
+                _targetButton = value != null ? value.gameObject.GetComponentInChildren<Button>() : null;
                 _targetButton?.onClick.AddListener(OnTargetClick);
+                // A toggle's background graphic (its child) takes the click for the toggle.
+                _targetToggle?.onValueChanged.RemoveListener(OnTargetToggle);
+                _targetToggle = value != null && value.parent != null ? value.parent.GetComponent<Toggle>() : null;
+                _targetToggle?.onValueChanged.AddListener(OnTargetToggle);
             }
         }
 
@@ -35,6 +41,11 @@ namespace AlkaidEngine
             {
                 OnClickAction?.Invoke();
             }
+        }
+
+        private void OnTargetToggle(bool isOn)
+        {
+            OnTargetClick();
         }
 
         private void OnDestroy()
