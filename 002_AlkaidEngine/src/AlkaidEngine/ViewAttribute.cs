@@ -8,10 +8,6 @@ namespace AlkaidEngine
     /// </summary>
     public enum UILayer
     {
-        Background = 0,
-        BG = Background,
-        Bg = Background,
-
         Normal = 1,
         NORMAL = Normal,
         NORM = Normal,
@@ -20,6 +16,11 @@ namespace AlkaidEngine
         Middle = Normal,
 
         Popup = 2,
+        // The views that name a background layer (FeatureUnlockView, SpeedupBuildZoneView, GameCheatView) are
+        // popups over the full-screen main view.
+        Background = Popup,
+        BG = Popup,
+        Bg = Popup,
         PopUp = Popup,
         Window = Popup, // the shop, a full-screen window over the full-screen main view (Normal, order 10)
         Pop = Popup,
