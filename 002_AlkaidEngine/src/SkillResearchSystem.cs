@@ -211,6 +211,7 @@ public class SkillResearchSystem : GameSystem
 
         if (!HasEnoughItem((int)GameConfig.ItemType.Key, skill.Config.UnlockCost))
         {
+            GameSystemUtils.OnNotEnoughItem((int)GameConfig.ItemType.Key, skill.Config.UnlockCost);
             return false;
         }
         RemoveItem((int)GameConfig.ItemType.Key, skill.Config.UnlockCost);
@@ -248,6 +249,7 @@ public class SkillResearchSystem : GameSystem
 
         if (!HasEnoughItem((int)GameConfig.ItemType.Key, skill.LevelConfig.UpgradeItemCost))
         {
+            GameSystemUtils.OnNotEnoughItem((int)GameConfig.ItemType.Key, skill.LevelConfig.UpgradeItemCost);
             return false;
         }
         RemoveItem((int)GameConfig.ItemType.Key, skill.LevelConfig.UpgradeItemCost);
@@ -268,7 +270,14 @@ public class SkillResearchSystem : GameSystem
 
     public bool TaskQueueFull()
     {
-        return _allResearchTasks.Count >= 2;
+        // Two slots, and one more for each study-queue pack owned (ShopTable StudyQueueShelf rows).
+        int queueSize = 2;
+        foreach (var shopConfig in GameBase.Singleton<ConfigProvider>.Instance.Tables.ShopTable.DataList)
+        {
+            if (shopConfig.ShelfType == GameConfig.ShelfType.StudyQueueShelf)
+                queueSize += (int)GameSystemLocator.PlayerSystem.GetItemCount(shopConfig.GoodsId) * shopConfig.GoodsQuantity;
+        }
+        return _allResearchTasks.Count >= queueSize;
     }
     /// 尝试直接完成任务
     public bool TryToFinishTaskImmediately(int skillID, int diamondCost)
