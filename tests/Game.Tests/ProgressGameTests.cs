@@ -97,10 +97,6 @@ namespace Game.Tests
         [Fact]
         public void AClaimableMissionOrCureMilestoneShowsItsRedDotUntilClaimed()
         {
-            // Line 1's mission done; the other lines' (which name zones the world would hold) set aside.
-            var later = new[] { Mission(10002), Mission(20001), Mission(30001) };
-            foreach (var state in later)
-                state.Claimed = true;
             Mission(10001).Value = 2;
             var illness = GameSystemLocator.SaveDataSystem.CurData.IllnessDatas.Find(i => i.Id == 1);
             illness.CuredCount = 5;
@@ -126,8 +122,6 @@ namespace Game.Tests
             var gained = Player.Gold - gold;
 
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
-            foreach (var state in later)
-                state.Claimed = false;
             Mission(10001).Value = 0;
             Mission(10001).Claimed = false;
             GameSystemLocator.SaveDataSystem.CurData.LevelDatas[1].MissionData.MissionLine1ID = 10001;
