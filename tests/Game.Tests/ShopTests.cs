@@ -174,6 +174,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OwnedCashPacksAreUsedForTheirCash()
+        {
+            var player = GameSystemLocator.PlayerSystem;
+            var pack = Singleton<ConfigProvider>.Instance.Tables.ShopTable.DataList.First(c => c.ShelfType == ShelfType.MoneyShelf);
+            SetItem(pack.GoodsId, 2);
+            var shop = OpenShop();
+            long gold = player.Gold, diamonds = player.Diamond;
+
+            ClickGoods(shop, MoneyShelf, 0, "m_btnClick");
+            var detail = ModuleLocator.UI.GetView<GoodsDetailPurchaseView>();
+            Assert.Contains("haved:<color=#0CA12C>2</color>", Texts(detail));
+            Click(detail, "Bg/UseGoods/ControlQuantity/Add");
+            Click(detail, "Bg/UseGoods/m_btnUse");
+            EngineLoop.RunSeconds(1);
+
+            Assert.Null(ModuleLocator.UI.GetView<GoodsDetailPurchaseView>());
+            Assert.Equal(0, player.GetItemCount(pack.GoodsId));
+            Assert.Equal(gold + 2 * GameSystemLocator.ShopSystem.GetMoneyReward(pack.GoodsId), player.Gold);
+            Assert.Equal(diamonds, player.Diamond);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
+
+        [Fact]
         public void DiamondsAreExchangedForSodaWhileThereAreEnough()
         {
             var player = GameSystemLocator.PlayerSystem;
