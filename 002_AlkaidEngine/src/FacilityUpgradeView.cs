@@ -1822,11 +1822,22 @@ public class FacilityUpgradeView : UIView
     private void RefreshSKillWidget()
     {
         int skillCount = _selectedStaff.Skills.Count;
+        // Slots past the learned skills: the rank's and level's free slots can learn (or show a skill in
+        // training), the next one shows the level that unlocks it.
+        int slotCount = _selectedStaff.GetInitSkillCount() + _selectedStaff.GetCurCanLearnSkillCount();
         for (int i = 0; i < _skillWidgets.Count; i++)
         {
             if (i < skillCount)
             {
                 _skillWidgets[i].RefreshWidgetBySkill(_selectedStaff, _selectedStaff.Skills[i], i);
+            }
+            else if (i < slotCount)
+            {
+                _skillWidgets[i].RefreshWhenCanLearn(_selectedStaff, i - skillCount);
+            }
+            else if (i == Mathf.Max(slotCount, skillCount) && !_selectedStaff.IsMaxLevel())
+            {
+                _skillWidgets[i].RefreshWhenUnlock(_selectedStaff);
             }
             else
             {

@@ -217,5 +217,39 @@ namespace Game.Tests
             Assert.NotNull(View<StaffPromoteView>());
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
         }
+    
+        [Fact]
+        public void TeachASkillOverTimeAndFinishItWithDiamonds()
+        {
+            var nurse = Zone(401101).GetStaffByIndex(0);
+            var training = GameSystemLocator.StaffTrainingSystem;
+            SetItem(1, 100000);
+            while (nurse.Level < 2)
+                Assert.True(training.TrainStaff(nurse) || training.Promote(nurse));
+            SetItem(2, 1000);
+            OpenStaff(401101, 0);
+            var learned = nurse.Skills.Count;
+            Click<FacilityUpgradeView>($"StaffViewCanvas/StaffDesc/Skills/m_SkillInfo{learned}/m_btnClick");
+            View<SkillTrainingListView>().rectTransform.GetComponentsInChildren<Button>(true).First(b => b.name == "m_btnInteract").onClick.Invoke();
+            EngineLoop.RunFrames(2);
+            Click<StaffSkillInfoView>("Content/m_goResearch/m_btnResearch");
+
+            Assert.Null(View<SkillTrainingListView>());
+            Assert.True(Player.Gold < 100000);
+            Assert.Single(GameSystemLocator.SaveDataSystem.CurData.SkillTrainingTasks);
+            var (_, skillId, remain) = training.GetLearningTaskState(nurse, 0);
+            EngineLoop.RunSeconds(5);
+            Assert.True(training.GetLearningTaskState(nurse, 0).remainTime < remain);
+
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+            ModuleLocator.UI.ShowUI<StaffTrainingQueueView>();
+            EngineLoop.RunFrames(2);
+            Click<StaffTrainingQueueView>("Content/m_DoctorInfo0/FinishBg/m_btnDiamond");
+            Assert.True(Player.Diamond < 1000);
+            Assert.Equal(learned + 1, nurse.Skills.Count);
+            Assert.Contains(skillId, Player.CurLevelData.Zones[401101].StaffDatas[0].SkillIDLists);
+            Assert.Empty(GameSystemLocator.SaveDataSystem.CurData.SkillTrainingTasks);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
     }
 }
