@@ -33,6 +33,7 @@ namespace Game.Tests
             GameSystemLocator.GuideSystem.Enable = false;
             if (!EngineLoop.RunUntil(() => ModuleLocator.UI.GetView<GameMainView>() != null, 10f))
                 throw new InvalidOperationException("the game did not reach its main view");
+            EngineLoop.RunSeconds(1f); // the login view closes 0.8 s after the world is ready
         }
     }
 
