@@ -9,7 +9,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// Guides on the shared game: the fixture leaves the guide switch off, so each test turns it on, starts its
-    /// guide through the game's own GuideSystem and turns it off again.
+    /// guide through the game's own GuideSystem and turns it off again. Each test first installs the loop's
+    /// synchronization context on its thread, so that what its own calls start resumes in the frame loop.
     /// </summary>
     [Collection("Game")]
     public class GuideTests
@@ -77,6 +78,7 @@ namespace Game.Tests
         [Fact]
         public void GpcConstructionGuideLeadsThroughItsButtonsThenTheOpeningStoryPlays()
         {
+            EngineLoop.Install();
             Guides.Enable = true;
             try
             {
@@ -100,8 +102,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MissionHintAppearsOnTheMissionButtonAndGoesOnceTheMissionIsClaimed()
+        {
+            EngineLoop.Install();
+            var player = GameSystemLocator.PlayerSystem;
+            if (player.NeighborhoodUnlockLevel < 2)
+                player.AddExpAndTryLevelUp(1);
+            var missionSystem = GameSystemLocator.MissionSystem;
+            missionSystem.GetMissionStateByID(missionSystem.MissionLine1ID).Value = 1000;
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+            ModuleLocator.UI.ShowUI<GameMainView>();
+            var main = ModuleLocator.UI.GetView<GameMainView>();
+            EngineLoop.RunFrames(3);
+            var hint = main.transform.Find("UP_WeakGuideWidget(Clone)");
+            Assert.NotNull(hint);
+            Assert.Equal(main.transform.Find("m_btnMission").position, hint.position);
+            Assert.Equal(ModuleLocator.Localization.GetString("9010000"), hint.Find("m_imgTextBg/m_textContent").GetComponent<TextMeshProUGUI>().text);
+
+            Click(main, "m_btnMission");
+            var missions = WaitView<MainMissionView>();
+            Click(missions, "MissionContent/MainMission0/m_available/m_progressCount/m_btnClaim");
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+            EngineLoop.RunFrames(2);
+            Assert.Null(main.transform.Find("UP_WeakGuideWidget(Clone)"));
+        }
+
+        [Fact]
         public void HospitalEntitleGuideNamesTheHospitalAndIsNotRepeated()
         {
+            EngineLoop.Install();
             Guides.Enable = true;
             try
             {
