@@ -128,6 +128,46 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GuideStartsOnlyWhileEnabledAndOneWithNothingToShowIsCompletedAtOnce()
+        {
+            EngineLoop.Install();
+            // DoctorTired was never registered before; zone 403201 is not in the test world, so there is nothing to show.
+            Assert.False(Guides.TryToStartGuide(GuideModuleType.DoctorTired));
+            Assert.False(Guides.IsGuideCompleted(GuideModuleType.DoctorTired));
+
+            Guides.Enable = true;
+            try
+            {
+                Assert.False(Guides.TryToStartGuide(GuideModuleType.DoctorTired));
+                Assert.True(Guides.IsGuideCompleted(GuideModuleType.DoctorTired));
+                Assert.Contains((int)GuideModuleType.DoctorTired, GameSystemLocator.SaveDataSystem.CurData.CompletedGuideModules);
+                Assert.False(Guides.IsGuiding());
+            }
+            finally
+            {
+                Guides.Enable = false;
+            }
+        }
+
+        [Fact]
+        public void CheatSpawnsPatientsOfTheSpawnIdIntoTheWorld()
+        {
+            EngineLoop.Install();
+            ModuleLocator.UI.ShowUI<GameCheatView>();
+            var cheat = ModuleLocator.UI.GetView<GameCheatView>();
+            var before = SimulateDirector.Instance.Patients.Count;
+            Type(cheat, "m_goPatientSpawn/m_inputPatientID", "17");
+            Type(cheat, "m_goPatientSpawn/m_inputPatientICount", "2");
+            cheat.transform.Find("m_goPatientSpawn/m_btnSpawnPatient").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(before + 2, SimulateDirector.Instance.Patients.Count);
+            var spawned = SimulateDirector.Instance.Patients[before];
+            EngineLoop.RunSeconds(1);
+            Assert.NotNull(spawned.RootTransform);
+            Click(cheat, "m_btnClose");
+            Assert.Null(ModuleLocator.UI.GetView<GameCheatView>());
+        }
+
+        [Fact]
         public void HospitalEntitleGuideNamesTheHospitalAndIsNotRepeated()
         {
             EngineLoop.Install();
