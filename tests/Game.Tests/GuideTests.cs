@@ -98,6 +98,8 @@ namespace Game.Tests
             finally
             {
                 Guides.Enable = false;
+                // The story ends with the camera following its patient.
+                GameSystemLocator.CameraSystem.StopFollowActor();
             }
         }
 
@@ -165,6 +167,26 @@ namespace Game.Tests
             Assert.NotNull(spawned.RootTransform);
             Click(cheat, "m_btnClose");
             Assert.Null(ModuleLocator.UI.GetView<GameCheatView>());
+        }
+
+        [Fact]
+        public void RibbonLeftByTheBuildTimelineOpensTheNewDepartmentView()
+        {
+            EngineLoop.Install();
+            var camera = GameSystemLocator.CameraSystem.Camera;
+            var timeline = ModuleLocator.Resource.LoadGameObject("TL_BuildNextLevel_01");
+            timeline.transform.position = camera.transform.position + camera.transform.forward * 2f;
+            EngineLoop.RunFrames(1);
+            var ribbon = timeline.transform.Find("Ribbon/Model/Collider").position;
+            GameEvent.Send(InputEvent.OnMouseClick, camera.WorldToScreenPoint(ribbon));
+
+            var view = WaitView<UnlockNewDeptView>();
+            Assert.False(timeline.transform.Find("Ribbon").gameObject.activeSelf);
+            // Map 2 is not built on the shared game, so the switch only closes the view.
+            Click(view, "m_btnSwitchNextMap");
+            Assert.Null(ModuleLocator.UI.GetView<UnlockNewDeptView>());
+            Assert.Equal(1, GameSystemLocator.PlayerSystem.CurMapID);
+            UnityEngine.Object.Destroy(timeline);
         }
 
         [Fact]
