@@ -4,7 +4,7 @@
 //   click PATH        clicks the Button (or Toggle) at PATH below the UI root, e.g. UP_LoginView/m_btnUser
 //   type PATH TEXT    types TEXT into the TMP_InputField at PATH
 //   pause / resume    sends OnApplicationPause(true / false)
-//   ui                prints each open view and the texts of its active text components
+//   ui                prints each open view (and popup notification) and the texts of its active text components
 //   quit              quits as the app would (so does the end of input)
 using System;
 using System.Globalization;
@@ -130,6 +130,13 @@ public static class Program
                 if (view.gameObject.activeInHierarchy)
                     yield return view;
             }
+        }
+        // The popup notifications (PopupNotificationSystem) show on the UI root's own canvas, over the layers.
+        var root = ModuleLocator.UI.UIRoot;
+        for (var i = 0; i < root.childCount; i++)
+        {
+            if (root.GetChild(i).gameObject.activeInHierarchy && root.GetChild(i).GetComponent<PopupNotificationWidget>() != null)
+                yield return root.GetChild(i);
         }
     }
 

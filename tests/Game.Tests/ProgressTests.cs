@@ -101,6 +101,7 @@ namespace Game.Tests
 
             // 1201 is learnt after its 60 s, 1102 goes up a level at once; the last upgrade finds too few points.
             Assert.Contains("Research queue 2/2", output);
+            Assert.Contains("[UP_PopupNotificationWidget]\n  Not enough Research Points!", output);
             var save = Load(dir);
             Assert.Equal(1, save.SkillDatas[1201]);
             Assert.Equal(2, save.SkillDatas[1102]);
