@@ -79,8 +79,8 @@ public class FeatureUnlockView : UIView
         var comp = _imgFeatureIcon.gameObject.AddComponent<BezierLineAnimation>();
         var startLocalPosition = CalculateCanvasLocalPosition(_imgFeatureIcon.gameObject);
         comp.From = startLocalPosition;
-        // GetUnlockTarget returns null for every id other than Gameplay, and
-        // CalculateCanvasLocalPosition then reads go.transform on null.
+        // A feature with no object in the main view has no target, so GameplayUnlockTable shows no
+        // pop-up for it.
         comp.To = CalculateCanvasLocalPosition(GetUnlockTarget());
         // The control point sits up to 300 units left or right of the start and up to 100 units
         // below it, so each flight bends differently. The int overload excludes the upper bound.
@@ -105,13 +105,8 @@ public class FeatureUnlockView : UIView
     /// <returns>目标UI对象位置</returns>
     private GameObject GetUnlockTarget()
     {
-        if (_unlockConfig.Id == GameplayFeatureType.MissionButton)
-        {
-            var main = ModuleLocator.UI.GetView<GameMainView>();
-            return main.GetGameObjectByFeatureType(_unlockConfig);
-        }
-
-        return null;
+        var main = ModuleLocator.UI.GetView<GameMainView>();
+        return main.GetGameObjectByFeatureType(_unlockConfig);
     }
 
     /// <summary>

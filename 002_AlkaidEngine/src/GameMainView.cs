@@ -691,13 +691,17 @@ public class GameMainView : UIView
     #region Recall Refresh
 
     /// <summary>
-    /// Only the MissionButton feature maps to a button here. Every other feature returns null.
+    /// The object a feature turns on in this view (OnGameFeatureUnlock, OnFeatureUnlock); other features return null.
     /// </summary>
     public GameObject GetGameObjectByFeatureType(GameplayUnlockConfig unlockConfig)
     {
-        if (unlockConfig.Id == GameplayFeatureType.MissionButton)
+        switch (unlockConfig.Id)
         {
-            return _btnMission.gameObject;
+            case GameplayFeatureType.MissionButton: return _btnMission.gameObject;
+            case GameplayFeatureType.WorldMap: return _btnWorld.gameObject;
+            case GameplayFeatureType.ResearchLaboratory: return _btnResearch.gameObject;
+            case GameplayFeatureType.MainMissionTarget: return _goLevelTarget;
+            case GameplayFeatureType.UnlockShop: return _btnShopping.gameObject;
         }
 
         return null;

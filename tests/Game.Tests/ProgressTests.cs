@@ -62,7 +62,7 @@ namespace Game.Tests
                 "click " + Missions + "2/m_available/m_progressCount/m_btnClaim", "ui",
                 "click UP_DoubleDiamondView/m_btnRefuse", "wait 3", "click UP_MainMissionView/m_btnTaptoClose",
                 "click UP_GameMainView/m_goLevelTarget/m_btnClaimReward", "wait 3", "ui",
-                "click UP_GameMainView/m_btnWorld", "ui", "quit");
+                "click UP_FeatureUnlockView/m_btnTapToClose", "wait 2", "click UP_GameMainView/m_btnWorld", "ui", "quit");
 
             // The world map is locked below level 2 and the incomplete mission has no claim button.
             Assert.Contains("error: m_btnWorld is not active", output);
@@ -70,6 +70,9 @@ namespace Game.Tests
             Assert.Contains("[UP_DoubleDiamondView]\n  +10", output);
             Assert.Contains("[UP_UnlockNewPatientView]\n  Lv.2\n  Flu Patient", output);
             Assert.Contains("[UP_WorldMap]", output);
+            // The research lab's unlock pop-up: tapped, its icon flies to the lab button and the pop-up closes.
+            Assert.Contains("[UP_FeatureUnlockView]\n  Research Lab", output);
+            Assert.DoesNotContain("[UP_FeatureUnlockView]", output.Substring(output.IndexOf("> click UP_FeatureUnlockView")));
             var save = Load(dir);
             var map = save.LevelDatas[1];
             Assert.Equal(10, save.Packages[2]);
