@@ -1,7 +1,11 @@
 using System;
+using System.Reflection;
 using AlkaidEngine;
 using UnityEngine;
 using Xunit;
+using Xunit.Sdk;
+
+[assembly: Game.Tests.GameLoopContext]
 
 namespace Game.Tests
 {
@@ -34,6 +38,15 @@ namespace Game.Tests
             if (!EngineLoop.RunUntil(() => ModuleLocator.UI.GetView<GameMainView>() != null, 10f))
                 throw new InvalidOperationException("the game did not reach its main view");
         }
+    }
+
+    /// <summary>
+    /// xUnit runs each test on a thread of its own choosing under a context of its own, which wraps the one the thread
+    /// had: with the game loop's context installed first, awaits that a test's own calls begin resume in the frame loop.
+    /// </summary>
+    public sealed class GameLoopContextAttribute : BeforeAfterTestAttribute
+    {
+        public override void Before(MethodInfo methodUnderTest) => EngineLoop.Install();
     }
 
     [CollectionDefinition("Game")]

@@ -15,12 +15,6 @@ namespace Game.Tests
     [Collection("Game")]
     public class ProgressGameTests
     {
-        public ProgressGameTests()
-        {
-            // Awaits resume in the frame loop only on a thread that has its context.
-            EngineLoop.Install();
-        }
-
         private static PlayerSystem Player => GameSystemLocator.PlayerSystem;
 
         private static Transform Main => ModuleLocator.UI.GetView<GameMainView>().transform;

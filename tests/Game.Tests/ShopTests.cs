@@ -26,8 +26,6 @@ namespace Game.Tests
         public ShopTests(GameFixture game)
         {
             _game = game;
-            // xUnit gives each test its own SynchronizationContext: awaits begun here must resume in the frame loop.
-            EngineLoop.Install();
         }
 
         private static UIView View(string name) => ModuleLocator.UI.GetView(typeof(GameMainView).Assembly.GetType(name));

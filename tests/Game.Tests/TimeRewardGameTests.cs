@@ -43,7 +43,6 @@ namespace Game.Tests
         [Fact]
         public void OfflineEarningsAreDoubledByACompletedAd()
         {
-            EngineLoop.Install(); // game code this test calls awaits on the game's loop, not xunit's context
             // The offer waits for any running guide; this test's player is past it while coming back.
             var active = typeof(GuideSystem).GetField("_curActiveStrongGuideModule", BindingFlags.NonPublic | BindingFlags.Instance);
             var guide = active.GetValue(GameSystemLocator.GuideSystem);
@@ -71,7 +70,6 @@ namespace Game.Tests
         [Fact]
         public void SodaSaleIsClaimedWithACompletedAd()
         {
-            EngineLoop.Install();
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
             GameSystemLocator.PlayerSystem.AddItem(7, 5); // at the limit, so none regenerates meanwhile
             Assert.True(EngineLoop.RunUntil(() => PopButton("icon_cycle_event_2") != null, 120f));
