@@ -42,7 +42,7 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(30, 900)]   // idle gains 60 × 30 min × rate 0.5 / interval 60, whole, × 60
-        [InlineData(600, 3600)] // capped at the maximum offline time, 120 min (no offline-time pack bought)
+        [InlineData(600, 7200)] // capped at 120 min + 120 min from the starting offline-time item (800): 240 min
         [InlineData(1, 0)]      // under the 3-minute minimum: no offer
         public void OfflineEarningsAreOfferedOnTheNextLaunchAndClaimed(int minutesAway, int gold)
         {
@@ -55,8 +55,8 @@ namespace Game.Tests
             Assert.Equal(gold > 0, offer.Contains("[UP_OfflineEarningView]"));
             if (gold > 0)
                 Assert.Contains("+" + gold + "\n", offer + "\n");
-            if (minutesAway > 120)
-                Assert.Contains("02:00:00", offer);
+            if (minutesAway > 240)
+                Assert.Contains("04:00:00", offer);
             Assert.DoesNotContain("[UP_OfflineEarningView]", Block(output, "ui", 1));
             var save = ReadSave(dir);
             Assert.Equal(before + gold, save.Packages[1]);
