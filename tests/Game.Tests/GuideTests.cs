@@ -9,8 +9,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Guides on the shared game: the fixture leaves the guide switch off, so each test turns it on, starts its
-    /// guide through the game's own GuideSystem and turns it off again. Each test first installs the loop's
-    /// synchronization context on its thread, so that what its own calls start resumes in the frame loop.
+    /// guide through the game's own GuideSystem and turns it off again.
     /// </summary>
     [Collection("Game")]
     public class GuideTests
@@ -78,7 +77,6 @@ namespace Game.Tests
         [Fact]
         public void GpcConstructionGuideLeadsThroughItsButtonsThenTheOpeningStoryPlays()
         {
-            EngineLoop.Install();
             Guides.Enable = true;
             try
             {
@@ -106,7 +104,6 @@ namespace Game.Tests
         [Fact]
         public void MissionHintAppearsOnTheMissionButtonAndGoesOnceTheMissionIsClaimed()
         {
-            EngineLoop.Install();
             var player = GameSystemLocator.PlayerSystem;
             if (player.NeighborhoodUnlockLevel < 2)
                 player.AddExpAndTryLevelUp(1);
@@ -132,7 +129,6 @@ namespace Game.Tests
         [Fact]
         public void GuideStartsOnlyWhileEnabledAndOneWithNothingToShowIsCompletedAtOnce()
         {
-            EngineLoop.Install();
             // DoctorTired was never registered before; zone 403201 is not in the test world, so there is nothing to show.
             Assert.False(Guides.TryToStartGuide(GuideModuleType.DoctorTired));
             Assert.False(Guides.IsGuideCompleted(GuideModuleType.DoctorTired));
@@ -154,7 +150,6 @@ namespace Game.Tests
         [Fact]
         public void CheatSpawnsPatientsOfTheSpawnIdIntoTheWorld()
         {
-            EngineLoop.Install();
             ModuleLocator.UI.ShowUI<GameCheatView>();
             var cheat = ModuleLocator.UI.GetView<GameCheatView>();
             var before = SimulateDirector.Instance.Patients.Count;
@@ -172,7 +167,6 @@ namespace Game.Tests
         [Fact]
         public void RibbonLeftByTheBuildTimelineOpensTheNewDepartmentView()
         {
-            EngineLoop.Install();
             var camera = GameSystemLocator.CameraSystem.Camera;
             var timeline = ModuleLocator.Resource.LoadGameObject("TL_BuildNextLevel_01");
             timeline.transform.position = camera.transform.position + camera.transform.forward * 2f;
@@ -192,7 +186,6 @@ namespace Game.Tests
         [Fact]
         public void HospitalEntitleGuideNamesTheHospitalAndIsNotRepeated()
         {
-            EngineLoop.Install();
             Guides.Enable = true;
             try
             {
