@@ -91,7 +91,7 @@ class DoubleDiamondView : UIView
     private void ClaimMissionReward(bool watchedAD = false)
     {
         // Only marks the mission claimed: the currency is added once, when the fly-in ends below.
-        GameSystemLocator.MissionSystem.ClaimMissionReward(_missionConfig.Id, watchedAD, false);
+        GameSystemLocator.MissionSystem.ClaimMissionReward(_missionConfig.Id, watchedAD);
         
         ItemRewardInfo rewardInfo = _missionConfig.Rewards[0];
         // With the ad watched, e.g. a reward of 50 shows, animates and adds 100.

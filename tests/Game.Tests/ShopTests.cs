@@ -147,6 +147,22 @@ namespace Game.Tests
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
         }
 
+        [Fact]
+        public void EachStudyQueuePackOwnedAddsAResearchSlot()
+        {
+            var research = GameSystemLocator.SkillResearchSystem;
+            var skills = new[] { 1101, 1102, 1301 }.Select(research.GetSkill).ToArray();
+            SetItem(803, 1);
+
+            Assert.All(skills, skill => Assert.True(research.ResearchSkill(skill)));
+            Assert.True(research.TaskQueueFull());
+            SetItem(803, 0);
+            Assert.True(research.TaskQueueFull());
+
+            Assert.All(skills, skill => Assert.True(research.TryToFinishTaskImmediately(skill.ID, 0)));
+            Assert.False(research.TaskQueueFull());
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
