@@ -21,11 +21,7 @@ public class IllnessFollowObjectWidget : FollowObjectWidget,IMemory
     public void BindData(Transform rootTransform,Patient patient,bool newIllness = false)
     {
         string path = newIllness ? "UP_NewIllnessWidget" : "UP_SelectPatientWidget";
-        _widgetGo = ModuleLocator.Resource.LoadAsset<GameObject>(path);
-        // The loaded asset is overwritten here, so components are looked up under rootTransform
-        // itself.
-        _widgetGo = rootTransform.gameObject;
-        _widgetGo.transform.SetParent(rootTransform);
+        _widgetGo = ModuleLocator.GameObjectPool.SpawnGameObjectSync(path, rootTransform);
         _widgetGo.transform.localScale = Vector3.one;
         BindUIComponent(_widgetGo);
         _patient = patient;

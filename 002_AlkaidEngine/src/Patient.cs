@@ -941,6 +941,7 @@ public class Patient : Actor, IMemory
         }
         _bInHospital = true;
         StartDefaultTimer();
+        GameSystemLocator.PatientSystem.OnPatientArrive(this);
     }
     #endregion
 

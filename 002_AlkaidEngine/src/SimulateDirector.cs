@@ -159,6 +159,7 @@ public class SimulateDirector : Singleton<SimulateDirector>
                 break;
             case SelectObjectType.Patient:
             {
+                SelectPatient(ref realHit);
             }
                 break;
             case SelectObjectType.PiggyBank:

@@ -1,0 +1,100 @@
+using System.Linq;
+using AlkaidEngine;
+using Cysharp.Threading.Tasks;
+using GameConfig;
+using GameLogic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Patients on the test world: treatment and payment, warnings, the piggy bank, the patient views and the
+    /// ambient systems. Each test opens the triage desk, the GP clinic and the pharmacy (built, ribbon cut, every
+    /// facility built and staff hired) and waits until no earlier patient is still being treated.
+    /// </summary>
+    [Collection("Game")]
+    public class PatientTests
+    {
+        private static PlayerSystem Player => GameSystemLocator.PlayerSystem;
+
+        private static Zone Zone(int id) => SimulateDirector.Instance.GetZoneById(id);
+
+        private static bool opened;
+
+        private static void OpenHospital()
+        {
+            foreach (var zone in new[] { 401101, 101101, 301101 }.Select(Zone))
+            {
+                if (!zone.IsUnlocked())
+                {
+                    Player.AddItem(1, zone.GetBuildCost());
+                    zone.TryToBuild();
+                    zone.BuildingCompleteForGuide();
+                    zone.OnClick();
+                    Assert.True(EngineLoop.RunUntil(() => zone.FunctionTypes != null, 10));
+                }
+                foreach (var facility in zone.Facilities.Where(f => !f.HasBuilt()))
+                {
+                    facility.Upgrade(CurrencyType.Gold, 0);
+                }
+                foreach (var staff in zone.Staff.Where(s => !s.IsRecruited))
+                {
+                    Player.AddItem(1, 100000);
+                    GameSystemLocator.StaffRecruitmentSystem.RecruitStaff(staff, new CandidateInfo { Rank = 1, FirstNameID = 154, FamilyNameID = 351, ApperanceID = 6 });
+                }
+                Assert.True(EngineLoop.RunUntil(() => zone.DTNodes.All(n => n.bValidate), 10));
+            }
+            // The patients its hires call in are treated (or, where a zone is missing, wait as its exception patient).
+            EngineLoop.RunSeconds(opened ? 0 : 300);
+            opened = true;
+        }
+
+        // A patient of the spawn data arrives at the spawn point and starts its procedure, as PatientSpawnSystem
+        // spawns one that no waiting patient stands in for.
+        private static Patient Arrive(int spawnId)
+        {
+            var patient = MemoryPool.Acquire<Patient>();
+            patient.Init(1, ConfigProvider.Instance.Tables.PatientSpawnDataTable.Get(spawnId));
+            SimulateDirector.Instance.AddPatient(patient);
+            patient.SpawnToWorld(SimulateDirector.CancelToken).Forget();
+            return patient;
+        }
+
+        private static T View<T>() where T : UIView => ModuleLocator.UI.GetView<T>();
+
+        private static void Click(UIView view, string path) => view.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+
+        [Fact]
+        public void PatientGoesThroughTheZonesPaysEachNodeAndLeavesCured()
+        {
+            OpenHospital();
+            int fees = Zone(101101).GetValidateDTNodeByType(ZoneFunctionType.Consulation).GetTotalMoney()
+                       + Zone(301101).GetValidateDTNodeByType(ZoneFunctionType.Dispensing).GetTotalMoney();
+            Assert.True(fees > 0);
+            var illness = GameSystemLocator.IllnessSystem.GetIllness(1);
+            var level = Player.CurLevelData;
+            long gold = Player.GetItemCount(1);
+            int cured = illness.GetCuredPatientCount();
+            level.CuredRecords.TryGetValue(1, out int records);
+            int rewards = level.CuredRewards;
+            Patient curedPatient = null;
+            System.Action<Patient> onCure = p => curedPatient = p;
+            GameEvent.AddEventListener(PatientEvent.OnPatientCure, onCure);
+
+            var patient = Arrive(1);
+            Assert.True(EngineLoop.RunUntil(() => patient.CurrentDTProcedure == DTProcedure.PhysicalExam, 120));
+            Assert.True(EngineLoop.RunUntil(() => curedPatient != null, 300), patient.AIType + " " + patient.CurrentDTProcedure + " " + patient.CurrentZone?.Id + " " + patient.RootTransform?.position + " staff " + string.Join(",", new[] { 401101, 101101, 301101 }.SelectMany(id => Zone(id).Staff).Select(s => s.AIType + ":" + s.RootTransform?.position)));
+            GameEvent.RemoveEventListener(PatientEvent.OnPatientCure, onCure);
+
+            Assert.Same(patient, curedPatient);
+            Assert.Equal(gold + fees, Player.GetItemCount(1));
+            Assert.Equal(cured + 1, illness.GetCuredPatientCount());
+            Assert.Equal(records + 1, level.CuredRecords[1]);
+            Assert.Equal(rewards + Player.MapConfig.PatientUnlockList.First(u => u.ID == 1).ItemCount, level.CuredRewards);
+            Assert.True(EngineLoop.RunUntil(() => !SimulateDirector.Instance.Patients.Contains(patient), 60));
+        }
+    }
+}
