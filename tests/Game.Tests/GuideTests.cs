@@ -123,7 +123,8 @@ namespace Game.Tests
             Click(missions, "MissionContent/MainMission0/m_available/m_progressCount/m_btnClaim");
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
             EngineLoop.RunFrames(2);
-            Assert.Null(main.transform.Find("UP_WeakGuideWidget(Clone)"));
+            // The hint stays only while a line is still complete (the shared game's gold may complete the next mission at once).
+            Assert.Equal(missionSystem.HasAnyCompleteMissionLine(), main.transform.Find("UP_WeakGuideWidget(Clone)") != null);
         }
 
         [Fact]
