@@ -96,7 +96,92 @@ namespace Game.Tests
             finally
             {
                 Guides.Enable = false;
+                // The story ends with the camera following its patient.
+                GameSystemLocator.CameraSystem.StopFollowActor();
             }
+        }
+
+        [Fact]
+        public void MissionHintAppearsOnTheMissionButtonAndGoesOnceTheMissionIsClaimed()
+        {
+            var player = GameSystemLocator.PlayerSystem;
+            if (player.NeighborhoodUnlockLevel < 2)
+                player.AddExpAndTryLevelUp(1);
+            var missionSystem = GameSystemLocator.MissionSystem;
+            missionSystem.GetMissionStateByID(missionSystem.MissionLine1ID).Value = 1000;
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+            ModuleLocator.UI.ShowUI<GameMainView>();
+            var main = ModuleLocator.UI.GetView<GameMainView>();
+            EngineLoop.RunFrames(3);
+            var hint = main.transform.Find("UP_WeakGuideWidget(Clone)");
+            Assert.NotNull(hint);
+            Assert.Equal(main.transform.Find("m_btnMission").position, hint.position);
+            Assert.Equal(ModuleLocator.Localization.GetString("9010000"), hint.Find("m_imgTextBg/m_textContent").GetComponent<TextMeshProUGUI>().text);
+
+            Click(main, "m_btnMission");
+            var missions = WaitView<MainMissionView>();
+            Click(missions, "MissionContent/MainMission0/m_available/m_progressCount/m_btnClaim");
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+            EngineLoop.RunFrames(2);
+            // The hint stays only while a line is still complete (the shared game's gold may complete the next mission at once).
+            Assert.Equal(missionSystem.HasAnyCompleteMissionLine(), main.transform.Find("UP_WeakGuideWidget(Clone)") != null);
+        }
+
+        [Fact]
+        public void GuideStartsOnlyWhileEnabledAndOneWithNothingToShowIsCompletedAtOnce()
+        {
+            // DoctorTired was never registered before; zone 403201 is not in the test world, so there is nothing to show.
+            Assert.False(Guides.TryToStartGuide(GuideModuleType.DoctorTired));
+            Assert.False(Guides.IsGuideCompleted(GuideModuleType.DoctorTired));
+
+            Guides.Enable = true;
+            try
+            {
+                Assert.False(Guides.TryToStartGuide(GuideModuleType.DoctorTired));
+                Assert.True(Guides.IsGuideCompleted(GuideModuleType.DoctorTired));
+                Assert.Contains((int)GuideModuleType.DoctorTired, GameSystemLocator.SaveDataSystem.CurData.CompletedGuideModules);
+                Assert.False(Guides.IsGuiding());
+            }
+            finally
+            {
+                Guides.Enable = false;
+            }
+        }
+
+        [Fact]
+        public void CheatSpawnsPatientsOfTheSpawnIdIntoTheWorld()
+        {
+            ModuleLocator.UI.ShowUI<GameCheatView>();
+            var cheat = ModuleLocator.UI.GetView<GameCheatView>();
+            var before = SimulateDirector.Instance.Patients.Count;
+            Type(cheat, "m_goPatientSpawn/m_inputPatientID", "17");
+            Type(cheat, "m_goPatientSpawn/m_inputPatientICount", "2");
+            cheat.transform.Find("m_goPatientSpawn/m_btnSpawnPatient").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(before + 2, SimulateDirector.Instance.Patients.Count);
+            var spawned = SimulateDirector.Instance.Patients[before];
+            EngineLoop.RunSeconds(1);
+            Assert.NotNull(spawned.RootTransform);
+            Click(cheat, "m_btnClose");
+            Assert.Null(ModuleLocator.UI.GetView<GameCheatView>());
+        }
+
+        [Fact]
+        public void RibbonLeftByTheBuildTimelineOpensTheNewDepartmentView()
+        {
+            var camera = GameSystemLocator.CameraSystem.Camera;
+            var timeline = ModuleLocator.Resource.LoadGameObject("TL_BuildNextLevel_01");
+            timeline.transform.position = camera.transform.position + camera.transform.forward * 2f;
+            EngineLoop.RunFrames(1);
+            var ribbon = timeline.transform.Find("Ribbon/Model/Collider").position;
+            GameEvent.Send(InputEvent.OnMouseClick, camera.WorldToScreenPoint(ribbon));
+
+            var view = WaitView<UnlockNewDeptView>();
+            Assert.False(timeline.transform.Find("Ribbon").gameObject.activeSelf);
+            // Map 2 is not built on the shared game, so the switch only closes the view.
+            Click(view, "m_btnSwitchNextMap");
+            Assert.Null(ModuleLocator.UI.GetView<UnlockNewDeptView>());
+            Assert.Equal(1, GameSystemLocator.PlayerSystem.CurMapID);
+            UnityEngine.Object.Destroy(timeline);
         }
 
         [Fact]

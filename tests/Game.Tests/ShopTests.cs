@@ -26,8 +26,6 @@ namespace Game.Tests
         public ShopTests(GameFixture game)
         {
             _game = game;
-            // xUnit gives each test its own SynchronizationContext: awaits begun here must resume in the frame loop.
-            EngineLoop.Install();
         }
 
         private static UIView View(string name) => ModuleLocator.UI.GetView(typeof(GameMainView).Assembly.GetType(name));
@@ -145,6 +143,22 @@ namespace Game.Tests
 
             player.RemoveItem(803, 1);
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
+
+        [Fact]
+        public void EachStudyQueuePackOwnedAddsAResearchSlot()
+        {
+            var research = GameSystemLocator.SkillResearchSystem;
+            var skills = new[] { 1101, 1102, 1301 }.Select(research.GetSkill).ToArray();
+            SetItem(803, 1);
+
+            Assert.All(skills, skill => Assert.True(research.ResearchSkill(skill)));
+            Assert.True(research.TaskQueueFull());
+            SetItem(803, 0);
+            Assert.True(research.TaskQueueFull());
+
+            Assert.All(skills, skill => Assert.True(research.TryToFinishTaskImmediately(skill.ID, 0)));
+            Assert.False(research.TaskQueueFull());
         }
 
         [Theory]

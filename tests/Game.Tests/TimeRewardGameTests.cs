@@ -42,7 +42,6 @@ namespace Game.Tests
         [Fact]
         public void OfflineEarningsAreDoubledByACompletedAd()
         {
-            EngineLoop.Install(); // game code this test calls awaits on the game's loop, not xunit's context
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
             EngineLoop.SendApplicationPause(true);
             GameSystemLocator.SaveDataSystem.CurData.GameLastSaveTime -= 30;
@@ -64,7 +63,6 @@ namespace Game.Tests
         [Fact]
         public void SodaSaleIsClaimedWithACompletedAd()
         {
-            EngineLoop.Install();
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
             GameSystemLocator.PlayerSystem.AddItem(7, 5); // at the limit, so none regenerates meanwhile
             Assert.True(EngineLoop.RunUntil(() => PopButton("icon_cycle_event_2") != null, 120f));
@@ -83,7 +81,6 @@ namespace Game.Tests
         [Fact]
         public void StaffDevelopmentProjectRaisesAStaffRankWithASkillFreeTheFirstTime()
         {
-            EngineLoop.Install();
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
             Assert.True(EngineLoop.RunUntil(() => PopButton("icon_cycle_event_3") != null, 150f));
             // Until its guide is done, the project on map 1 picks the first staff member of the triage zone.
@@ -107,7 +104,6 @@ namespace Game.Tests
         [Fact]
         public void ASodaStartsTheZoneRapidResponseModeForItsDuration()
         {
-            EngineLoop.Install();
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
             var zone = SimulateDirector.Instance.GetZoneById(401101);
             Assert.True(EngineLoop.RunUntil(() => !zone.RapidResponseMode && zone.IsRapidResponseModeAvailable(), 60f));
