@@ -40,8 +40,9 @@ namespace Game.Tests
         private static void TalkThroughBubble()
         {
             var bubble = WaitView<InteractBubbleView>();
-            while (ModuleLocator.UI.GetView<InteractBubbleView>() != null)
+            for (var i = 0; i < 30 && ModuleLocator.UI.GetView<InteractBubbleView>() != null; i++)
                 Click(bubble, "m_btnSelect0");
+            Assert.Null(ModuleLocator.UI.GetView<InteractBubbleView>());
         }
 
         private static Transform OpenView(string prefab)

@@ -54,7 +54,7 @@ namespace Game.Tests
         private static GameMainView MainViewWithShop()
         {
             var unlocks = GameSystemLocator.GameplayFeatureUnlockSystem;
-            while (!unlocks.IsUnlock(GameplayFeatureType.UnlockShop) || !unlocks.IsUnlock(GameplayFeatureType.ExchangeSoda))
+            for (var i = 0; i < 10000 && (!unlocks.IsUnlock(GameplayFeatureType.UnlockShop) || !unlocks.IsUnlock(GameplayFeatureType.ExchangeSoda)); i++)
                 GameSystemLocator.PlayerSystem.AddItem((int)ItemID.Reputation, 1);
             EngineLoop.RunFrames(2);
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();

@@ -144,7 +144,7 @@ namespace Game.Tests
             var zone = Zone(401101);
             SetItem(1, 100000);
             TapZone(401101);
-            while (zone.Exp < zone.MaxExp)
+            for (var i = 0; i < 50 && zone.Exp < zone.MaxExp; i++)
                 LevelUp(new[] { 40110101, 40110102 }.First(id => SimulateDirector.Instance.GetFacilityById(id).Level < 3));
             var (level, hospitalExp, hospitalLevel) = (zone.Level, Player.CurLevelData.HospitalExp, Player.HospitalLevel);
             Click<FacilityUpgradeView>("FacilityViewCanvas/ZoneDesc/ZoneUpgradeBtn");
@@ -201,7 +201,7 @@ namespace Game.Tests
             SetItem(1, 100000);
             OpenStaff(401101, 0);
             var level = nurse.Level;
-            while (nurse.GetOperateType() == StaffOperateType.Training)
+            for (var i = 0; i < 50 && nurse.GetOperateType() == StaffOperateType.Training; i++)
             {
                 var (gold, exp) = (Player.Gold, nurse.Exp);
                 Click<FacilityUpgradeView>("StaffViewCanvas/StaffDesc/TrainingContent/BtnOperate");
@@ -224,7 +224,7 @@ namespace Game.Tests
             var nurse = Zone(401101).GetStaffByIndex(0);
             var training = GameSystemLocator.StaffTrainingSystem;
             SetItem(1, 100000);
-            while (nurse.Level < 2)
+            for (var i = 0; i < 50 && nurse.Level < 2; i++)
                 Assert.True(training.TrainStaff(nurse) || training.Promote(nurse));
             SetItem(2, 1000);
             OpenStaff(401101, 0);
