@@ -18,6 +18,12 @@ namespace Game.Tests
     [Collection("Game")]
     public class PatientTests
     {
+        public PatientTests()
+        {
+            // Game code this test starts must resume in the frame loop, not in xUnit's context.
+            EngineLoop.Install();
+        }
+
         private static PlayerSystem Player => GameSystemLocator.PlayerSystem;
 
         private static Zone Zone(int id) => SimulateDirector.Instance.GetZoneById(id);
@@ -85,7 +91,7 @@ namespace Game.Tests
             GameEvent.AddEventListener(PatientEvent.OnPatientCure, onCure);
 
             var patient = Arrive(1);
-            Assert.True(EngineLoop.RunUntil(() => patient.CurrentDTProcedure == DTProcedure.PhysicalExam, 120));
+            Assert.True(EngineLoop.RunUntil(() => patient.CurrentDTProcedure == DTProcedure.PhysicalExam, 120), patient.AIType + " " + patient.CurrentDTProcedure + " ts=" + Time.timeScale + " f=" + EngineLoop.FrameCount + " " + patient.RootTransform?.position);
             Assert.True(EngineLoop.RunUntil(() => curedPatient != null, 300), patient.AIType + " " + patient.CurrentDTProcedure + " " + patient.CurrentZone?.Id + " " + patient.RootTransform?.position + " staff " + string.Join(",", new[] { 401101, 101101, 301101 }.SelectMany(id => Zone(id).Staff).Select(s => s.AIType + ":" + s.RootTransform?.position)));
             GameEvent.RemoveEventListener(PatientEvent.OnPatientCure, onCure);
 
@@ -95,6 +101,91 @@ namespace Game.Tests
             Assert.Equal(records + 1, level.CuredRecords[1]);
             Assert.Equal(rewards + Player.MapConfig.PatientUnlockList.First(u => u.ID == 1).ItemCount, level.CuredRewards);
             Assert.True(EngineLoop.RunUntil(() => !SimulateDirector.Instance.Patients.Contains(patient), 60));
+        }
+
+        [Fact]
+        public void PatientAtAMissingZoneRaisesItsWarningAndTheDetailViewLeadsToBuildingIt()
+        {
+            OpenHospital();
+            var zone = Zone(302101);
+            var patient = Arrive(3);
+            // Flu is treated by injection, which only the locked zone 302101 holds.
+            Assert.True(EngineLoop.RunUntil(() => zone.ExceptionPatientDesc?.PatientObj == patient, 300));
+            Assert.Equal(WarningType.LackZone, zone.ExceptionPatientDesc.WarningType);
+            Assert.True(GameSystemLocator.WarningMsgSystem.HasWarningMsg(patient.UID));
+
+            ModuleLocator.UI.ShowUI<WarningMsgDetailView>(new WarningMsgParams { WarningType = WarningType.LackZone, UserData = new object[] { zone, patient } });
+            EngineLoop.RunFrames(2);
+            Click(View<WarningMsgDetailView>(), "m_btnDefaultSolution");
+            EngineLoop.RunFrames(2);
+            Assert.Null(View<WarningMsgDetailView>());
+            Assert.Same(zone, View<BuildZoneView>().UserData);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
+
+        [Theory]
+        [InlineData(WarningType.LackFacility)]
+        [InlineData(WarningType.LackStaff)]
+        [InlineData(WarningType.LackFunction)]
+        public void WarningDetailOfAZoneLeadsToItsUpgradeView(WarningType type)
+        {
+            OpenHospital();
+            var zone = Zone(101101);
+            object what = type == WarningType.LackFacility ? zone.Facilities[0] : zone.Staff[0];
+            var function = ConfigProvider.Instance.Tables.ZoneFunctionTypeTable.Get(ZoneFunctionType.Consulation);
+            ModuleLocator.UI.ShowUI<WarningMsgDetailView>(new WarningMsgParams { WarningType = type, UserData = new[] { zone, what, function } });
+            EngineLoop.RunFrames(2);
+            Click(View<WarningMsgDetailView>(), "m_btnDefaultSolution");
+            EngineLoop.RunFrames(2);
+            Assert.Same(zone, View<FacilityUpgradeView>().UserDatas[0]);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+        }
+
+        [Fact]
+        public void PiggyBankFillsPastItsThresholdAndClaimingAddsTheCoin()
+        {
+            var level = Player.CurLevelData;
+            int coin = Player.MapConfig.CuredReward;
+            long coins = Player.GetItemCount(coin);
+            var piggy = GameObject.Find("PiggyBank");
+            int threshold = ConfigProvider.Instance.Tables.GameMisicTable.PiggyBankActiveThreshold;
+            // Cures counted while away come in as (illness, count), as the offline reward sends them.
+            GameEvent.Send(PatientEvent.OnPatientCure, 1, threshold + 1);
+            Assert.True(level.CuredRewards > threshold);
+            Assert.True(piggy.transform.Find("ClickEffect").gameObject.activeSelf);
+            int rewards = level.CuredRewards;
+
+            piggy.GetComponent<PiggyBankTrigger>().OnClick();
+            EngineLoop.RunFrames(2);
+            var view = View<CuredPatientRewardView>();
+            Assert.Contains(rewards.ToString(), view.transform.Find("m_textTotal").GetComponent<TextMeshProUGUI>().text);
+            Click(view, "m_btnClaim");
+            Assert.True(EngineLoop.RunUntil(() => Player.GetItemCount(coin) == coins + rewards, 5));
+            Assert.Equal(0, level.CuredRewards);
+            Assert.Empty(level.CuredRecords);
+            Assert.False(piggy.transform.Find("ClickEffect").gameObject.activeSelf);
+            Assert.Null(View<CuredPatientRewardView>());
+        }
+
+        [Fact]
+        public void PatientTipsShowTheLevelTargetAndTheNextPatientsSteps()
+        {
+            var main = View<GameMainView>();
+            Assert.StartsWith("<color=#BDDBFF>Department Target:</color> ", main.transform.Find("m_goLevelTarget/m_textLevelTarget").GetComponent<TextMeshProUGUI>().text);
+            Click(main, "m_goLevelTarget/m_goPatientInfo/m_imgPatientIcon/m_btnPatient");
+            EngineLoop.RunFrames(2);
+            var tips = View<PatientMainTipsView>();
+            var illness = (Illness)tips.UserDatas[0];
+            Assert.Equal(GameSystemLocator.IllnessSystem.GetIllness(ConfigProvider.Instance.Tables.MissionTable.Get(GameSystemLocator.MissionSystem.LevelMissionLineID, Player.CurMapID).Param1), illness);
+            Assert.Equal(illness.Name, tips.transform.Find("Content/DiseaseInfo/UnLockDesc/m_textName").GetComponent<TextMeshProUGUI>().text);
+            int steps = illness.Config.PhysicalExamMethod.Count + illness.Config.MedicalTestMethod.Count + illness.Config.MedicalTreatmentMethod.Count;
+            for (int i = 0; i < 9; i++)
+            {
+                Assert.Equal(i < steps, tips.transform.Find($"Content/m_scrollDTSteps/Viewport/Content/DTStep{i}").gameObject.activeSelf);
+            }
+            Click(tips, "m_btnTaptoClose");
+            EngineLoop.RunFrames(2);
+            Assert.Null(View<PatientMainTipsView>());
         }
     }
 }
