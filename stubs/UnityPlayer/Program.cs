@@ -121,7 +121,7 @@ public static class Program
 
     private static System.Collections.Generic.IEnumerable<Transform> Views()
     {
-        foreach (var layerName in new[] { "Background", "Normal", "Popup", "Tips", "Top" })
+        foreach (var layerName in UIModule.LayerCanvasNames)
         {
             var layer = ModuleLocator.UI.UIRoot.Find(layerName);
             for (var j = 0; j < layer.childCount; j++)

@@ -47,7 +47,7 @@ namespace Game.Tests
 
         private static Transform OpenView(string prefab)
         {
-            foreach (var layer in new[] { "Background", "Normal", "Popup", "Tips", "Top" })
+            foreach (var layer in UIModule.LayerCanvasNames)
             {
                 var view = ModuleLocator.UI.UIRoot.Find(layer + "/" + prefab);
                 if (view != null && view.gameObject.activeInHierarchy)

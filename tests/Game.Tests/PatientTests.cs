@@ -18,12 +18,6 @@ namespace Game.Tests
     [Collection("Game")]
     public class PatientTests
     {
-        public PatientTests()
-        {
-            // Game code this test starts must resume in the frame loop, not in xUnit's context.
-            EngineLoop.Install();
-        }
-
         private static PlayerSystem Player => GameSystemLocator.PlayerSystem;
 
         private static Zone Zone(int id) => SimulateDirector.Instance.GetZoneById(id);

@@ -13,9 +13,9 @@ namespace AlkaidEngine
     public class UIModule
     {
         /// <summary>
-        /// The canvas under the UI root that holds each UILayer, by the layer's number.
+        /// The canvas under the UI root that holds each UILayer, by the layer's number (Normal is 1).
         /// </summary>
-        private static readonly string[] LayerCanvasNames = { "Background", "Normal", "Popup", "Tips", "Top" };
+        public static readonly string[] LayerCanvasNames = { "Normal", "Popup", "Tips", "Top" };
 
         private readonly List<UIView> _views = new List<UIView>();
 
@@ -45,7 +45,7 @@ namespace AlkaidEngine
                 view = (UIView)Activator.CreateInstance(viewType, true);
                 view.Attribute = (ViewAttribute)Attribute.GetCustomAttribute(viewType, typeof(ViewAttribute));
                 string location = view.Attribute.Location ?? viewType.Name;
-                Transform canvas = UIRoot.Find(LayerCanvasNames[(int)view.Attribute.Layer]);
+                Transform canvas = UIRoot.Find(LayerCanvasNames[(int)view.Attribute.Layer - 1]);
                 GameObject go = ModuleLocator.Resource.LoadGameObject(location, canvas);
                 go.name = location;
                 view.Attach(go);

@@ -3,7 +3,7 @@ using System;
 namespace AlkaidEngine
 {
     /// <summary>
-    /// The UI layers, bottom to top. Each layer is a canvas under the UI root (Background, Normal, Popup, Tips, Top);
+    /// The UI layers, bottom to top. Each layer is a canvas under the UI root (Normal, Popup, Tips, Top);
     /// the other names are aliases the views use for the same layers.
     /// </summary>
     public enum UILayer
