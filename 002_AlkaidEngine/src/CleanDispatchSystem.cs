@@ -31,10 +31,16 @@ public class CleanDispatchSystem : GameSystem
 
     public void AddPendingCleanTrashBin(TrashBinFacility trashBin)
     {
-        // Skips bins already queued. A bin handed straight to a cleaner is never recorded, so the
-        // same bin can be dispatched twice.
+        // A queued bin is offered again, as a cleaner may have come free since it was queued, and
+        // leaves the queue when one takes it. A bin handed straight to a cleaner is never recorded,
+        // so the same bin can be dispatched twice.
         if (_pendingCleanTrashBinSet.Contains(trashBin))
         {
+            if (AssignCleanerToTrashBin(trashBin))
+            {
+                _pendingCleanTrashBinSet.Remove(trashBin);
+                _pendingCleanTrashBinList.Remove(trashBin);
+            }
             return;
         }
         

@@ -125,7 +125,7 @@ public class VomitContainerAgent : PollutantAgent
 
     public void Init(Vector3 spawnPos, string fileName, bool autoDestroy)
     {
-        _litterObj = ModuleLocator.Resource.LoadAsset<GameObject>(fileName);
+        _litterObj = ModuleLocator.GameObjectPool.SpawnGameObjectSync(fileName);
         _litterObj.transform.position = spawnPos;
        
         if (autoDestroy)

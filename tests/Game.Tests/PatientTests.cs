@@ -13,7 +13,8 @@ namespace Game.Tests
     /// <summary>
     /// Patients on the test world: treatment and payment, warnings, the piggy bank, the patient views and the
     /// ambient systems. Each test opens the triage desk, the GP clinic and the pharmacy (built, ribbon cut, every
-    /// facility built and staff hired) and waits until no earlier patient is still being treated.
+    /// facility built and staff hired; the ambient test also the janitor's closet) and waits until no earlier patient
+    /// is still being treated.
     /// </summary>
     [Collection("Game")]
     public class PatientTests
@@ -24,9 +25,9 @@ namespace Game.Tests
 
         private static bool opened;
 
-        private static void OpenHospital()
+        private static void OpenHospital(params int[] more)
         {
-            foreach (var zone in new[] { 401101, 101101, 301101 }.Select(Zone))
+            foreach (var zone in new[] { 401101, 101101, 301101 }.Concat(more).Select(Zone))
             {
                 if (!zone.IsUnlocked())
                 {
@@ -180,6 +181,50 @@ namespace Game.Tests
             Click(tips, "m_btnTaptoClose");
             EngineLoop.RunFrames(2);
             Assert.Null(View<PatientMainTipsView>());
+        }
+
+        [Fact]
+        public void AmbientSystemsRunWhilePatientsAreTreated()
+        {
+            OpenHospital(601101);
+            // Litter and tiredness come at hospital level 3 (the Clean and Tired rows of the gameplay unlock table).
+            int level = Player.CurLevelData.HospitalLevel;
+            Player.CurLevelData.HospitalLevel = 3;
+            GameSystemLocator.GameplayFeatureUnlockSystem.TryUnlock(false);
+            Player.CurLevelData.HospitalLevel = level;
+            var closet = Zone(601101);
+            var cleaner = closet.Staff[0];
+            var doctor = Zone(101101).Staff.Last(); // the one the consultation node drives
+            doctor.Stamina = 5; // one consultation tires the doctor out
+            var canvas = GameObject.FindWithTag("FloatingTextCanvas").transform;
+            // A symptom's litter, a dialog bubble and a floating text, each seen shown and then gone.
+            var shown = new GameObject[3];
+            var gone = new bool[3];
+            bool overflowed = false, swept = false, cleanerTired = false, rested = false, recovered = false;
+
+            var patients = Enumerable.Range(0, 3).Select(_ => Arrive(1)).ToList();
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                Watch(0, GameObject.Find("P_Litter_Tissue(Clone)"));
+                Watch(1, GameObject.Find("UP_DialogBubbleWidget(Clone)"));
+                Watch(2, canvas.Find("UP_FloatingTextWidget(Clone)")?.gameObject);
+                // Litter dropped in the trash bin's area fills it and piles up beside it until the cleaner sweeps it.
+                overflowed |= closet.OverFlowLitterCount > 0;
+                swept |= overflowed && closet.OverFlowLitterCount == 0;
+                cleanerTired |= cleaner.Stamina < cleaner.StaminaMax;
+                rested |= doctor.AIType == ActorAIType.Stroll;
+                recovered |= rested && doctor.Stamina == doctor.StaminaMax;
+                return !patients.Any(SimulateDirector.Instance.Patients.Contains) && swept && recovered && cleaner.AIType == ActorAIType.Idle;
+            }, 600), $"overflowed {overflowed} swept {swept} rested {rested} recovered {recovered} cleaner {cleaner.AIType}");
+            Assert.True(gone.All(g => g), string.Join(",", gone));
+            Assert.True(cleanerTired);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+
+            void Watch(int i, GameObject go)
+            {
+                shown[i] ??= go;
+                gone[i] |= shown[i] != null && !shown[i].activeSelf;
+            }
         }
     }
 }

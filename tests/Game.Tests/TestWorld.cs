@@ -8,9 +8,9 @@ namespace Game.Tests
 {
     /// <summary>
     /// Builds the GameObjects that the map-1 scene would hold, for the game's own world build to find: the
-    /// district root 901101 with the zones 401101 (triage), 101101 and 101102 (GP clinics), 301101 (pharmacy), 302101 and 501101
-    /// (toilets), their facilities, staff and service nodes, the patient spawn and waiting points, the landmark
-    /// sign and the piggy bank.
+    /// district root 901101 with the zones 401101 (triage), 101101 and 101102 (GP clinics), 301101 (pharmacy), 302101, 501101
+    /// (toilets) and 601101 (janitor's closet, whose trash bin's clean area covers the hospital), their facilities,
+    /// staff and service nodes, the patient spawn and waiting points, the landmark sign and the piggy bank.
     /// </summary>
     public static class TestWorld
     {
@@ -31,6 +31,7 @@ namespace Game.Tests
                 Zone(district.transform, 301101, new Vector3(0, 0, 20), 8f, (StaffType.TreatmentNurse, false)),
                 Zone(district.transform, 302101, new Vector3(10, 0, 20), 8f, (StaffType.TreatmentNurse, false)),
                 Zone(district.transform, 501101, new Vector3(20, 0, 20), 8f),
+                Zone(district.transform, 601101, new Vector3(30, 0, 20), 8f, (StaffType.Cleaner, false)),
             };
             Set(district, "_children", zones);
             Set(meta, "_nodes", new List<FactoryNode> { district });
@@ -94,7 +95,6 @@ namespace Game.Tests
             var area = Go("WaitingArea", go.transform, position + new Vector3(0, 0, -2)).AddComponent<BoxCollider>();
             area.size = new Vector3(4, 1, 2);
             zone.WaitingAreaCollider = new List<BoxCollider> { area };
-            zone.TrashBins = new List<TrashBinConfig>();
 
             var tables = GameBase.Singleton<ConfigProvider>.Instance.Tables;
             var facilities = tables.FacilityInstConfigTable.DataList.Where(f => f.Id / 100 == id).Select(f =>
@@ -103,6 +103,16 @@ namespace Game.Tests
                 node.FacilityInstanceID = f.Id;
                 node.StaffGo = node.gameObject;
                 return node;
+            }).ToList();
+            // A trash bin stands in the waiting hall, its litter piles beside it.
+            zone.TrashBins = facilities.Where(f => Type(f) == FacilityType.TrashCanOutside).Select(f =>
+            {
+                f.transform.position = new Vector3(0, 0, -8);
+                var clean = Go("CleanArea", go.transform, new Vector3(0, 0, -5)).AddComponent<BoxCollider>();
+                clean.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+                clean.isTrigger = true;
+                clean.size = new Vector3(70, 4, 60);
+                return new TrashBinConfig { TrashBinNode = f, CleanAreaColliders = new List<BoxCollider> { clean }, LitterSpawnPos = { new Vector3(0, 0, -9) - position } };
             }).ToList();
             var staffNodes = staff.Select((s, i) =>
             {
@@ -146,8 +156,8 @@ namespace Game.Tests
             Set(zone, "_children", children);
             return zone;
 
-            bool Shared(FacilityMetaNode f) => tables.FacilityBaseInfoTable.Get(tables.FacilityInstConfigTable.Get(f.FacilityInstanceID).FacilityBaseID, 1).FacilityType
-                is FacilityType.Cabinet or FacilityType.BloodAnalysis or FacilityType.BloodChemistry or FacilityType.DNAAnalysis;
+            FacilityType Type(FacilityMetaNode f) => tables.FacilityBaseInfoTable.Get(tables.FacilityInstConfigTable.Get(f.FacilityInstanceID).FacilityBaseID, 1).FacilityType;
+            bool Shared(FacilityMetaNode f) => Type(f) is FacilityType.Cabinet or FacilityType.BloodAnalysis or FacilityType.BloodChemistry or FacilityType.DNAAnalysis;
         }
 
         private static List<Transform> Points(GameObject zone, string name, Vector3 start, int count)

@@ -1,6 +1,7 @@
 // Stand-in for Unity's GameObject: components, active state (Awake/OnEnable/OnDisable as the hierarchy's
 // activity changes), tag, layer, scene lookups, and the deep copy behind Instantiate.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -361,8 +362,40 @@ namespace UnityEngine
                         Object value = (Object)f.GetValue(from);
                         f.SetValue(to, value is not null && map.TryGetValue(value, out Object mapped) ? mapped : value);
                     }
+                    else if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(from) is IList list && f.FieldType.IsGenericType)
+                    {
+                        f.SetValue(to, CopyValue(list, map));
+                    }
                 }
             }
+        }
+
+        // A serialized List's copy: a new list of copies; a [Serializable] class element is a new object with its
+        // fields copied; a reference into the copied tree is re-pointed through the map.
+        private static object CopyValue(object value, Dictionary<Object, Object> map)
+        {
+            if (value is Object o)
+            {
+                return map.TryGetValue(o, out Object mapped) ? mapped : o;
+            }
+            if (value is null or string || value.GetType().IsValueType || !(value is IList || value.GetType().IsDefined(typeof(SerializableAttribute), false)))
+            {
+                return value;
+            }
+            object copy = Activator.CreateInstance(value.GetType());
+            if (value is IList list)
+            {
+                foreach (object item in list)
+                {
+                    ((IList)copy).Add(CopyValue(item, map));
+                }
+                return copy;
+            }
+            foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                f.SetValue(copy, CopyValue(f.GetValue(value), map));
+            }
+            return copy;
         }
 
         internal void DestroyNow()

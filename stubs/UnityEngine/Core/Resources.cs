@@ -3,6 +3,7 @@
 // file (kept out of the scene: Instantiate makes the live copy); any other asset type (Sprite, Material,
 // AudioClip...) is a blank placeholder named after the asset.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -89,6 +90,8 @@ namespace UnityEngine
 
         // One line per GameObject, parent before child: "path: Component, Component !inactive tag=Name layer=N",
         // "." being the root; "path: @OtherPrefab" places a copy of another prefab there. '#' starts a comment line.
+        // "field=value" after a component sets its serialized field once the file is read: an enum name or number, a path
+        // below the root for a GameObject/Component, or a List of [Serializable] elements "a:b;c:d" (fields in order).
         private static GameObject LoadPrefab(string name)
         {
             if (s_prefabs.TryGetValue(name, out GameObject cached))
@@ -101,6 +104,8 @@ namespace UnityEngine
                 return null;
             }
             Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
+            List<(Component, string, string)> fields = new List<(Component, string, string)>();
+            Component last = null;
             string[] lines = File.ReadAllLines(file);
             for (int i = 0; i < lines.Length; i++)
             {
@@ -158,9 +163,13 @@ namespace UnityEngine
                     {
                         go.layer = int.Parse(token.Substring(6));
                     }
+                    else if (token.Contains('='))
+                    {
+                        fields.Add((last, token.Substring(0, token.IndexOf('=')), token.Substring(token.IndexOf('=') + 1)));
+                    }
                     else
                     {
-                        go.AddComponent(FindComponentType(token) ?? throw new InvalidOperationException(where + ": no component type '" + token + "'"));
+                        last = go.AddComponent(FindComponentType(token) ?? throw new InvalidOperationException(where + ": no component type '" + token + "'"));
                     }
                 }
             }
@@ -168,8 +177,40 @@ namespace UnityEngine
             {
                 throw new FormatException(name + ".prefab: no root line ('.: ...')");
             }
+            foreach ((Component component, string field, string value) in fields)
+            {
+                FieldInfo info = component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                info.SetValue(component, FieldValue(info.FieldType, value, root));
+            }
             s_prefabs[name] = root;
             return root;
+        }
+
+        private static object FieldValue(Type type, string value, GameObject root)
+        {
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, value);
+            }
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject go = root.transform.Find(value).gameObject;
+                return type == typeof(GameObject) ? go : go.GetComponent(type);
+            }
+            Type elementType = type.GetGenericArguments()[0];
+            IList list = (IList)Activator.CreateInstance(type);
+            foreach (string element in value.Split(';'))
+            {
+                object item = Activator.CreateInstance(elementType);
+                string[] parts = element.Split(':');
+                FieldInfo[] members = elementType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                for (int i = 0; i < parts.Length; i++)
+                {
+                    members[i].SetValue(item, FieldValue(members[i].FieldType, parts[i], root));
+                }
+                list.Add(item);
+            }
+            return list;
         }
 
         // A component type by simple name (or full name, for a name that two types share) among the loaded
