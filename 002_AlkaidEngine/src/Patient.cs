@@ -666,6 +666,7 @@ public class Patient : Actor, IMemory
         AIType = ActorAIType.None;
         _currentDTProcedure = DTProcedure.None;
         _isInIllnessBehavior = false;
+        _bInHospital = false;
     }
 
     public void Destroy()

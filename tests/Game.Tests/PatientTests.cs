@@ -162,6 +162,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NewIllnessBubbleOpensTheInfoOfItsPatientAndMarksTheIllnessWatched()
+        {
+            OpenHospital();
+            var illness = GameSystemLocator.IllnessSystem.GetIllness(2);
+            Assert.False(illness.bWatched);
+            // A patient from the pool (one that left before) enters the hospital again, as a new one does.
+            Arrive(2);
+            Assert.True(EngineLoop.RunUntil(() => GameSystemLocator.PatientSystem.GetIllnessFollowObjectWidgetByID(2) != null, 120));
+            var bubble = GameSystemLocator.PatientSystem.GetIllnessFollowObjectWidgetByID(2).BtnRectTransform;
+            Assert.True(bubble.gameObject.activeInHierarchy);
+
+            bubble.GetComponent<Button>().onClick.Invoke();
+            EngineLoop.RunFrames(2);
+            Assert.True(illness.bWatched);
+            Assert.Null(GameSystemLocator.PatientSystem.GetIllnessFollowObjectWidgetByID(2));
+            // PatientInfoView is internal to the game.
+            var infoView = typeof(GameMainView).Assembly.GetType("PatientInfoView");
+            var info = ModuleLocator.UI.GetView(infoView);
+            Assert.Equal(2, ((Patient)info.UserData).IllnessID);
+            Click(info, "m_btnTaptoClose");
+            EngineLoop.RunFrames(2);
+            Assert.Null(ModuleLocator.UI.GetView(infoView));
+        }
+
+        [Fact]
         public void PatientTipsShowTheLevelTargetAndTheNextPatientsSteps()
         {
             var main = View<GameMainView>();
