@@ -254,9 +254,9 @@ public class CleanerNode : DTNode {
         await prog.Wait(GetTime(), this, clt);
         _cleaner.StopSweepBehavior();
 
-        // The overflow count drops by the agent's count taken before RemoveLitter, i.e. what it
-        // held when this sweep started, not the chunk size.
-        trashBinFacility.DecreaseOverFlowCount(pollutantAgent.GetLitterCount());
+        // The overflow count drops by what this sweep takes: the chunk, or what is left when that
+        // is less.
+        trashBinFacility.DecreaseOverFlowCount(Mathf.Min(sweepLitter, pollutantAgent.GetLitterCount()));
         _cleaner.ConsumeStamina(FunctionType, AttributeType.CleaningHobbyist);
 
         pollutantAgent.RemoveLitter(sweepLitter);

@@ -1176,6 +1176,7 @@ public class Patient : Actor, IMemory
         if (_dropLitterTimer != 0)
         {
             ModuleLocator.Timer.RemoveTimer(_dropLitterTimer);
+            _dropLitterTimer = 0;
         }
     }
 

@@ -54,9 +54,11 @@ namespace Game.Tests
         }
 
         // A patient of the spawn data arrives at the spawn point and starts its procedure, as PatientSpawnSystem
-        // spawns one that no waiting patient stands in for.
+        // spawns one that no waiting patient stands in for. Its awaits begin under the loop's own context, so they
+        // resume at once as in the player (under xUnit's wrapper a new model would meet a trigger before its patient).
         private static Patient Arrive(int spawnId)
         {
+            EngineLoop.Install();
             var patient = MemoryPool.Acquire<Patient>();
             patient.Init(1, ConfigProvider.Instance.Tables.PatientSpawnDataTable.Get(spawnId));
             SimulateDirector.Instance.AddPatient(patient);
@@ -211,7 +213,7 @@ namespace Game.Tests
         [Fact]
         public void AmbientSystemsRunWhilePatientsAreTreated()
         {
-            OpenHospital(601101);
+            OpenHospital();
             // Litter and tiredness come at hospital level 3 (the Clean and Tired rows of the gameplay unlock table).
             int level = Player.CurLevelData.HospitalLevel;
             Player.CurLevelData.HospitalLevel = 3;
@@ -225,25 +227,30 @@ namespace Game.Tests
             // A symptom's litter, a dialog bubble and a floating text, each seen shown and then gone.
             var shown = new GameObject[3];
             var gone = new bool[3];
-            bool overflowed = false, swept = false, cleanerTired = false, rested = false, recovered = false;
+            bool cleanerTired = false, rested = false, recovered = false;
 
+            // Litter dropped in the trash bin's area piles up beside it while the janitor's closet is not built yet;
+            // the cleaner hired then sweeps it up.
             var patients = Enumerable.Range(0, 3).Select(_ => Arrive(1)).ToList();
-            Assert.True(EngineLoop.RunUntil(() =>
+            Assert.True(EngineLoop.RunUntil(() => Observe() && closet.OverFlowLitterCount > 0, 120));
+            OpenHospital(601101);
+            patients.AddRange(Enumerable.Range(0, 3).Select(_ => Arrive(1)));
+            Assert.True(EngineLoop.RunUntil(() => Observe() && closet.OverFlowLitterCount == 0 && recovered && cleaner.AIType == ActorAIType.Idle
+                && !patients.Any(SimulateDirector.Instance.Patients.Contains), 600), $"litter {closet.OverFlowLitterCount} rested {rested} recovered {recovered} cleaner {cleaner.AIType}");
+            Assert.True(gone.All(g => g), string.Join(",", gone));
+            Assert.True(cleanerTired);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+
+            bool Observe()
             {
                 Watch(0, GameObject.Find("P_Litter_Tissue(Clone)"));
                 Watch(1, GameObject.Find("UP_DialogBubbleWidget(Clone)"));
                 Watch(2, canvas.Find("UP_FloatingTextWidget(Clone)")?.gameObject);
-                // Litter dropped in the trash bin's area fills it and piles up beside it until the cleaner sweeps it.
-                overflowed |= closet.OverFlowLitterCount > 0;
-                swept |= overflowed && closet.OverFlowLitterCount == 0;
                 cleanerTired |= cleaner.Stamina < cleaner.StaminaMax;
                 rested |= doctor.AIType == ActorAIType.Stroll;
                 recovered |= rested && doctor.Stamina == doctor.StaminaMax;
-                return !patients.Any(SimulateDirector.Instance.Patients.Contains) && swept && recovered && cleaner.AIType == ActorAIType.Idle;
-            }, 600), $"overflowed {overflowed} swept {swept} rested {rested} recovered {recovered} cleaner {cleaner.AIType}");
-            Assert.True(gone.All(g => g), string.Join(",", gone));
-            Assert.True(cleanerTired);
-            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+                return true;
+            }
 
             void Watch(int i, GameObject go)
             {
