@@ -1159,19 +1159,23 @@ public class Patient : Actor, IMemory
         if (_modifyHpTimer != 0)
         {
             ModuleLocator.Timer.RemoveTimer(_modifyHpTimer);
+            _modifyHpTimer = 0;
         }
         if (_modifyPatienceTimer != 0)
         {
             ModuleLocator.Timer.RemoveTimer(_modifyPatienceTimer);
+            _modifyPatienceTimer = 0;
         }
         if (_modifyMpTimer != 0)
         {
             ModuleLocator.Timer.RemoveTimer(_modifyMpTimer);
+            _modifyMpTimer = 0;
         }
 
         if (_modifyToiletNeedTimer != 0)
         {
             ModuleLocator.Timer.RemoveTimer(_modifyToiletNeedTimer);
+            _modifyToiletNeedTimer = 0;
         }
         if (_dropLitterTimer != 0)
         {

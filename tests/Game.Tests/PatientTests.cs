@@ -171,8 +171,10 @@ namespace Game.Tests
             var illness = GameSystemLocator.IllnessSystem.GetIllness(2);
             Assert.False(illness.bWatched);
             // A patient from the pool (one that left before) enters the hospital again, as a new one does.
-            Arrive(2);
+            var patient = Arrive(2);
             Assert.True(EngineLoop.RunUntil(() => GameSystemLocator.PatientSystem.GetIllnessFollowObjectWidgetByID(2) != null, 120));
+            int hp = patient.HP;
+            Assert.True(EngineLoop.RunUntil(() => patient.HP < hp, 10)); // its illness's damage timer runs again
             var bubble = GameSystemLocator.PatientSystem.GetIllnessFollowObjectWidgetByID(2).BtnRectTransform;
             Assert.True(bubble.gameObject.activeInHierarchy);
 
