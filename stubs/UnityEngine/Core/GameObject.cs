@@ -359,8 +359,7 @@ namespace UnityEngine
                     }
                     else if (typeof(Object).IsAssignableFrom(f.FieldType) && !(from is Transform))
                     {
-                        Object value = (Object)f.GetValue(from);
-                        f.SetValue(to, value is not null && map.TryGetValue(value, out Object mapped) ? mapped : value);
+                        f.SetValue(to, CopyValue(f.GetValue(from), map));
                     }
                     else if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(from) is IList list && f.FieldType.IsGenericType)
                     {
