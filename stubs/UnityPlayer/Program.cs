@@ -11,7 +11,6 @@ using System.Globalization;
 using AlkaidEngine;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public static class Program
 {
@@ -57,14 +56,11 @@ public static class Program
                 EngineLoop.RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture));
                 break;
             case "click":
-                Click(Find(parts[1]));
+                EngineLoop.Click(Find(parts[1]));
                 EngineLoop.RunFrames(1);
                 break;
             case "type":
-                var input = Find(parts[1]).GetComponent<TMP_InputField>();
-                var text = parts.Length > 2 ? parts[2] : "";
-                input.text = text;
-                input.onEndEdit.Invoke(text);
+                EngineLoop.Type(Find(parts[1]), parts.Length > 2 ? parts[2] : "");
                 EngineLoop.RunFrames(1);
                 break;
             case "pause":
@@ -83,22 +79,6 @@ public static class Program
                 Console.WriteLine("unknown command: " + parts[0]);
                 break;
         }
-    }
-
-    private static void Click(GameObject go)
-    {
-        if (!go.activeInHierarchy)
-            throw new InvalidOperationException(go.name + " is not active");
-        var toggle = go.GetComponent<Toggle>();
-        if (toggle != null)
-        {
-            toggle.isOn = !toggle.isOn;
-            return;
-        }
-        var button = go.GetComponent<Button>();
-        if (button == null || !button.enabled || !button.interactable)
-            throw new InvalidOperationException(go.name + " has no button that can be clicked");
-        button.onClick.Invoke();
     }
 
     /// <summary>

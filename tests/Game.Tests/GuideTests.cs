@@ -24,16 +24,14 @@ namespace Game.Tests
 
         private static void Click(UIView view, string path)
         {
-            view.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Click(view.transform.Find(path).gameObject);
             EngineLoop.RunFrames(1);
         }
 
         // What the player's `type` command does.
         private static void Type(UIView view, string path, string text)
         {
-            var input = view.transform.Find(path).GetComponent<TMP_InputField>();
-            input.text = text;
-            input.onEndEdit.Invoke(text);
+            EngineLoop.Type(view.transform.Find(path).gameObject, text);
         }
 
         // Answers each line of the bubble dialogue with its first reply until the bubble closes.
@@ -66,9 +64,9 @@ namespace Game.Tests
                 if (target != null && target.parent.GetComponent<Toggle>() is Toggle toggle)
                     toggle.isOn = true;
                 else if (target != null)
-                    target.gameObject.GetComponentInChildren<Button>().onClick.Invoke();
+                    EngineLoop.Click(target.gameObject.GetComponentInChildren<Button>().gameObject);
                 else if (pointer != null)
-                    pointer.Find("m_btnTaptoClose").GetComponent<Button>().onClick.Invoke();
+                    EngineLoop.Click(pointer.Find("m_btnTaptoClose").gameObject);
                 else if (ModuleLocator.UI.GetView<DialogueView>() is DialogueView dialogue)
                     Click(dialogue, "ClickButton");
                 return !Guides.IsGuiding();
@@ -157,7 +155,7 @@ namespace Game.Tests
             var before = SimulateDirector.Instance.Patients.Count;
             Type(cheat, "m_goPatientSpawn/m_inputPatientID", "17");
             Type(cheat, "m_goPatientSpawn/m_inputPatientICount", "2");
-            cheat.transform.Find("m_goPatientSpawn/m_btnSpawnPatient").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Click(cheat.transform.Find("m_goPatientSpawn/m_btnSpawnPatient").gameObject);
             Assert.Equal(before + 2, SimulateDirector.Instance.Patients.Count);
             var spawned = SimulateDirector.Instance.Patients[before];
             EngineLoop.RunSeconds(1);

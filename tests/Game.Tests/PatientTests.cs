@@ -68,7 +68,7 @@ namespace Game.Tests
 
         private static T View<T>() where T : UIView => ModuleLocator.UI.GetView<T>();
 
-        private static void Click(UIView view, string path) => view.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+        private static void Click(UIView view, string path) => EngineLoop.Click(view.transform.Find(path).gameObject);
 
         [Fact]
         public void PatientGoesThroughTheZonesPaysEachNodeAndLeavesCured()
@@ -178,7 +178,7 @@ namespace Game.Tests
             var bubble = GameSystemLocator.PatientSystem.GetIllnessFollowObjectWidgetByID(2).BtnRectTransform;
             Assert.True(bubble.gameObject.activeInHierarchy);
 
-            bubble.GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Click(bubble.gameObject);
             EngineLoop.RunFrames(2);
             Assert.True(illness.bWatched);
             Assert.Null(GameSystemLocator.PatientSystem.GetIllnessFollowObjectWidgetByID(2));
@@ -194,6 +194,9 @@ namespace Game.Tests
         [Fact]
         public void PatientTipsShowTheLevelTargetAndTheNextPatientsSteps()
         {
+            // Patients the other tests cured may have met the level goal, whose claim button hides the patient part.
+            GameSystemLocator.MissionSystem.GetMissionStateByID(GameSystemLocator.MissionSystem.LevelMissionLineID).Value = 0;
+            ModuleLocator.UI.ShowUI<GameMainView>();
             var main = View<GameMainView>();
             Assert.StartsWith("<color=#BDDBFF>Department Target:</color> ", main.transform.Find("m_goLevelTarget/m_textLevelTarget").GetComponent<TextMeshProUGUI>().text);
             Click(main, "m_goLevelTarget/m_goPatientInfo/m_imgPatientIcon/m_btnPatient");

@@ -21,7 +21,7 @@ namespace Game.Tests
 
         private static void Click(Transform root, string path)
         {
-            root.Find(path).GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Click(root.Find(path).gameObject);
             EngineLoop.RunSeconds(3);
         }
 

@@ -16,13 +16,13 @@ namespace Game.Tests
     {
         private static void Click(string path)
         {
-            ModuleLocator.UI.UIRoot.Find(path).GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Click(ModuleLocator.UI.UIRoot.Find(path).gameObject);
             EngineLoop.RunFrames(1);
         }
 
         private static void OpenSettings()
         {
-            ModuleLocator.UI.GetView<GameMainView>().transform.Find("m_btnSetting").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Click(ModuleLocator.UI.GetView<GameMainView>().transform.Find("m_btnSetting").gameObject);
             EngineLoop.RunFrames(1);
         }
 

@@ -35,18 +35,14 @@ namespace Game.Tests
 
         private static void Click(UIBase owner, string path)
         {
-            var button = owner.FindChildComponent<Button>(path);
-            Assert.True(button.interactable && button.gameObject.activeInHierarchy, path + " cannot be clicked");
-            button.onClick.Invoke();
+            EngineLoop.Click(owner.FindChildComponent<Button>(path).gameObject);
             EngineLoop.RunFrames(2);
         }
 
         private static void ClickGoods(ShopView shop, string shelf, int index, string button)
         {
             var goods = shop.FindChild(shelf).GetChild(index);
-            var clicked = goods.Find(button).GetComponent<Button>();
-            Assert.True(clicked.interactable && clicked.gameObject.activeInHierarchy);
-            clicked.onClick.Invoke();
+            EngineLoop.Click(goods.Find(button).gameObject);
             EngineLoop.RunFrames(2);
         }
 

@@ -21,7 +21,7 @@ namespace Game.Tests
 
         private static void Click<T>(string path) where T : UIView
         {
-            Find<T>(path).GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Click(Find<T>(path).gameObject);
         }
 
         private static long Item(int id)
@@ -66,7 +66,7 @@ namespace Game.Tests
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
             GameSystemLocator.PlayerSystem.AddItem(7, 5); // at the limit, so none regenerates meanwhile
             Assert.True(EngineLoop.RunUntil(() => PopButton("icon_cycle_event_2") != null, 120f));
-            PopButton("icon_cycle_event_2").onClick.Invoke();
+            EngineLoop.Click(PopButton("icon_cycle_event_2").gameObject);
             EngineLoop.RunFrames(1);
             var soda = Item(7);
 
@@ -86,7 +86,7 @@ namespace Game.Tests
             // Until its guide is done, the project on map 1 picks the first staff member of the triage zone.
             var staff = SimulateDirector.Instance.GetZoneById(401101).Staff[0];
             var rank = staff.Rank;
-            PopButton("icon_cycle_event_3").onClick.Invoke();
+            EngineLoop.Click(PopButton("icon_cycle_event_3").gameObject);
             EngineLoop.RunFrames(1);
             var skill = GameSystemLocator.CycleEventSystem.DevelopmentProjectAuxData.skill;
 

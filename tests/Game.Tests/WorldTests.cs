@@ -28,7 +28,7 @@ namespace Game.Tests
 
         private static void Click<T>(string path) where T : UIView
         {
-            View<T>().rectTransform.Find(path).GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Click(View<T>().rectTransform.Find(path).gameObject);
             EngineLoop.RunFrames(2);
         }
 
@@ -110,7 +110,7 @@ namespace Game.Tests
         {
             var items = (System.Collections.Generic.List<FacilityItemWidget>)typeof(FacilityUpgradeView)
                 .GetField("_itemWidgets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(View<FacilityUpgradeView>());
-            items.First(i => i.Facility.Id == facilityId).rectTransform.Find("BtnSelect").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Click(items.First(i => i.Facility.Id == facilityId).rectTransform.Find("BtnSelect").gameObject);
             Click<FacilityUpgradeView>("FacilityViewCanvas/UpgradeDesc/BtnLevelUp");
         }
 
@@ -132,7 +132,7 @@ namespace Game.Tests
             Assert.True(zone.Exp == exp + 1 || zone.Exp == 0);
 
             Assert.True(locked.IsBuildLocked());
-            LevelUp(10110103);
+            Assert.Throws<System.InvalidOperationException>(() => LevelUp(10110103)); // its item is hidden
             Assert.Equal(0, locked.Level);
             Assert.Equal(100000 - cost, Player.Gold);
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
@@ -163,7 +163,7 @@ namespace Game.Tests
             View<FacilityUpgradeView>().rectTransform.Find("ToggleGroup/m_staffToggle").GetComponent<Toggle>().isOn = true;
             var slots = (System.Collections.Generic.List<RecruitmentItemWidget>)typeof(FacilityUpgradeView)
                 .GetField("_recruitmentItemWidgets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(View<FacilityUpgradeView>());
-            slots.First(w => w.StaffInst.Index == index).rectTransform.Find("m_btnClick").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Click(slots.First(w => w.StaffInst.Index == index).rectTransform.Find("m_btnClick").gameObject);
             EngineLoop.RunFrames(2);
         }
 
@@ -230,7 +230,7 @@ namespace Game.Tests
             OpenStaff(401101, 0);
             var learned = nurse.Skills.Count;
             Click<FacilityUpgradeView>($"StaffViewCanvas/StaffDesc/Skills/m_SkillInfo{learned}/m_btnClick");
-            View<SkillTrainingListView>().rectTransform.GetComponentsInChildren<Button>(true).First(b => b.name == "m_btnInteract").onClick.Invoke();
+            EngineLoop.Click(View<SkillTrainingListView>().rectTransform.GetComponentsInChildren<Button>(true).First(b => b.name == "m_btnInteract").gameObject);
             EngineLoop.RunFrames(2);
             Click<StaffSkillInfoView>("Content/m_goResearch/m_btnResearch");
 

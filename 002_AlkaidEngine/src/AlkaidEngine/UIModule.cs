@@ -8,7 +8,8 @@ namespace AlkaidEngine
     /// <summary>
     /// The window manager. Each view type has at most one open instance, made from the prefab its [View]
     /// names and placed on its layer's canvas under the UI root. Open views are kept bottom to top by layer,
-    /// then order, then the time they were (last) shown; a visible full-screen view hides those below it.
+    /// then the time they were (last) shown, so a view opens above the one it is opened from; a visible
+    /// full-screen view hides those below it.
     /// </summary>
     public class UIModule
     {
@@ -180,14 +181,12 @@ namespace AlkaidEngine
         }
 
         /// <summary>
-        /// Moves the view above the open views of its layer with the same or a lower order, in the list
-        /// and on its layer's canvas.
+        /// Moves the view above the open views of its layer, in the list and on its layer's canvas.
         /// </summary>
         private void PutOnTop(UIView view)
         {
             _views.Remove(view);
-            int index = _views.FindIndex(other => other.Attribute.Layer > view.Attribute.Layer ||
-                other.Attribute.Layer == view.Attribute.Layer && other.Attribute.SortingOrder > view.Attribute.SortingOrder);
+            int index = _views.FindIndex(other => other.Attribute.Layer > view.Attribute.Layer);
             if (index < 0)
             {
                 index = _views.Count;

@@ -40,8 +40,9 @@ namespace AlkaidEngine
     }
 
     /// <summary>
-    /// How UIModule shows a view: its layer, its prefab (the view's class name when none is given),
-    /// whether it is full-screen (it hides the views below it) and its order within the layer.
+    /// How UIModule shows a view: its layer, its prefab (the view's class name when none is given) and
+    /// whether it is full-screen (it hides the views below it). The sorting order is not used: the views of a
+    /// layer stack in the order they are shown, so a view opens above the one it is opened from.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class)]
     public class ViewAttribute : Attribute
@@ -49,7 +50,6 @@ namespace AlkaidEngine
         public UILayer Layer { get; }
         public string Location { get; }
         public bool IsFullScreen { get; }
-        public int SortingOrder { get; }
 
         public ViewAttribute(UILayer layer, string location, bool isFullScreenView = false, int sortingOrder = 0,
             bool followInputFocus = false, bool blockInput = false)
@@ -57,7 +57,6 @@ namespace AlkaidEngine
             Layer = layer;
             Location = location;
             IsFullScreen = isFullScreenView;
-            SortingOrder = sortingOrder;
         }
 
         public ViewAttribute(int layer, int sortingOrder, bool isGroup = false)

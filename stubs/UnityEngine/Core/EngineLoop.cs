@@ -64,6 +64,40 @@ namespace UnityEngine
             }
         }
 
+        // A user's tap (the player's click command, the tests): clicks the Button, or flips the Toggle, of an object
+        // that shows; one that does not show (its view hidden or closed) can't be tapped.
+        public static void Click(GameObject go)
+        {
+            if (!go.activeInHierarchy)
+            {
+                throw new InvalidOperationException(go.name + " is not active");
+            }
+            UI.Toggle toggle = go.GetComponent<UI.Toggle>();
+            if (toggle != null)
+            {
+                toggle.isOn = !toggle.isOn;
+                return;
+            }
+            UI.Button button = go.GetComponent<UI.Button>();
+            if (button == null || !button.enabled || !button.interactable)
+            {
+                throw new InvalidOperationException(go.name + " has no button that can be clicked");
+            }
+            button.onClick.Invoke();
+        }
+
+        // A user's typing into the TMP_InputField of an object that shows.
+        public static void Type(GameObject go, string text)
+        {
+            if (!go.activeInHierarchy)
+            {
+                throw new InvalidOperationException(go.name + " is not active");
+            }
+            TMPro.TMP_InputField input = go.GetComponent<TMPro.TMP_InputField>();
+            input.text = text;
+            input.onEndEdit.Invoke(text);
+        }
+
         internal static void SendApplicationQuit()
         {
             foreach (Component c in Live.ToArray())
