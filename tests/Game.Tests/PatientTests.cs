@@ -13,8 +13,8 @@ namespace Game.Tests
     /// <summary>
     /// Patients on the test world: treatment and payment, warnings, the piggy bank, the patient views and the
     /// ambient systems. Each test opens the triage desk, the GP clinic and the pharmacy (built, ribbon cut, every
-    /// facility built and staff hired; the ambient test also the janitor's closet) and waits until no earlier patient
-    /// is still being treated.
+    /// facility built and staff hired; the ambient test also the janitor's closet, the clinics test the second GP clinic)
+    /// and waits until no earlier patient is still being treated.
     /// </summary>
     [Collection("Game")]
     public class PatientTests
@@ -98,6 +98,20 @@ namespace Game.Tests
             Assert.Equal(records + 1, level.CuredRecords[1]);
             Assert.Equal(rewards + Player.MapConfig.PatientUnlockList.First(u => u.ID == 1).ItemCount, level.CuredRewards);
             Assert.True(EngineLoop.RunUntil(() => !SimulateDirector.Instance.Patients.Contains(patient), 60));
+        }
+
+        [Fact]
+        public void PatientsAreTreatedInBothGpClinics()
+        {
+            OpenHospital(101102);
+            var clinics = new System.Collections.Generic.HashSet<int>();
+            var patients = Enumerable.Range(0, 2).Select(_ => Arrive(1)).ToList();
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                clinics.UnionWith(patients.Where(p => p.CurrentZone != null).Select(p => p.CurrentZone.Id));
+                return !patients.Any(SimulateDirector.Instance.Patients.Contains);
+            }, 600));
+            Assert.Contains(101102, clinics);
         }
 
         [Fact]
@@ -224,7 +238,7 @@ namespace Game.Tests
             Player.CurLevelData.HospitalLevel = 3;
             GameSystemLocator.GameplayFeatureUnlockSystem.TryUnlock(false);
             Player.CurLevelData.HospitalLevel = level;
-            var closet = Zone(601101);
+            var closet = Zone(501301);
             var cleaner = closet.Staff[0];
             var doctor = Zone(101101).Staff.Last(); // the one the consultation node drives
             doctor.Stamina = 5; // one consultation tires the doctor out
@@ -235,10 +249,22 @@ namespace Game.Tests
             bool cleanerTired = false, rested = false, recovered = false;
 
             // Litter dropped in the trash bin's area piles up beside it while the janitor's closet is not built yet;
-            // the cleaner hired then sweeps it up.
+            // the clean-up guide leads to building it, and the cleaner hired then sweeps it up.
             var patients = Enumerable.Range(0, 3).Select(_ => Arrive(1)).ToList();
             Assert.True(EngineLoop.RunUntil(() => Observe() && closet.OverFlowLitterCount > 0, 120));
-            OpenHospital(601101);
+            // Each litter that waits for a cleaner tries the clean-up guide, as here.
+            GameSystemLocator.GuideSystem.Enable = true;
+            bool guided = GameSystemLocator.GuideSystem.TryToStartGuide(GuideModuleType.CleanUp) && EngineLoop.RunUntil(() => View<GuideDialogueView>() != null, 5);
+            GameSystemLocator.GuideSystem.Enable = false;
+            Assert.True(guided);
+            Click(View<GuideDialogueView>(), "m_btnTaptoClose");
+            Assert.Same(closet, View<BuildZoneView>().UserData);
+            Assert.False(GameSystemLocator.GuideSystem.IsGuiding());
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+            OpenHospital(501301);
+            WorldTests.TapZone(501301);
+            Assert.Same(closet, View<FacilityUpgradeView>().UserDatas[0]);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
             patients.AddRange(Enumerable.Range(0, 3).Select(_ => Arrive(1)));
             Assert.True(EngineLoop.RunUntil(() => Observe() && closet.OverFlowLitterCount == 0 && recovered && cleaner.AIType == ActorAIType.Idle
                 && !patients.Any(SimulateDirector.Instance.Patients.Contains), 600), $"litter {closet.OverFlowLitterCount} rested {rested} recovered {recovered} cleaner {cleaner.AIType}");

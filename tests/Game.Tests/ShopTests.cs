@@ -77,9 +77,12 @@ namespace Game.Tests
         public void DiamondPackIsGrantedSavedAndUploadedOnlyWhenPaid()
         {
             var player = GameSystemLocator.PlayerSystem;
+            SetItem((int)ItemID.Diamond, 5);
             var shop = OpenShop();
             long diamonds = player.Diamond;
             int version = PlayerPrefs.GetInt("GameDataVersion", 0);
+            // The pack is sold for its price whatever diamonds the player holds.
+            Assert.True(shop.FindChild(DiamondShelf).GetChild(0).Find("m_btnClick/m_textPrice").gameObject.activeSelf);
 
             ClickGoods(shop, DiamondShelf, 0, "m_btnClick");
             Assert.Equal(diamonds, player.Diamond);

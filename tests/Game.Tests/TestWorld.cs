@@ -9,7 +9,7 @@ namespace Game.Tests
     /// <summary>
     /// Builds the GameObjects that the map-1 scene would hold, for the game's own world build to find: the
     /// district root 901101 with the zones 401101 (triage), 101101 and 101102 (GP clinics), 301101 (pharmacy), 302101, 501101
-    /// (toilets) and 601101 (janitor's closet, whose trash bin's clean area covers the hospital), their facilities,
+    /// (toilets) and 501301 (janitor's closet, whose trash bin's clean area covers the hospital), their facilities,
     /// staff and service nodes, the patient spawn and waiting points, the landmark sign and the piggy bank.
     /// </summary>
     public static class TestWorld
@@ -30,8 +30,8 @@ namespace Game.Tests
                 Zone(district.transform, 101102, new Vector3(-10, 0, 20), 8f, (StaffType.Doctor, false)),
                 Zone(district.transform, 301101, new Vector3(0, 0, 20), 8f, (StaffType.TreatmentNurse, false)),
                 Zone(district.transform, 302101, new Vector3(10, 0, 20), 8f, (StaffType.TreatmentNurse, false)),
-                Zone(district.transform, 501101, new Vector3(20, 0, 20), 8f),
-                Zone(district.transform, 601101, new Vector3(30, 0, 20), 8f, (StaffType.Cleaner, false)),
+                Zone(district.transform, 501101, new Vector3(20, 0, 20), 8f, (StaffType.Cleaner, false)),
+                Zone(district.transform, 501301, new Vector3(30, 0, 20), 8f, (StaffType.Cleaner, false)),
             };
             Set(district, "_children", zones);
             Set(meta, "_nodes", new List<FactoryNode> { district });

@@ -17,7 +17,7 @@ namespace Game.Tests
         private static Zone Zone(int id) => SimulateDirector.Instance.GetZoneById(id);
 
         // A tap on the zone in the 3D view, through the game's click raycast.
-        private static void TapZone(int id)
+        internal static void TapZone(int id)
         {
             var screen = GameSystemLocator.CameraSystem.Camera.WorldToScreenPoint(Zone(id).SceneRoot.transform.position);
             GameEvent.Send(InputEvent.OnMouseClick, screen);
@@ -176,6 +176,7 @@ namespace Game.Tests
             var recruitment = GameSystemLocator.StaffRecruitmentSystem;
             var offered = recruitment.GetCandidatesList(GameConfig.StaffType.TriageNurse).CandidateInfos.ToList();
             Assert.Equal(3, offered.Count);
+            Assert.DoesNotContain(Names(), name => name.Contains("name_"));
 
             Click<CandidatesView>("img_PopupBg/StaffContent/m_btnRefresh");
             Assert.Equal(offered, recruitment.GetCandidatesList(GameConfig.StaffType.TriageNurse).CandidateInfos);
@@ -184,6 +185,7 @@ namespace Game.Tests
             EngineLoop.RunSeconds(0.5f); // the cards turn one by one
             var candidate = recruitment.GetCandidatesList(GameConfig.StaffType.TriageNurse).CandidateInfos[0];
             Assert.DoesNotContain(candidate, offered);
+            Assert.DoesNotContain(Names(), name => name.Contains("name_"));
 
             Click<CandidatesView>("img_PopupBg/StaffContent/Content/m_StaffInfo_0/m_btnHire");
             Assert.Null(View<CandidatesView>());
@@ -191,6 +193,18 @@ namespace Game.Tests
             var saved = Player.CurLevelData.Zones[401101].StaffDatas[1];
             Assert.Equal(candidate.FirstNameID, saved.FirstNameID);
             Assert.True(Zone(401101).GetStaffByIndex(1).IsRecruited);
+            ModuleLocator.UI.CloseAllWithOut<GameMainView>();
+
+            // The candidates' names as the cards show them.
+            System.Collections.Generic.IEnumerable<string> Names() => Enumerable.Range(0, 3)
+                .Select(i => View<CandidatesView>().rectTransform.Find($"img_PopupBg/StaffContent/Content/m_StaffInfo_{i}/m_textName").GetComponent<TextMeshProUGUI>().text);
+        }
+
+        [Fact]
+        public void TheToiletsOpenTheirViewWithTheirStaffSlot()
+        {
+            OpenStaff(501101, 0);
+            Assert.NotNull(View<FacilityUpgradeView>());
             ModuleLocator.UI.CloseAllWithOut<GameMainView>();
         }
 
