@@ -86,36 +86,45 @@ public class BuildZoneView : UIView
         if (_zone.ZoneInstConfig.Rootdistrict)
         {
 
-            // Only the first five sub-zones get icons. Unused icon slots keep their previous
-            // sprite.
+            // Only the first five sub-zones get icons. Unused icon slots are hidden.
             for (int i = 0; i < _zone.ZoneInstConfig.SubZoneInfos.Count && i < _subZoneIcons.Length; i++)
             {
                 ZoneBaseInfoConfig config = GameBase.Singleton<ConfigProvider>.Instance.Tables.ZoneBaseInfoConfigTable.Get(_zone.ZoneInstConfig.SubZoneInfos[i].ZoneBase);
                 _subZoneIcons[i].SetSprite(config.Icon);
+                _subZoneIcons[i].gameObject.SetActive(true);
+            }
+            for (int i = _zone.ZoneInstConfig.SubZoneInfos.Count; i < _subZoneIcons.Length; i++)
+            {
+                _subZoneIcons[i].gameObject.SetActive(false);
             }
 
             _buildDesc.enabled = false;
             _zoneTypeIcon.enabled = false;
+            _goSubZoneRoot.SetActive(true);
         }
         else
         {
+            _buildDesc.enabled = true;
+            _zoneTypeIcon.enabled = true;
             _zoneTypeIcon.SetSprite(_zone.ZoneBaseInfo.Icon);
             _buildDesc.SetLocalizeText(_zone.ZoneBaseInfo.Desc);
             _goSubZoneRoot.SetActive(false);
         }
 
 
-        // The locked branch hides the build button but never reactivates it, and the unlocked
-        // branch never shows the warning again.
+        // The locked branch hides the build button and shows the warning, and the unlocked
+        // branch does the reverse.
         if (_zone.CanUnlock())
         {
             _goWarning.SetActive(false);
+            _btnBuild.gameObject.SetActive(true);
         }
         else
         {
             // Only the first unlock condition's value is shown, so UnlockConditions must be
             // non-empty here.
             _textWarning.text = _zone.ZoneInstConfig.UnlockConditions[0].GeValue.ToString();
+            _goWarning.SetActive(true);
             _btnBuild.gameObject.SetActive(false);
         }
 
