@@ -16,7 +16,7 @@ public class DNATestingNode : DTNode
     GameObject _staffWaitingPosGo;
     
     /// <summary>
-    /// 抽血时间 单位秒
+    /// 抽血时间 单位毫秒
     /// </summary>
     float _bloodSampleTime;
     SharedFacilityQueue _sharedFacilityQueue;
@@ -26,8 +26,8 @@ public class DNATestingNode : DTNode
         FunctionType = meta.FunctionType;
         DTMetaNode = meta;
         _dtInitTime = GameBase.Singleton<ConfigProvider>.Instance.Tables.ZoneFunctionTypeTable.Get(FunctionType).DtTime * 1000f;
-        // Blood-sample time comes from config as is. Unlike _dtInitTime it is not multiplied by
-        // 1000, yet GetPhlebotomyTime's result is passed to the same Wait as the ms-based times.
+        // Blood-sample time comes from config in ms, as in FBCNode and BloodBiochemistryNode, so
+        // unlike _dtInitTime it is not multiplied by 1000.
         _bloodSampleTime = GameBase.Singleton<ConfigProvider>.Instance.Tables.GameMisicTable.BloodSampleTime;
     }
 
