@@ -158,14 +158,13 @@ public abstract class DTNode : ServiceNode
 
         for (int i = 0; i < _staffList.Count; i++)
         {
-            // In a group node, the first recruited staff found before any unrecruited one ends the
-            // staff check.
+            // In a group node, the first recruited staff found ends the staff check.
             if (DTMetaNode.Group && _staffList[i].IsRecruited)
             {
                 break;
             }
 
-            if (!_staffList[i].IsRecruited)
+            if (!_staffList[i].IsRecruited && (!DTMetaNode.Group || i == _staffList.Count - 1))
             {
                 bValidate = false;
                 return false;
@@ -286,7 +285,7 @@ public abstract class DTNode : ServiceNode
     {
         foreach (Staff staff in _staffList)
         {
-            if (staff.AIType == ActorAIType.Idle)
+            if (staff.IsRecruited && staff.AIType == ActorAIType.Idle)
             {
                 return staff;
             }
