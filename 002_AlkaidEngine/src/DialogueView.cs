@@ -26,6 +26,8 @@ public class DialogueView : UIView
     {
         // userDatas[0] must be a boxed int group id; the close callback is optional.
         _dialogueGroup = (int)userDatas[0];
+        _dialogueComplete = false;
+        _CloseCallback = null;
         if (userDatas.Length > 1)
         {
             _CloseCallback = (System.Action)userDatas[1];
