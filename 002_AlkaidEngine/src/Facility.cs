@@ -59,6 +59,7 @@ public class Facility : WorkshopNode
             if (_level == 0 && _facilityInstConfig.InitLevel > 0 && Zone.IsUnlocked())
             {
                 _level = _facilityInstConfig.InitLevel;
+                _facilityBaseInfoConfig = Singleton<ConfigProvider>.Instance.Tables.FacilityBaseInfoTable!.Get(_facilityInstConfig.FacilityBaseID, _level);
                 GameSystemLocator.PlayerSystem.AddFacilityByInitLevel(Id, _level);
                 GameSystemLocator.PlayerSystem.AddExpToZone(Zone.Id, 1);
                 GameEvent.Send(FacilityEvent.OnFacilityBuilt, this);
