@@ -289,9 +289,9 @@ public class FacilityUpgradeView : UIView
         _trainEffect = rectTransform.Find(
                 "FacilityViewCanvas/ZoneDesc/ZoneTitle/ZoneLevelExp/ZoneExp/ExpProgressBar/EffectPoint/Canvas_ZoneEscalate_02")
             .gameObject;
-        // World-space x of the bar and its width are captured once at bind time and reused as the
-        // origin and span for the effect point.
-        _effectPosx = _zoneExpProgressBar.rectTransform.position.x;
+        // The effect point's starting local x and the bar's width are captured once at bind time
+        // and reused as the origin and span for the effect point.
+        _effectPosx = _effectPoint.rectTransform.anchoredPosition.x;
         _expProgressBarLength = _zoneExpProgressBar.rectTransform.sizeDelta.x;
 
         _zoneExpProgressBarColor = rectTransform.Find(
@@ -374,10 +374,7 @@ public class FacilityUpgradeView : UIView
         }
 
         // Zones without staff show no staff tab.
-        if (_activeZone.Staff.Count <= 0)
-        {
-            _staffToggle.gameObject.SetActive(false);
-        }
+        _staffToggle.gameObject.SetActive(_activeZone.Staff.Count > 0);
 
         _currentTabType = TabType.E_Facility;
         if (UserDatas.Length > 1)
@@ -391,6 +388,7 @@ public class FacilityUpgradeView : UIView
                     _staffToggle.isOn = true;
                     _currentTabType = TabType.E_Staff;
                     OnStaffToggleValueChanged(true);
+                    OnStaffSelected(staff.Index);
                     break;
                 case Facility facility:
                     _activeFacility = facility;
@@ -1316,13 +1314,12 @@ public class FacilityUpgradeView : UIView
     }
 
     /// <summary>
-    /// Shows one star slot per possible level; with a max level of 5 the slots are left as they
-    /// are.
+    /// Shows one star slot per possible level and hides the rest.
     /// </summary>
     private void RefreshStarList()
     {
         int staffMaxLevel = _selectedStaff.GetMaxLevel();
-        if (staffMaxLevel != 5)
+        if (staffMaxLevel <= 5)
         {
             for (int i = 0; i < staffMaxLevel; i++)
             {
@@ -1554,6 +1551,12 @@ public class FacilityUpgradeView : UIView
             _conditionText.enabled = false;
             _btnStaffOperate.interactable = true;
             _btnStaffOperate.image.ToggleGrayscale(false);
+        }
+        else
+        {
+            _btnStaffOperate.interactable = false;
+            _btnStaffOperate.image.ToggleGrayscale(true);
+            _operateTypeText.color = new Color(33f / 255, 33f / 255, 33f / 255);
             GameplayUnlockConfig gameplayUnlockConfig =
                 GameBase.Singleton<ConfigProvider>.Instance.Tables.GameplayUnlockTable.Get(GameplayFeatureType.StaffTraining);
             // Uses the neighborhood level below the configured one, except at 1 or lower. Example:
@@ -1563,12 +1566,6 @@ public class FacilityUpgradeView : UIView
                 GameBase.Singleton<ConfigProvider>.Instance.Tables.NeighborhoodUnlockLevelRewardTable.Get(level,
                     gameplayUnlockConfig.MapId);
             _conditionText.text = ModuleLocator.Localization.GetString("9000036", unlockLevel.UpgradeRequire);
-        }
-        else
-        {
-            _btnStaffOperate.interactable = false;
-            _btnStaffOperate.image.ToggleGrayscale(true);
-            _operateTypeText.color = new Color(33f / 255, 33f / 255, 33f / 255);
             _conditionText.enabled = true;
         }
 
