@@ -129,8 +129,8 @@ public class GuideDialogueView : UIView
     /// <param name="quadrantIndex">第几象限气泡框</param>
     private void SetDialogueWidgetStyle(int quadrantIndex)
     {
-        // The icon style runs after the position style and sets the same bubble scale again, so
-        // the vertical flip from quadrants 3 and 4 is overwritten.
+        // The icon style runs after the position style and sets only the horizontal bubble scale,
+        // so the vertical flip from quadrants 3 and 4 is kept.
         SetDialoguePositionStyle(quadrantIndex);
         SetDialogueWidgetIconStyle(quadrantIndex);
     }
@@ -166,12 +166,12 @@ public class GuideDialogueView : UIView
             case 1:
             case 4:
                 _rectIcon.transform.SetAsFirstSibling();
-                _imgTextBg.transform.localScale = new Vector3(1, 1, 1);
+                _imgTextBg.transform.localScale = new Vector3(1, _imgTextBg.transform.localScale.y, 1);
                 break;
             case 2:
             case 3:
                 _rectIcon.transform.SetAsLastSibling();
-                _imgTextBg.transform.localScale = new Vector3(-1, 1, 1);
+                _imgTextBg.transform.localScale = new Vector3(-1, _imgTextBg.transform.localScale.y, 1);
                 break;
         }
     }
