@@ -92,9 +92,9 @@ internal class GuideFunctionView : UIView
                     new Vector3(GetTextBgOffset(_imgTextBGOffsetType), _rectArrow.localPosition.y - _rectArrow.sizeDelta.y / 2, 0);
                 break;
             case 3:
-                // Style 3 does not set the arrow scale, so it keeps the mirroring from the last
-                // style used.
+                // Style 3 uses the arrow scale without mirroring.
                 _rectArrow.pivot = new Vector2(0, 0);
+                _imgGuideArror.transform.localScale = Vector3.one;
                 _rectArrow.position = targetTransform.position;
                 _rectArrow.localPosition += new Vector3(0, targetTransform.sizeDelta.y / 2);
                 _imgTextBG.rectTransform.pivot = new Vector2(0, 0.5f);
