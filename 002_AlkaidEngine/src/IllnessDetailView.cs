@@ -219,7 +219,8 @@ public class IllnessDetailView : UIView
     /// </summary>
     private void RefreshDTStepWidget()
     {
-        // _dtStepCount is never reset here, so a second refresh continues from the previous count.
+        // _dtStepCount is reset here, so each refresh fills slots from the first widget.
+        _dtStepCount = 0;
         CreatDTStepWidget(_illness.Config.PhysicalExamMethod);
         CreatDTStepWidget(_illness.Config.MedicalTestMethod);
         CreatDTStepWidget(_illness.Config.MedicalTreatmentMethod);
@@ -237,6 +238,8 @@ public class IllnessDetailView : UIView
 
     private void SetDTStepInfo(int index, GameConfig.ZoneFunctionType function)
     {
+        _dtStepWidgets[index].gameObject.SetActive(true);
+        _dtStepWidgets[index].OptenArrow();
         _dtStepWidgets[index].SetData(index, function);
     }
 
