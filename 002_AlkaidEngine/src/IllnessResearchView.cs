@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using AlkaidEngine;
 using GameConfig;
 using GameProto;
@@ -16,6 +17,7 @@ public class IllnessResearchView : UIView
     private Button _btnTaptoClose;
     private CurrencyWidget _currencyWidget;
     private IlllnessCatalogue[] _illlnessCatalogues = new IlllnessCatalogue[5];
+    private readonly Dictionary<Illness, IllnessResearchItemWidget> _illnessItemWidgets = new Dictionary<Illness, IllnessResearchItemWidget>();
     
     
     /// <summary>
@@ -40,7 +42,7 @@ public class IllnessResearchView : UIView
 
     public override void RegisterEvent()
     {
-        GameEvent.AddEventListener(RDEvent.OnIllnessUnlock, OnRefreshCatalogue);
+        AddUIEvent<int>(RDEvent.OnIllnessUnlock, illnessId => OnRefreshCatalogue());
     }
 
     private void OnRefreshCatalogue()
@@ -53,12 +55,16 @@ public class IllnessResearchView : UIView
                
             _illlnessCatalogues[i].TextCureCount.text = "Total Cure " + curedCount.ToString();
         }
-        // A fresh tile is created for every disease on each refresh, both on open and on every
-        // unlock event.
+        // A tile is created once per disease and reused on later refreshes, both on open and on
+        // every unlock event.
         foreach (var illness in GameSystemLocator.IllnessSystem.IllnessesList)
         {
-            var illnessResearchItemWidget =
-                CreateWidgetByPath<IllnessResearchItemWidget>(GetWidgetRoot(illness), "UP_IllnessResearchItemWidget");
+            if (!_illnessItemWidgets.TryGetValue(illness, out var illnessResearchItemWidget))
+            {
+                illnessResearchItemWidget =
+                    CreateWidgetByPath<IllnessResearchItemWidget>(GetWidgetRoot(illness), "UP_IllnessResearchItemWidget");
+                _illnessItemWidgets[illness] = illnessResearchItemWidget;
+            }
             illnessResearchItemWidget.Illness = illness;
         }
     }
