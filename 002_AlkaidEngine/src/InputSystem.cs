@@ -161,6 +161,16 @@ public class InputSystem : GameSystem
     private void OnRegainControl()
     {
         _canProcessInput = true;
+        if (!Input.GetMouseButton(MOUSE_LEFT_BUTTON))
+        {
+            if (_isDraging)
+            {
+                GameEvent.Send(InputEvent.OnMouseMoveEnd);
+            }
+
+            _isDraging = false;
+            _isMousePressed = false;
+        }
         Log.Info($"OnRegainControl.....");
     }
 }

@@ -100,6 +100,11 @@ namespace UnityEngine
             throw new ArgumentOutOfRangeException(nameof(index), "Index out of bounds: there are no touches.");
         }
 
+        public static bool GetMouseButton(int button)
+        {
+            return false;
+        }
+
         public static bool GetMouseButtonDown(int button)
         {
             return false;
