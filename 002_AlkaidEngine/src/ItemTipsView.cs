@@ -117,16 +117,17 @@ public class ItemTipsView : UIView
                     // text is hidden.
                     if(facilityUpgradeViewParams.FunctionType == ZoneFunctionType.Consumable) {
                         _textCount.text = facilityUpgradeViewParams.Count.ToString();
+                        _textCount.enabled = true;
 
                     } else {
-                        // Texts are disabled but never enabled again in this view, so a reused
-                        // instance keeps them hidden after a later refresh.
+                        // Texts are disabled here and enabled again when a later refresh shows them.
                         _textCount.enabled = false;
                     }
 
                     if (facilityUpgradeViewParams.Locked) {
                         // UnlockLevel is shown plus one, so a value of 2 reads "rank 3 to unlock".
                         _textUnlockCondition.text = $"{facilityUpgradeViewParams.ZoneName} rank {facilityUpgradeViewParams.UnlockLevel + 1} to unlock";
+                        _textUnlockCondition.enabled = true;
                     } else {
                         _textUnlockCondition.enabled = false;
                     }
@@ -138,6 +139,7 @@ public class ItemTipsView : UIView
                     _textUnlockCondition.enabled = false;
                     if(hospitalViewParams.LevelupUnlockInfo == null) {
                         _textCount.text = hospitalViewParams.Count.ToString();
+                        _textCount.enabled = true;
                     } else {
                         _textCount.enabled = false;
                     }
