@@ -86,11 +86,14 @@ public class LevelInfoWidget : UIWidget
 
     private void RefreshWhenLevelUnlocked(int levelID, LevelData levelData)
     {
-        // The connecting line is hidden when the following level has no player data. Nothing here
-        // turns it back on.
+        _imgBackground.ToggleGrayscale(false);
+        _imgRPIcon.enabled = true;
+        _textRPGenerate.enabled = true;
+
+        // The connecting line is hidden when the following level has no player data, and shown
+        // otherwise.
         LevelData nextLevel = GameSystemLocator.PlayerSystem.GetLevelByID(levelID + 1);
-        if (nextLevel == null)
-            _imgLine.enabled = false;
+        _imgLine.enabled = nextLevel != null;
 
         NeighborhoodUnlockLevelRewardConfig levelRewardConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.NeighborhoodUnlockLevelRewardTable.Get(levelData.NeighborhoodUnlockLevel, levelID);
 
