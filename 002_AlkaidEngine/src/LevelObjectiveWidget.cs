@@ -27,6 +27,13 @@ public class LevelObjectiveWidget : UIWidget
        
     }
 
+    public override void OnDestroy()
+    {
+        GameEvent.RemoveEventListener<Patient>(PatientEvent.OnPatientCure, OnPatientCure);
+        GameEvent.RemoveEventListener<Patient>(HospitalEvent.OnPositiveAppraisalAdd, OnPositiveAppraisalAdd);
+        base.OnDestroy();
+    }
+
     public override void OnRefresh()
     {
         RefreshProgress();
