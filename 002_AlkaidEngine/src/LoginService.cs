@@ -188,9 +188,23 @@ public class LoginService
         if (result.IsSuccess)
         {
             Log.Info($"获取远端存档数据成功");
-            RecoverFromJson(result.Data);
-            // The local version is raised even if writing the save failed, since that failure is
-            // only logged inside RecoverFromJson.
+            try
+            {
+                RecoverFromJson(result.Data);
+            }
+            catch (Exception)
+            {
+                var retryMessage = ModuleLocator.Localization.GetString("9400002");
+                ModuleLocator.UI.ShowMessageBox(MsgBoxStyle.OnlyYes,
+                    retryMessage,
+                    yesAction: () =>
+                    {
+                        LoadLoadUserData().Forget();
+                    });
+                return;
+            }
+            // The local version is raised only after RecoverFromJson completed without an
+            // exception.
             PlayerPrefs.SetInt("GameDataVersion", _remoteGameDataVersion);
             EnterGame().Forget();
         }
@@ -286,6 +300,7 @@ public class LoginService
         catch (Exception exception)
         {
             Log.Warning("Load settings failure with exception '{0}'.", exception);
+            throw;
         }
     }
 }
