@@ -85,10 +85,10 @@ class LoginView : UIView
     private void OnLoadingProgress(float progress)
     {
         _sliderProgress.value = progress;
-        // Every progress tick hides the step text, the slider and the user id. The value set just
-        // above is never visible while the slider is hidden.
+        // Every progress tick hides the step text and the user id and shows the slider, so the
+        // value set just above is visible.
         _textLoginStep.gameObject.SetActive(false, ref _textLoginStepVisible);
-        _sliderProgress.gameObject.SetActive(false, ref _sliderProgressVisible);
+        _sliderProgress.gameObject.SetActive(true, ref _sliderProgressVisible);
         _textUserId.gameObject.SetActive(false, ref _textUserIdVisible);
         if (progress >= 1f)
         {
