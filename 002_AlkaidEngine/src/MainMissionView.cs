@@ -191,6 +191,8 @@ public class MainMissionView : UIView
             return;
         }
 
+        missionItem._availableNode.SetActive(true);
+
         // Only the first reward is shown, so every mission config needs at least one entry in
         // Rewards.
         ItemRewardInfo itemRewardInfo = missionConfig.Rewards[0];
