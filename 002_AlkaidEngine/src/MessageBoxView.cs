@@ -37,9 +37,12 @@ class MessageBoxView : UIView
         // action may be null.
         if ((MsgBoxStyle)userDatas[0] == MsgBoxStyle.OnlyYes)
         {
-            // No is only ever hidden, never shown again, so a reused box opened later in a
-            // two-button style would still lack it.
+            // No is hidden here and shown again for any other style, since the box may be reused.
             _btnNo.gameObject.SetActive(false);
+        }
+        else
+        {
+            _btnNo.gameObject.SetActive(true);
         }
 
         _textMessage.text = (string)userDatas[1];
