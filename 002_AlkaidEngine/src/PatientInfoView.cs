@@ -101,14 +101,15 @@ class PatientInfoView : UIView
     }
 
     /// <summary>
-    /// Cells from dtStepCount up are hidden and never shown again here, so reusing this view for a
-    /// patient with more steps leaves them hidden.
+    /// Cells below dtStepCount are shown with their arrows and cells from dtStepCount up are hidden,
+    /// so the view can be reused for a patient with more steps.
     /// </summary>
     private void DisableUnusedDTStepWidgets(int dtStepCount)
     {
-        for (int i = dtStepCount; i < 9; i++)
+        for (int i = 0; i < 9; i++)
         {
-            _dtStepWidgets[i].gameObject.SetActive(false);
+            _dtStepWidgets[i].gameObject.SetActive(i < dtStepCount);
+            _dtStepWidgets[i].OptenArrow();
         }
     }
 }
