@@ -300,8 +300,7 @@ public class PatientMainTipsView : UIView
     }
     
     /// <summary>
-    /// The damage rows use _illness, which still holds the disease given on open, so they can lag
-    /// behind the tab chosen here.
+    /// The damage rows use _illness, so it is set to the disease of the tab chosen here.
     /// </summary>
     private void OnSelectLabel(Illness illness,bool state)
     {
@@ -309,6 +308,7 @@ public class PatientMainTipsView : UIView
         {
             _patientList[i].OnLabelSelect(illness);
         }
+        _illness = illness;
         RefreshIllnessInfo(illness,state);
         RefreshDTStepWidget(illness);
         // Rebuilds every tab, since the hospital level may have changed since they were last
