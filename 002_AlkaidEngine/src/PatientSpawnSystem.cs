@@ -265,9 +265,9 @@ public class PatientSpawnSystem : GameSystem
         }
 
         var tables = GameBase.Singleton<ConfigProvider>.Instance.Tables;
-        // The previous config is always read for map 1, whatever the current map is.
+        // The previous config is read for the current map.
         var old = tables.NeighborhoodUnlockLevelRewardTable.Get(GameSystemLocator.PlayerSystem.NeighborhoodUnlockLevel - 1,
-            1);
+            GameSystemLocator.PlayerSystem.CurMapID);
         var newer = _neighborhoodUnlockLevelRewardConfig;
         // The diff is sorted with negatives first, so removals free points before additions claim
         // them.
