@@ -249,6 +249,7 @@ public class PatientSystem : GameSystem
             _illnessWidgets.Remove(illness.ID);
             _pendingTipsPatients.Remove(illness.ID);
             _allWidgets.Remove(widget);
+            _followedWidgetPatientSet.RemoveWhere(p => p.IllnessID == illness.ID);
         }
     }
 
