@@ -161,9 +161,20 @@ internal class SDKProvider
             await UniTask.WaitForSeconds(_GetProductListTryTimes * _GetProductListTryTimes);
         }
         
-        // This method never increments the counter, so the retry limit and backoff only advance if
-        // something else updates it.
-        PlatformManager.GetInstance.GetProductList(productIds, GetProductListResult);
+        // Each attempt increments the counter, so the retry limit and backoff advance per failure.
+        _GetProductListTryTimes++;
+        PlatformManager.GetInstance.GetProductList(productIds, result =>
+        {
+            GetProductListResult(result);
+            if (result.IsSuccess)
+            {
+                _GetProductListTryTimes = 0;
+            }
+            else
+            {
+                GetProductListWithRetry(productIds).Forget();
+            }
+        });
     }
 
     void GetProductListResult(PayManager.PurchaseProductListResult result)
