@@ -333,7 +333,7 @@ public class SaveDataSystem : GameSystem
     
     /// <summary>
     /// Replaces local data with cloud data and overwrites the local file at once. An empty string
-    /// starts a fresh player but does not run BuildSaveData, so no map is created here.
+    /// starts a fresh player and runs BuildSaveData, so the first map is created here.
     /// </summary>
     public bool LoadFromJson(string json)
     {
@@ -348,6 +348,7 @@ public class SaveDataSystem : GameSystem
             {
                 Log.Warning("来自远端的存档数据为空, 初始化为新存档");
                 _curData = new PlayerSaveData();
+                _curData.BuildSaveData();
                 _curData.FillInitSaveData();
             }
             SaveImmediately();
