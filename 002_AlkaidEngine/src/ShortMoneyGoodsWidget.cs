@@ -64,12 +64,16 @@ public partial class ShortMoneyGoodsWidget : UIWidget
 
     private void OnGoodsAdd(int goodsId, int count)
     {
-        // Only a change to item 2 can change affordability, so other item changes do not trigger a
-        // redraw.
+        // Only a change to item 2 can change affordability, and a change to this tile's own item
+        // changes its count and face, so other item changes do not trigger a redraw.
         if (goodsId == 2)
         {
             RefreshGoods();
             OnRefreshBuyBtn();
+        }
+        else if (goodsId == _itemID)
+        {
+            RefreshGoods();
         }
     }
 
