@@ -140,6 +140,9 @@ public class SkillResearchSystem : GameSystem
     public override void OnStart()
     {
         _saveData = GameSystemLocator.SaveDataSystem.CurData;
+        _skillDictionary.Clear();
+        _allSkills.Clear();
+        _allResearchTasks.Clear();
         BuildSkill();
         InitResearchTask();
     }
