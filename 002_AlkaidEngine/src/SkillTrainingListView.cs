@@ -86,6 +86,10 @@ public class SkillTrainingListView : UIView
     private void FillSkillItemWidget(GameObject rootItem, GameObject widgetRoot, SkillType skillType, Staff staff)
     {
         var skillList = GameSystemLocator.SkillResearchSystem.GetSkillListByType(skillType);
+        for (var c = widgetRoot.transform.childCount - 1; c >= 0; c--)
+        {
+            UnityEngine.Object.Destroy(widgetRoot.transform.GetChild(c).gameObject);
+        }
         // Unlike the research view there is no null check, so a null list here throws.
         if (skillList.Count == 0)
         {
@@ -108,9 +112,6 @@ public class SkillTrainingListView : UIView
         }
 
         // A category with skills but none learnable is hidden too, so empty sections never show.
-        if (isSkillInUp == false)
-        {
-            rootItem.gameObject.SetActive(false);
-        }
+        rootItem.gameObject.SetActive(isSkillInUp);
     }
 }
