@@ -67,13 +67,20 @@ public class SpeedupBuildZoneView : UIView
         // Remaining time is captured once on refresh and then counted down locally with frame
         // deltas, not re-read from the clock each frame.
         _remainSeconds = (int)(_endTime - TimeUtil.GetCurrentTimestampInSeconds());
+        _cumulativeTime = 0;
         if(_zone.ZoneInstConfig.Rootdistrict)
         {
+            _goSubZoneRoot.SetActive(true);
             // Shows at most five sub-zone icons even when the config lists more.
             for(int i = 0; i < _zone.ZoneInstConfig.SubZoneInfos.Count && i < _subZoneIcons.Length; ++i)
             {
                 ZoneBaseInfoConfig config   = Singleton<ConfigProvider>.Instance.Tables.ZoneBaseInfoConfigTable.Get(_zone.ZoneInstConfig.SubZoneInfos[i].ZoneBase);
                 _subZoneIcons[i].SetSprite( config.Icon);
+                _subZoneIcons[i].gameObject.SetActive(true);
+            }
+            for(int i = _zone.ZoneInstConfig.SubZoneInfos.Count; i < _subZoneIcons.Length; ++i)
+            {
+                _subZoneIcons[i].gameObject.SetActive(false);
             }
 
             _zoneDesc.enabled = false;
@@ -81,6 +88,8 @@ public class SpeedupBuildZoneView : UIView
         }
         else
         {
+            _zoneDesc.enabled = true;
+            _zoneTypeIcon.enabled = true;
             _zoneTypeIcon.SetSprite(_zone.ZoneBaseInfo.Icon);
             _zoneDesc.SetLocalizeText(_zone.ZoneBaseInfo.Desc);
             _goSubZoneRoot.SetActive(false);
