@@ -287,9 +287,9 @@ public class Staff : Actor
 
     public int GetPromoteCost()
     {
-        // Rounds PromoteCost to the nearest PromoteFix with integer division, so PromoteFix must
+        // Rounds PromoteCost to the nearest PromoteFix, so PromoteFix must
         // not be zero.
-        var cost = (int)(TrainingConfig.PromoteCost / TrainingConfig.PromoteFix + 0.5) * TrainingConfig.PromoteFix;
+        var cost = (int)((float)TrainingConfig.PromoteCost / TrainingConfig.PromoteFix + 0.5) * TrainingConfig.PromoteFix;
         var mapConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.MapConfigTable.Get(GameSystemLocator.PlayerSystem.CurMapID);
         if (mapConfig.PromoteCostItem == 1)
         {
