@@ -153,7 +153,10 @@ public class StaffRecruitmentSystem : GameSystem
         if (purplePity)
         {
             var info = GetPityCandidateInfo(list, RankType.Purple);
-            info.Rank = 2;
+            if (info != null)
+            {
+                info.Rank = 2;
+            }
         }
         
         if (orangePity)
