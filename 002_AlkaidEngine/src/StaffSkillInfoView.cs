@@ -293,6 +293,7 @@ public class StaffSkillInfoView : UIView
         _imgCurrency.SetSprite(consumeConfig.Icon);
 
         _currencyWidget.OnRefresh();
+        _btnResearch.gameObject.SetActive(true);
         SetSkillBaseInfo();
 
         if (_trainingStaff != null)
@@ -379,6 +380,7 @@ public class StaffSkillInfoView : UIView
         // Assumes a locked skill always has a prerequisite skill config to name.
         SkillConfig preSkillConfig = _skill.GetPreSkillConfig();
         _textWarning.text = ModuleLocator.Localization.GetString("9000106", preSkillConfig.Name.Localize()); //需要完成 “{0}”
+        _textWarning.gameObject.SetActive(true);
     }
 
     private void RefreshUIWhenSkillCanUnlock()
@@ -397,6 +399,7 @@ public class StaffSkillInfoView : UIView
             _goProgressBg.SetActive(true);
             _uiOperateType = SkillUIOperateType.ResearchSpeedUp;
             _goResearch.SetActive(false);
+            _btnGo.gameObject.SetActive(true);
         }
         else
         {
@@ -406,6 +409,7 @@ public class StaffSkillInfoView : UIView
             _uiOperateType = SkillUIOperateType.Research;
 
             _btnGo.gameObject.SetActive(false);
+            _goResearch.SetActive(true);
             _textCostValue.text = _skill.Config.UnlockCost.ToString();
             SetCurrencyColor(4, _skill.Config.UnlockCost); //STAR跟研究点是同一个资源
         }
@@ -415,6 +419,8 @@ public class StaffSkillInfoView : UIView
     {
         _imgIcon.ToggleGrayscale(false);
         _textWarning.gameObject.SetActive(false);
+        _imgLevelFlag.enabled = true;
+        _textLevel.enabled = true;
         _textLevel.text = $"Lv{_skill.Level} <color=green>+1</color>";
         (bool hasRef, float time) = GameSystemLocator.SkillResearchSystem.GetResearchTaskState(_skill.ID);
         if (hasRef)
@@ -466,6 +472,8 @@ public class StaffSkillInfoView : UIView
     {
         // The level badge reads "Max" and every action and progress element is hidden.
         _textLevel.text = "Max";
+        _imgLevelFlag.enabled = true;
+        _textLevel.enabled = true;
         _btnGo.gameObject.SetActive(false);
         _btnResearch.gameObject.SetActive(false);
         _goResearch.gameObject.SetActive(false);
@@ -499,7 +507,7 @@ public class StaffSkillInfoView : UIView
             _uiOperateType = SkillUIOperateType.TrainingSpeedUp;
             _goResearch.gameObject.SetActive(false);
             _goProgressBg.SetActive(true);
-            _btnGo.gameObject.SetActive(false);
+            _btnGo.gameObject.SetActive(true);
             _textGo.text = ModuleLocator.Localization.GetString("9000105"); //加速
             // Item3 of the learning-task state is used as the seconds remaining.
             _remainTime = GameSystemLocator.StaffTrainingSystem.GetLearningTaskState(_trainingStaff, _skill).Item3;
@@ -509,6 +517,7 @@ public class StaffSkillInfoView : UIView
             _goProgressBg.SetActive(false);
             _btnGo.gameObject.SetActive(false);
             _uiOperateType = SkillUIOperateType.Training;
+            _goResearch.SetActive(true);
             _textOpTitle.text = ModuleLocator.Localization.GetString("9000104"); //训练
             _textCostValue.text = _skill.Config.TrainingCost.ToString();
             SetCurrencyColor(1, _skill.Config.TrainingCost); //训练消耗金币
