@@ -67,14 +67,21 @@ public class WorldMapView : UIView
         RefreshResearchPoints();
         RefreshCarPosition();
 
+        // A single reused CanvasGroup blocks clicks on level nodes while the car drives.
+        SetDirectMoveLock(_changeMapDirectly);
         if (_changeMapDirectly)
         {
-            _currencyWidget.rectTransform.gameObject.SetActive(false);
-            // This adds a new CanvasGroup on every such refresh. It blocks clicks on level nodes
-            // while the car drives.
-            _goLevelWidgetRoot.AddComponent<CanvasGroup>().interactable = false;
             MoveToNextMapDirectly().Forget();
         }
+    }
+
+    private void SetDirectMoveLock(bool locked)
+    {
+        _currencyWidget.rectTransform.gameObject.SetActive(!locked);
+        CanvasGroup canvasGroup = _goLevelWidgetRoot.GetComponent<CanvasGroup>();
+        if (canvasGroup == null)
+            canvasGroup = _goLevelWidgetRoot.AddComponent<CanvasGroup>();
+        canvasGroup.interactable = !locked;
     }
 
     private void RefreshLevelInfo()
@@ -153,11 +160,14 @@ public class WorldMapView : UIView
     private async UniTaskVoid MoveToNextMapDirectly()
     {
         // If the next map has no unlocked widget, nothing moves and the view stays open with input
-        // blocked.
+        // restored.
         int nextMapID = GameSystemLocator.PlayerSystem.CurMapID + 1;
         LevelInfoWidget targetLevelInfoWidget = GetTargetLevelInfoWidget(nextMapID);
         if (targetLevelInfoWidget == null)
+        {
+            SetDirectMoveLock(false);
             return;
+        }
 
         // Waits 100 ms before the car starts to move.
         await UniTask.Delay((int)(100f));
