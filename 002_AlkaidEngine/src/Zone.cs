@@ -497,7 +497,7 @@ public class Zone : IComparable<Zone>
         float mapCostMultiple = UnityEngine.Mathf.Pow(consumeConfig.Level, mapConfig.ZoneUnlockPriceMultiple + multipleBase) / UnityEngine.Mathf.Pow(consumeConfig.Level, multipleBase);
         // The price is rounded to the nearest multiple of ConsumptionFix before the currency
         // multiplier; 1230 with a fix of 100 becomes 1200.
-        int cost = (int)((consumeConfig.Consumption * mapConfig.PriceExponent * mapCostMultiple/ consumeConfig.ConsumptionFix + 0.5) * consumeConfig.ConsumptionFix * GameSystemUtils.CurrencyMultiplier);
+        int cost = (int)((int)(consumeConfig.Consumption * mapConfig.PriceExponent * mapCostMultiple/ consumeConfig.ConsumptionFix + 0.5) * consumeConfig.ConsumptionFix * GameSystemUtils.CurrencyMultiplier);
         
         return cost;
     }
@@ -2191,13 +2191,15 @@ public class Zone : IComparable<Zone>
         
         // 更新PendingDTPatientList
         var index = PendingDTPatientList.FindIndex(item => item.PatientObj == patient);
+        var pendingFunctionType = patient.ActionFunction;
         if (index != -1)
         {
+            pendingFunctionType = PendingDTPatientList[index].FunctionType;
             PendingDTPatientList.RemoveAt(index);
         }
         
         // 更新PendingDTPatientDic
-        PendingDTPatientDic.TryGetValue(patient.ActionFunction, out var list);
+        PendingDTPatientDic.TryGetValue(pendingFunctionType, out var list);
         if (list != null)
         {
             index = list.FindIndex(item => item.PatientObj == patient);
