@@ -20,6 +20,7 @@ public class ZoneBuildingHUD : IMemory
     private long _endTime; // 结束时间的时间戳（单位：秒）
     private int _remainSeconds;
     private float _accumulateTime;
+    private int _version;
 
     public void Init(Zone zone)
     {
@@ -33,7 +34,14 @@ public class ZoneBuildingHUD : IMemory
     {
         Transform uianchor = _zone.SceneRoot.transform.Find("UiAnchor");
         
-        _root = await ModuleLocator.Resource.LoadGameObjectAsync("UP_ZoneBuildingView");
+        int version = _version;
+        var root = await ModuleLocator.Resource.LoadGameObjectAsync("UP_ZoneBuildingView");
+        if (version != _version)
+        {
+            GameObject.Destroy(root);
+            return;
+        }
+        _root = root;
 
         if (uianchor != null)
         {
@@ -137,6 +145,7 @@ public class ZoneBuildingHUD : IMemory
     {
         // Listener removal comes first so no further update runs against a destroyed root.
         MonoEventDriver.RemoveUpdateListener(OnUpdate);
+        _version++;
 
         if (_root != null)
         {
