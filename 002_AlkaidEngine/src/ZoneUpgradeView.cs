@@ -50,6 +50,7 @@ public class ZoneUpgradeView : UIView
             // Each branch toggles the parts it hides and shows, because the same widget is reused
             // across refreshes.
             _itemWidget.Background.enabled = false;
+            _itemWidget.ItemName.enabled = true;
             _itemWidget.ItemName.text = function.Name.Localize();
             _itemWidget.Icon.SetSprite(function.Icon);
             _itemWidget.Count.enabled = false;
@@ -60,6 +61,7 @@ public class ZoneUpgradeView : UIView
             // row.
             var itemConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get(3);
             _textRewardType.text = "Reward";
+            _itemWidget.Count.enabled = true;
             _itemWidget.Count.text = $"{levelConfig.Reputation}";
             _itemWidget.ItemName.enabled = false;
             _itemWidget.Background.enabled = true;
