@@ -25,12 +25,16 @@ public class ZoneWarnTipWidget : UIWidget
 
     public override void RegisterEvent()
     {
-        // Any RemoveWarning event hides this badge, whatever zone id it carries.
+        // A RemoveWarning event hides this badge only when it carries this badge's zone id.
         AddUIEvent<int>(ZoneEvent.RemoveWarning, CloseWarm);
     }
 
     void CloseWarm(int id)
     {
+        if (id != _zoneId)
+        {
+            return;
+        }
         this.gameObject.SetActive(false);
     }
 
