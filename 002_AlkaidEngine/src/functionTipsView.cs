@@ -179,6 +179,7 @@ public class FunctionTipsView : UIView
         _goHeadsup.SetActive(false);
         if (param.FunctionConfig.CureIllnessList.Count > 0)
         {
+            _goNecessaryIllness.gameObject.SetActive(true);
             SetIllnessList(param.FunctionConfig);
         }
         else
@@ -239,7 +240,7 @@ public class FunctionTipsView : UIView
         else
         {
             // With a zone passed, unlocked zones show facility state and attributes; locked ones
-            // only show the zone name and icon.
+            // show the zone panel with its name, icon and build button.
             if (_zone.IsUnlocked())
             {
                 _goRequireZone.gameObject.SetActive(false);
@@ -255,12 +256,14 @@ public class FunctionTipsView : UIView
                 bool isActive = _zone.FunctionTypes.Contains(param.FunctionConfig.Id);
                 _goRequireFacilities.gameObject.SetActive(isActive);
                 SetFacilityStateList(_zone, param.FunctionConfig.Id);
+                _goAttribute.gameObject.SetActive(true);
                 SetupAttribute();
             }
             else
             {
                 _goRequireFacilities.gameObject.SetActive(false);
-                SetZoneNameAndIcon(_zone);
+                _goRequireZone.gameObject.SetActive(true);
+                RefreshZoneInfoTipView(_zone, param.FunctionConfig);
             }
         }
     }
@@ -331,6 +334,7 @@ public class FunctionTipsView : UIView
                 var illnessConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.IllnessTable.Get(functionTypeConfig.CureIllnessList[i]);
                 if (ISIllnessInCurMap(illnessConfig))
                 {
+                    _btnIllnessIcons[x_index].gameObject.SetActive(true);
                     _btnIllnessIcons[x_index].image.SetSprite(illnessConfig.Icon);
                     // Listeners are added on each refresh and never removed, so repeated refreshes
                     // stack handlers on the same button.
@@ -339,6 +343,10 @@ public class FunctionTipsView : UIView
                     x_index++;
                 }
             }
+        }
+        else
+        {
+            _textAllIllness.gameObject.SetActive(true);
         }
 
         // Hides every slot past the last filled one, including all six when none matched.
@@ -382,6 +390,7 @@ public class FunctionTipsView : UIView
             var facility = zone.GetFacilityByID(_facilityMetaNodes[index]._facilityInstanceID);
             if (facility != null)
             {
+                _facilityIconItems[index].Icon.gameObject.SetActive(true);
                 _facilityIconItems[index].Icon.SetSprite(facility.FacilityBaseInfoConfig.Icon);
                 bool isBuilt = facility.HasBuilt();
 
@@ -402,11 +411,14 @@ public class FunctionTipsView : UIView
             _facilityIconItems[index].Icon.gameObject.SetActive(false);
         }
 
-        // The build button is only hidden here and never re-shown, so it relies on its initial
-        // state in the prefab.
+        // The build button is shown only while some facility is unbuilt.
         if (!isShowBtn)
         {
             _btnBuildFacility.gameObject.SetActive(false);
+        }
+        else
+        {
+            _btnBuildFacility.gameObject.SetActive(true);
         }
     }
 
