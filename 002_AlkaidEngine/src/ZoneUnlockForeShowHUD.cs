@@ -12,6 +12,7 @@ using UnityEngine.UI;
 public class ZoneUnlockForeShowHUD : IMemory
 {
     public GameObject _root;
+    private int _version;
 
     public void Init(Zone zone)
     {
@@ -22,7 +23,14 @@ public class ZoneUnlockForeShowHUD : IMemory
     {
         Transform uianchor = zone.SceneRoot.transform.Find("UiAnchor");
         
-        _root = await ModuleLocator.Resource.LoadGameObjectAsync("UP_BuildForeshowView");
+        int version = _version;
+        var root = await ModuleLocator.Resource.LoadGameObjectAsync("UP_BuildForeshowView");
+        if (version != _version)
+        {
+            GameObject.Destroy(root);
+            return;
+        }
+        _root = root;
         
         if (uianchor != null)
         {
@@ -86,10 +94,10 @@ public class ZoneUnlockForeShowHUD : IMemory
 
     public void Destroy()
     {
+        // A load still running sees the new version and destroys the object it made.
+        _version++;
         if (_root != null)
         {
-            // If the load has not finished, _root is still null and the object created later is
-            // not destroyed here.
             GameObject.Destroy(_root);
         }
         MemoryPool.Release(this);
