@@ -57,8 +57,8 @@ public class SettingView : UIView
     public override void RegisterEvent()
     {
         // Both result types use the same event id, so both handlers below are subscribed to it.
-        GameEvent.AddEventListener<BindResult>(AppEvent.BindThirdResult, OnBindThirdIDResult);
-        GameEvent.AddEventListener<BindChangeResult>(AppEvent.BindThirdResult, OnBindThirdIDResult);
+        AddUIEvent<BindResult>(AppEvent.BindThirdResult, OnBindThirdIDResult);
+        AddUIEvent<BindChangeResult>(AppEvent.BindThirdResult, OnBindThirdIDResult);
     }
 
     public override void OnRefresh()
