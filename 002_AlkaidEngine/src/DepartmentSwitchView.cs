@@ -149,7 +149,7 @@ public class DepartmentSwitchView : UIView
 
     public override void RegisterEvent()
     {
-        GameEvent.AddEventListener<int>(HospitalEvent.OnWillChangeMap, OnWillChangeMap);
+        AddUIEvent<int>(HospitalEvent.OnWillChangeMap, OnWillChangeMap);
     }
 
     #endregion
