@@ -282,6 +282,7 @@ public class LoginService
             {
                 Log.Warning("来自远端的存档数据为空, 初始化为新存档");
                 playerSaveData = new PlayerSaveData();
+                playerSaveData.BuildSaveData();
                 playerSaveData.FillInitSaveData();
             }
 
