@@ -302,9 +302,9 @@ public class StaffRecruitmentSystem : GameSystem
         // computed below.
         var costInfo = staff.Owner.GetRecruitmentCost(staff.StaffType);
         var map = GameBase.Singleton<ConfigProvider>.Instance.Tables.MapConfigTable.Get(GameSystemLocator.PlayerSystem.CurMapID);
-        // Worked example: RecruitCost 100, PriceExponent 2, CurrencyMultiple 1 gives (100*2/10 +
-        // 0.5)*10*1 = 205, truncated to an int.
-        var costCount = (int)(
+        // Worked example: RecruitCost 100, PriceExponent 2, CurrencyMultiple 1 gives (int)(100*2/10 +
+        // 0.5)*10*1 = 200, the price rounded to the nearest 10 as the candidate card shows it.
+        var costCount = (int)((int)
             (GameBase.Singleton<ConfigProvider>.Instance.Tables.StaffTypeInfoTable.Get(staff.StaffType).RecruitCost[(RankType)info.Rank]* map.PriceExponent / 10f+0.5)*10* map.CurrencyMultiple);
         if (!HasEnoughItem(1, costCount))
         {
