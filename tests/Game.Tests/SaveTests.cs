@@ -73,6 +73,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnUnreadableSaveInTheStoreIsAskedForAgainNotCountedAsDownloaded()
+        {
+            var dir = PlayerRun.NewDataDir();
+            PlayerRun.Run(dir, "wait 310", "quit");
+            File.WriteAllText(StoreFile(dir, ".data"), "{ not json");
+            File.WriteAllText(StoreFile(dir, ".version"), "5");
+            int version = (int)Prefs(dir)["GameDataVersion"];
+
+            var output = PlayerRun.Run(dir, "wait 10", "ui", "quit");
+
+            Assert.Contains("[UP_MessageBoxView]\n  Network error. Retrying...", StartTests.Block(output, "ui"));
+            Assert.DoesNotContain("[UP_GameMainView]", StartTests.Block(output, "ui"));
+            Assert.Equal(version, (int)Prefs(dir)["GameDataVersion"]);
+        }
+
+
+        [Fact]
         public void SettingsBindAnswersNotBoundAndDeleteAccountStartsTheNextLaunchFromAnEmptySave()
         {
             var dir = PlayerRun.NewDataDir();

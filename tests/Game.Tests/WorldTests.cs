@@ -86,6 +86,7 @@ namespace Game.Tests
             var cost = zone.GetBuildCost();
             Click<BuildZoneView>("BtnBuild");
 
+            Assert.Equal(300, cost); // 300 at a fix of 10, not raised by half a step
             Assert.Equal(100000 - cost, Player.Gold);
             Assert.Equal(ZoneState.E_Building, zone.ZoneState);
             Assert.InRange(Player.GetBuildingTask()[101102] - TimeUtil.GetCurrentTimestampInSeconds(), 59, 60);
@@ -187,9 +188,10 @@ namespace Game.Tests
             Assert.DoesNotContain(candidate, offered);
             Assert.DoesNotContain(Names(), name => name.Contains("name_"));
 
+            string price = View<CandidatesView>().rectTransform.Find("img_PopupBg/StaffContent/Content/m_StaffInfo_0/m_btnHire/m_textCount").GetComponent<TextMeshProUGUI>().text;
             Click<CandidatesView>("img_PopupBg/StaffContent/Content/m_StaffInfo_0/m_btnHire");
             Assert.Null(View<CandidatesView>());
-            Assert.True(Player.Gold < 100000);
+            Assert.Equal(price, "x" + (100000 - Player.Gold));
             var saved = Player.CurLevelData.Zones[401101].StaffDatas[1];
             Assert.Equal(candidate.FirstNameID, saved.FirstNameID);
             Assert.True(Zone(401101).GetStaffByIndex(1).IsRecruited);
