@@ -335,7 +335,7 @@ public class CleanerNode : DTNode {
     /// 5000 + 5000 gives 10 / (1 + 1) = 5.
     /// </summary>
     float GetTime() {
-        return _janitorsClosetFacility.GetAttributeByType(AttributeType.AttributeType54)
+        return _janitorsClosetFacility.GetAttributeByType(AttributeType.CleanTime)
                / (1 + (_cleaner.GetAttributeByType(AttributeType.EfficiencyPercentage) +
                        _cleaner.GetAttributeByType(AttributeType.CleaningHobbyist)
                       )

@@ -95,7 +95,7 @@ namespace ProtoHelper
         
         int GetCD()
         {
-            return (int)(_dartsTarget.GetAttributeByType(AttributeType.AttributeType50));
+            return (int)(_dartsTarget.GetAttributeByType(AttributeType.DartsTime));
         }
 
         public override float GetTotalTime()

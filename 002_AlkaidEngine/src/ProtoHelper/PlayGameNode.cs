@@ -89,13 +89,13 @@ namespace ProtoHelper
         int GetStamina()
         {
             // Basis point bonus: 200 with 500 gives 200 * 1.05 = 210.
-            return (int)(_gameConsole.GetAttributeByType(AttributeType.AttributeType51)
+            return (int)(_gameConsole.GetAttributeByType(AttributeType.GameRecover)
                    * (1 + _staff.GetAttributeByType(AttributeType.GamingExpert) / 10000f));
         }
 
         int GetCD()
         {
-            return (int)(_gameConsole.GetAttributeByType(AttributeType.AttributeType52));
+            return (int)(_gameConsole.GetAttributeByType(AttributeType.GameTime));
         }
 
         public override float GetTotalTime()
