@@ -2,7 +2,7 @@ using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using UnityEngine;
 
-[AlkaidEngine.View(AlkaidEngine.UILayer.System, "UP_BlackCurtainView", sortingOrder:10)]
+[AlkaidEngine.View(AlkaidEngine.UILayer.Top, "UP_BlackCurtainView", sortingOrder:10)]
 public class BlackCurtainView : AlkaidEngine.UIView
 {
     private CanvasGroup _canvasGroup;

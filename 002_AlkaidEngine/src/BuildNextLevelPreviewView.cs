@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// 构建下一关预览视图界面
 /// 显示解锁新关卡的预览信息，包括：预计新增的诊所、可解锁的病患类型、解锁花费
 /// </summary>
-[View(UILayer.NodePopup, "UP_BuildNextLevelPreviewView", false, 10)]
+[View(UILayer.Popup, "UP_BuildNextLevelPreviewView", false, 10)]
 public class BuildNextLevelPreviewView : UIView
 {
     // 关闭界面按钮：点击任意位置可关闭界面

@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-[View((UILayer)1, "UP_BuildZoneView", true, 10)]
+[View(UILayer.Normal, "UP_BuildZoneView", true, 10)]
 public class BuildZoneView : UIView
 {
     private Zone _zone;

@@ -14,7 +14,7 @@ using Harerush.SDK.AdsManager;
 /// Lists the three candidates for one staff type, with an ad-paid refresh and a countdown to the
 /// next free refresh.
 /// </summary>
-[View(UILayer.UI, "UP_CandidatesView")]
+[View(UILayer.Normal, "UP_CandidatesView")]
 public class CandidatesView : UIView
 {
     private CurrencyWidget _currencyWidget;

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using AlkaidEngine;
 using TMPro;
 
-[View((int)(UILayer.Up), 10, isGroup: true)]
+[View((int)(UILayer.Popup), 10, isGroup: true)]
 public class DepartmentLevelRewardView : UIView
 {
     /// <summary>

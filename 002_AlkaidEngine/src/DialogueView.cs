@@ -6,7 +6,7 @@ using GameConfig;
 using UnityEngine;
 using UnityEngine.UI;
 
-[View(UILayer.Dialogue, "UP_DialogueView")]
+[View(UILayer.Top, "UP_DialogueView")]
 public class DialogueView : UIView
 {
     private ScrollRect _scrollRect;

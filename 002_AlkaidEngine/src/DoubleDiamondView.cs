@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// Popup that pays out the first reward of the MissionConfig passed as UserData, either at face
 /// value or doubled after a watched rewarded ad.
 /// </summary>
-[View(UILayer.UP, "UP_DoubleDiamondView")]
+[View(UILayer.Popup, "UP_DoubleDiamondView")]
 class DoubleDiamondView : UIView
 {
     private Button       _btnTapToClose;

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// Popup that trades diamonds for gold or soda; UserData 1 selects gold and any other int selects
 /// soda.
 /// </summary>
-[View(UILayer.BANK, "UP_ExchangeCurrencyView")]
+[View(UILayer.Popup, "UP_ExchangeCurrencyView")]
 class ExchangeCurrencyView : UIView
 {
     private ExchangeCurrencyType _curExchangeType; // 当前兑换的货币类型

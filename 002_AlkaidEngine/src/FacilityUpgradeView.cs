@@ -15,7 +15,7 @@ using Harerush.SDK;
 /// Registers the view on the middle UI layer under the prefab name "UP_FacilityUpgradeView"; the
 /// remaining two arguments are passed through as given.
 /// </summary>
-[View(UILayer.Middle, "UP_FacilityUpgradeView", true, 120)]
+[View(UILayer.Normal, "UP_FacilityUpgradeView", true, 120)]
 public class FacilityUpgradeView : UIView
 {
     private Toggle _facilityToggle;

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// 展示新解锁功能的图标、名称和描述
 /// 支持播放解锁动画效果
 /// </summary>
-[View(UILayer.BG, "UP_FeatureUnlockView", false, 10)]
+[View(UILayer.Popup, "UP_FeatureUnlockView", false, 10)]
 public class FeatureUnlockView : UIView
 {
 

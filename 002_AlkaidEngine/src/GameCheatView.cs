@@ -8,7 +8,7 @@ using Cysharp.Threading.Tasks;
 /// <summary>
 /// Developer panel that changes player data directly through the player and simulation systems.
 /// </summary>
-[AlkaidEngine.View(AlkaidEngine.UILayer.Bg, "UP_GameCheatView", blockInput: true, sortingOrder:10)]
+[AlkaidEngine.View(AlkaidEngine.UILayer.Popup, "UP_GameCheatView", blockInput: true, sortingOrder:10)]
 public class GameCheatView : AlkaidEngine.UIView
 {
     private Button _btnHospitalLevel;

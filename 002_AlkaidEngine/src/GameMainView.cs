@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-[View(UILayer.NORMAL, "UP_GameMainView", true, 10)]
+[View(UILayer.Normal, "UP_GameMainView", true, 10)]
 public class GameMainView : UIView
 {
     public CurrencyWidget CurrencyWidget

@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-[View(UILayer.Toast, "UP_GameplayFeatureUnlockView", false, 10)]
+[View(UILayer.Tips, "UP_GameplayFeatureUnlockView", false, 10)]
 internal class GameplayUnlockView : UIView
 {
     private Button _btnTapToClose;

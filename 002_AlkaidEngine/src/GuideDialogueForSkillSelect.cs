@@ -1,6 +1,6 @@
 using AlkaidEngine;
 
-[View(UILayer.Toast,"UP_GuideDialogueView",false,10)]
+[View(UILayer.Tips,"UP_GuideDialogueView",false,10)]
 public class GuideDialogueForSkillSelect : GuideDialogueView
 {
     public override void BindScriptComponent()

@@ -23,7 +23,7 @@ public class GuideUIStyle
 /// 主要方法：绑定脚本组件、刷新UI数据、处理更新等。
 /// 使用场景：用于在新手引导过程中显示对话框。
 /// </summary>
-[View(UILayer.Toast, "UP_GuideDialogueView", true, 10)]
+[View(UILayer.Tips, "UP_GuideDialogueView", true, 10)]
 public class GuideDialogueView : UIView
 {
     private GuideUIStyle _guideUIStyle;

@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-[View(UILayer.Toast, "UP_GuideFunctionView", false, 10)]
+[View(UILayer.Tips, "UP_GuideFunctionView", false, 10)]
 internal class GuideFunctionView : UIView
 {
     private Image _imgTextBG;

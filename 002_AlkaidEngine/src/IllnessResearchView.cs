@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// Disease catalogue: five department sections, each with its cure total and a grid of disease
 /// tiles.
 /// </summary>
-[View(UILayer.NORM, "UP_IllnessResearchView", true, 10)]
+[View(UILayer.Normal, "UP_IllnessResearchView", true, 10)]
 public class IllnessResearchView : UIView
 {
     private Canvas _illnessCatalogueCanvas;

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-[View(UILayer.View, "UP_InteractBubbleView")]
+[View(UILayer.Normal, "UP_InteractBubbleView")]
 public partial class InteractBubbleView : UIView
 {
 	/// <summary>

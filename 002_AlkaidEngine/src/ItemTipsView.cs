@@ -5,7 +5,7 @@ using TMPro;
 using GameBase;
 using GameConfig;
 
-[View((UILayer)2, "UP_ItemTipsView")]
+[View(UILayer.Popup, "UP_ItemTipsView")]
 public class ItemTipsView : UIView
 {
     private Image _imgIcon;

@@ -6,7 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-[View(UILayer.UP, "UP_LevelIdleGainsView", false, 100)]
+[View(UILayer.Popup, "UP_LevelIdleGainsView", false, 100)]
 public class LevelIdleGainsView : UIView
 {
     private GameObject _goAnimRoot;

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using AlkaidEngine;
 using TMPro;
 
-[View((int)(UILayer.Up), 10)]
+[View((int)(UILayer.Popup), 10)]
 internal class LevelObjectiveView : UIView
 {
     private TextMeshProUGUI _textProgress0;

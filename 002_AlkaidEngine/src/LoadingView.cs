@@ -11,7 +11,7 @@ using TMPro;
 /// Full-screen elevator transition between floors. It opens with the clouds closed and waits for
 /// GameWorldReady before moving.
 /// </summary>
-[View((UILayer)4, "UP_LoadingView", isFullScreenView: true)]
+[View(UILayer.Top, "UP_LoadingView", isFullScreenView: true)]
 public class LoadingView : UIView
 {
     private Animator _acCloud;

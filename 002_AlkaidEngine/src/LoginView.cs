@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Debug = Harerush.SDK.Debug;
 
-[View((UILayer)4, "UP_LoginView")]
+[View(UILayer.Top, "UP_LoginView")]
 class LoginView : UIView
 {
     /// <summary>

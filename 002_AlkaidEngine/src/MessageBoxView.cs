@@ -8,7 +8,7 @@ using System;
 /// The box closes before its Yes callback runs, so a Yes callback that opens another message box
 /// shows it; the No callback runs first, then the box closes.
 /// </summary>
-[View((UILayer)4, "UP_MessageBoxView", false, 10)]
+[View(UILayer.Top, "UP_MessageBoxView", false, 10)]
 class MessageBoxView : UIView
 {
     private TextMeshProUGUI _textTitle;

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Patient detail panel: disease info, damage, treatment steps and the map's patient tabs.
 /// </summary>
-[View(UILayer.HIGH, "UP_PatientMainTipsView", false, 10)]
+[View(UILayer.Top, "UP_PatientMainTipsView", false, 10)]
 public class PatientMainTipsView : UIView
 {
     private Illness _illness;

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Main shop window holding the offline, study-queue, cash and diamond shelves in one scroll view.
 /// </summary>
-[View(UILayer.Window, "UP_ShopView", true)]
+[View(UILayer.Popup, "UP_ShopView", true)]
 public class ShopView : UIView
 {
     CurrencyWidget _currencyWidget;

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// 技能研究队列弹窗
 /// </summary>
-[View(UILayer.Info, "UP_SkillResearchQueue", false, 10)]
+[View(UILayer.Popup, "UP_SkillResearchQueue", false, 10)]
 public class SkillResearchQueueView : UIView
 {
     //研究队列

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Countdown popup for a zone under construction; UserData must be a Zone that has a building task.
 /// </summary>
-[View(UILayer.Background, "UP_SpeedupBuildZoneView", true, 10)]
+[View(UILayer.Popup, "UP_SpeedupBuildZoneView", true, 10)]
 public class SpeedupBuildZoneView : UIView
 {
     private Image[] _subZoneIcons = new Image[5];

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// Panel on the UP layer showing one skill; it researches or upgrades the skill, or trains it for
 /// one staff member when a staff is passed in.
 /// </summary>
-[View(UILayer.UP, "UP_StaffSkillInfoView", false, 10)]
+[View(UILayer.Popup, "UP_StaffSkillInfoView", false, 10)]
 public class StaffSkillInfoView : UIView
 {
     /// <summary>

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// 购买成功界面。
 /// <para>负责展示购买成功动画、跳转效果及返回逻辑的界面类，继承自 UIView。</para>
 /// </summary>
-[View(UILayer.Pop, "UP_SuccessfulPurchaseView", false, 10)]
+[View(UILayer.Popup, "UP_SuccessfulPurchaseView", false, 10)]
 public class SuccessfulPurchaseView : UIView
 {
     private ShopConfig _shopConfig;

@@ -2,7 +2,7 @@ using AlkaidEngine;
 using TMPro;
 using UnityEngine.UI;
 
-[View(UILayer.PopUp, "UP_UnlockNewPatientView", false, 10)]
+[View(UILayer.Popup, "UP_UnlockNewPatientView", false, 10)]
 public class UnlockNewPatientView : UIView
 {
     private Illness _illness;

@@ -6,7 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-[View((UILayer)1, "UP_WorldMap", true, 10)]
+[View(UILayer.Normal, "UP_WorldMap", true, 10)]
 public class WorldMapView : UIView
 {
     private Button _btnBack;

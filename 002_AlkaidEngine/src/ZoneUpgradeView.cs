@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Full-screen upgrade popup for a zone; UserData must be the Zone that just levelled up.
 /// </summary>
-[View(UILayer.UP, "UP_ZoneUpgradeView", false, 10)]
+[View(UILayer.Popup, "UP_ZoneUpgradeView", false, 10)]
 public class ZoneUpgradeView : UIView
 {
     private TextMeshProUGUI _textTapToContine;

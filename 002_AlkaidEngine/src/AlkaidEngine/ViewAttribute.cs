@@ -3,40 +3,14 @@ using System;
 namespace AlkaidEngine
 {
     /// <summary>
-    /// The UI layers, bottom to top. Each layer is a canvas under the UI root (Normal, Popup, Tips, Top);
-    /// the other names are aliases the views use for the same layers.
+    /// The UI layers, bottom to top. Each layer is a canvas under the UI root (Normal, Popup, Tips, Top).
     /// </summary>
     public enum UILayer
     {
         Normal = 1,
-        NORMAL = Normal,
-        NORM = Normal,
-        UI = Normal,
-        View = Normal,
-        Middle = Normal,
-
         Popup = 2,
-        // The views that name a background layer (FeatureUnlockView, SpeedupBuildZoneView, GameCheatView) are
-        // popups over the full-screen main view.
-        Background = Popup,
-        BG = Popup,
-        Bg = Popup,
-        PopUp = Popup,
-        Window = Popup, // the shop, a full-screen window over the full-screen main view (Normal, order 10)
-        Pop = Popup,
-        UP = Popup,
-        Up = Popup,
-        NodePopup = Popup,
-        Info = Popup,
-        BANK = Popup,
-
         Tips = 3,
-        Toast = Tips,
-
         Top = 4,
-        HIGH = Top,
-        System = Top,
-        Dialogue = Top,
     }
 
     /// <summary>
