@@ -98,8 +98,7 @@ public class CandidatesView : UIView
         _currencyWidget.OnRefresh();
 
         // userDatas[0] must be the Staff whose type picks the candidate list.
-        Staff staff = (Staff) userDatas[0];
-        _staff = staff;
+        _staff = (Staff) userDatas[0];
         
         RefreshCandidate(false);
     }

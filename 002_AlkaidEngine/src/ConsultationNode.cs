@@ -198,7 +198,7 @@ public class ConsultationNode : DTNode
     {
         // Fee = reception fee × (1 + (chair multiplier + staff multiplier) / 10000) × currency
         // multiplier, truncated. Example: 100 × (1 + 2000/10000) × 1 = 120.
-        return (int)((float)_deskFacility.GetAttributeByType(AttributeType.ConsultationFee) 
+        return (int)(_deskFacility.GetAttributeByType(AttributeType.ConsultationFee) 
                      * (1f 
                         + (_doctorChairFacility.GetAttributeByType(AttributeType.RevenueIncrease) 
                            + _staff.GetAttributeByType(AttributeType.MarketingExpert)) / 10000f) 

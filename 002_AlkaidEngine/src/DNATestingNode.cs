@@ -185,8 +185,8 @@ public class DNATestingNode : DTNode
     {
         // Fee = test fee × (1 + (window multiplier + staff multiplier) / 10000) × currency
         // multiplier, truncated to an int.
-        return (int)(((float)_dnaAnalyzer.GetAttributeByType(AttributeType.DNAPrice) 
-                     * (1f + (float)(_examWindow.GetAttributeByType(AttributeType.RevenueIncrease)  
+        return (int)((_dnaAnalyzer.GetAttributeByType(AttributeType.DNAPrice) 
+                     * (1f + (_examWindow.GetAttributeByType(AttributeType.RevenueIncrease)  
                                      +_staff.GetAttributeByType(AttributeType.MarketingExpert))/10000f)) 
                      * GameSystemUtils.CurrencyMultiplier);
     }

@@ -35,9 +35,8 @@ internal class GuideFunctionView : UIView
     {
         // userDatas must be an object array: [text, target RectTransform, arrow style 1 to 4, text
         // offset type 1 or 2].
-        object[] datas = (object[]) userDatas;
-        string txt = (string) datas[0];
-        _textLog.text = txt;
+        object[] datas = userDatas;
+        _textLog.text = (string) datas[0];
         RectTransform rectTransform = (RectTransform) datas[1];
         _arrowStyle = (int) datas[2];
         _imgTextBGOffsetType = (int)datas[3];

@@ -80,7 +80,7 @@ public class IllnessRewardsItemWidget : UIWidget
         
         // The index must lie within the disease's CuredRewards list.
         var temp = _illness.Config.CuredRewards[rewardIndex];
-        _txtItemCount.text = "x" + ((int)temp.ItemCount).ToString();
+        _txtItemCount.text = "x" + temp.ItemCount.ToString();
         _txtCuredCount.text = temp.CuredCount.ToString();
         _itemConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get(temp.ItemID);
         _imgRewardIcon.SetSprite(_itemConfig.Icon);
@@ -125,7 +125,7 @@ public class IllnessRewardsItemWidget : UIWidget
         // The claim record is a bit mask with one bit per reward index, so reward 3 passes 8.
         _illness.SetClaimRecord(1 << _rewardIndex);
         var reward = _illness.Config.CuredRewards[_rewardIndex];
-        GameSystemLocator.PlayerSystem.AddItem(reward.ItemID, (int)reward.ItemCount);
+        GameSystemLocator.PlayerSystem.AddItem(reward.ItemID, reward.ItemCount);
         ReceiveRewards(false);
         _btnInteract.interactable = false;
     }

@@ -142,9 +142,7 @@ public class InputSystem : GameSystem
                 return false;
             }
             // Pointer id -1 is the mouse id in the event system.
-            bool nowPointLive = EventSystem.current.IsPointerOverGameObject(-1);
-
-            return nowPointLive;
+            return EventSystem.current.IsPointerOverGameObject(-1);
         }
         
         return EventSystem.current.IsPointerOverGameObject();

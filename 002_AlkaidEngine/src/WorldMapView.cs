@@ -170,7 +170,7 @@ public class WorldMapView : UIView
         }
 
         // Waits 100 ms before the car starts to move.
-        await UniTask.Delay((int)(100f));
+        await UniTask.Delay(100);
 
         MoveToTargetMap(nextMapID, targetLevelInfoWidget.CarPosition).Forget();
     }

@@ -308,9 +308,7 @@ public class FunctionTipsView : UIView
         var PatientUnlockList = mapconfig.PatientUnlockList;
         foreach (var patientUnlockInfo in PatientUnlockList)
         {
-            int id = patientUnlockInfo.ID;
-            IllnessConfig temp = GameBase.Singleton<ConfigProvider>.Instance.Tables.IllnessTable.Get(id);
-            if (temp == illnessConfig)
+            if (GameBase.Singleton<ConfigProvider>.Instance.Tables.IllnessTable.Get(patientUnlockInfo.ID) == illnessConfig)
             {
                 return true;
             }
