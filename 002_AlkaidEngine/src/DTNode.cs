@@ -374,13 +374,13 @@ public abstract class DTNode : ServiceNode
 
     protected virtual void PatientLeave()
     {
-        var crm = _staff.GetSkillByAttributeType(AttributeType.CompassionateDoctor);
+        var compassionSkill = _staff.GetSkillByAttributeType(AttributeType.CompassionateDoctor);
         // Random in [0, value) is always below value, so the mood bonus applies whenever the staff
         // has the skill, provided GetRandom excludes its upper bound.
-        if (crm != null && AlkaidEngine.Utility.Random.GetRandom(0, crm.Config.SubAttrValue) < crm.Config.SubAttrValue)
+        if (compassionSkill != null && AlkaidEngine.Utility.Random.GetRandom(0, compassionSkill.Config.SubAttrValue) < compassionSkill.Config.SubAttrValue)
         {
-            GameSystemLocator.StateBarSystem.PopupStateBar(_patient, StateBarUsage.Mood, _patient.Mood, crm.LevelConfig.SkillAttrValue, 100, 0);
-            _patient.Mood += crm.LevelConfig.SkillAttrValue;
+            GameSystemLocator.StateBarSystem.PopupStateBar(_patient, StateBarUsage.Mood, _patient.Mood, compassionSkill.LevelConfig.SkillAttrValue, 100, 0);
+            _patient.Mood += compassionSkill.LevelConfig.SkillAttrValue;
         }
 
         _patient.DTActionFinish(FunctionType);

@@ -149,25 +149,25 @@ public class DepartmentLevelRewardView : UIView
         var rewardConfigs = GameSystemLocator.PlayerSystem.DepartmentLevelRewardConfigs;
         // Ends as the index of the last config whose level is reached, assuming configs are sorted
         // by ascending level. It stays 0 when none is reached.
-        int hospitalLevel = 0;
+        int reachedIndex = 0;
         for (int i = 0; i < rewardConfigs.Count; i++)
         {
             if (rewardConfigs[i].Level <= GameSystemLocator.PlayerSystem.HospitalLevel)
             {
-                hospitalLevel = i;
+                reachedIndex = i;
             }
         }
 
         // When the final config is already reached there is no next target, so no Goto button is
         // shown.
-        if (hospitalLevel == rewardConfigs.Count - 1)
+        if (reachedIndex == rewardConfigs.Count - 1)
         {
             return;
         }
 
         // Converts a config index into a widget index, because widgets are stored in reverse
         // order.
-        _departmentLevelWidgets[rewardConfigs.Count - hospitalLevel - 1].ShowGotoBtn();
+        _departmentLevelWidgets[rewardConfigs.Count - reachedIndex - 1].ShowGotoBtn();
     }
 
     /// <summary>

@@ -27,9 +27,9 @@ public class DiamondShelfWidget : UIWidget
             // At most six Diamonds entries are shown, in table order; any later ones are skipped.
             if (shopConfig.ShelfType == ShelfType.DiamondShelf && CurrentIndex < 6)
             {
-                var Pre = this.CreateWidgetByPath<DiamondGoodsWidget>(_content.transform, "P_DiamondGoodsWidget");
-                Pre.Init(shopConfig);
-                _diamondGoodsList[CurrentIndex] = Pre;
+                var diamondGoodsItem = this.CreateWidgetByPath<DiamondGoodsWidget>(_content.transform, "P_DiamondGoodsWidget");
+                diamondGoodsItem.Init(shopConfig);
+                _diamondGoodsList[CurrentIndex] = diamondGoodsItem;
                 CurrentIndex++;
             }
         }

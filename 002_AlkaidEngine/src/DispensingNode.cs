@@ -101,10 +101,10 @@ public class DispensingNode : DTNode
         var bar = GetAProgressCircle();
         bar.gameObject.transform.position = _staff.InteractCircleSocket.position;
 
-        float inject1S = GetDTTime();
+        float dispenseTime = GetDTTime();
         // Stamina cost is scaled by the step duration in ms, passed as an int.
-        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast, false, (int)inject1S);
-        await bar.Wait(inject1S, this, clt);
+        _staff.ConsumeStamina(FunctionType, AttributeType.WorkEnthusiast, false, (int)dispenseTime);
+        await bar.Wait(dispenseTime, this, clt);
         // The cabinet is released straight after the timed work, before walking back, so other
         // staff can use it sooner. If the token is cancelled before this line, the release does
         // not happen.

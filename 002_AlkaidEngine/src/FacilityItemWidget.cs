@@ -38,8 +38,8 @@ public class FacilityItemWidget : UIWidget
         _icon.SetSprite(facility.FacilityBaseInfoConfig.Icon);
         
         //如果未激活,而且解锁了，就显示加号
-        var hidePlusFlag = facility.Level == 0 && !_isLocked;
-        _plusImage.gameObject.SetActive(hidePlusFlag);
+        var showPlus = facility.Level == 0 && !_isLocked;
+        _plusImage.gameObject.SetActive(showPlus);
         //这里如果装置没有激活。就黑白
         _icon.ToggleGrayscale(facility.Level == 0);
     

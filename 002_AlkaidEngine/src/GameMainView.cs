@@ -205,8 +205,8 @@ public class GameMainView : UIView
 
     private void RefreshGamePlayButton()
     {
-        var featureHospital = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.MissionButton);
-        _btnMission.gameObject.SetActive(featureHospital);
+        var featureMission = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.MissionButton);
+        _btnMission.gameObject.SetActive(featureMission);
 
         var featureWorld = GameSystemLocator.GameplayFeatureUnlockSystem.IsUnlock(GameplayFeatureType.WorldMap);
         _btnWorld.gameObject.SetActive(featureWorld);

@@ -111,14 +111,14 @@ public class IllnessResearchItemWidget : UIWidget
         RefreshWidget();
     }
 
-    private void OnRefreshRewards(Illness _illness)
+    private void OnRefreshRewards(Illness illness)
     {
         // Reward events are broadcast for any disease; only the tile whose disease has the same ID
         // reacts.
-        if(this._illness.ID == _illness.ID)
+        if(_illness.ID == illness.ID)
         {
             // Only the warning is recomputed here; name and icon are left as they were.
-            ControlImgWarning(_illness.GetCuredPatientCount());
+            ControlImgWarning(illness.GetCuredPatientCount());
         }
     }
 }

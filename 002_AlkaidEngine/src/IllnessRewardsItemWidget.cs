@@ -79,10 +79,10 @@ public class IllnessRewardsItemWidget : UIWidget
         _imgWarning.gameObject.SetActive(false);
         
         // The index must lie within the disease's CuredRewards list.
-        var temp = _illness.Config.CuredRewards[rewardIndex];
-        _txtItemCount.text = "x" + temp.ItemCount.ToString();
-        _txtCuredCount.text = temp.CuredCount.ToString();
-        _itemConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get(temp.ItemID);
+        var curedReward = _illness.Config.CuredRewards[rewardIndex];
+        _txtItemCount.text = "x" + curedReward.ItemCount.ToString();
+        _txtCuredCount.text = curedReward.CuredCount.ToString();
+        _itemConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get(curedReward.ItemID);
         _imgRewardIcon.SetSprite(_itemConfig.Icon);
         RefreshRewardsStatus(_illness);
     }

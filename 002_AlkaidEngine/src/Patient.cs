@@ -1064,9 +1064,9 @@ public class Patient : Actor, IMemory
         // The phase within the current real-time minute scales a 0..90 starting toilet need. At 45
         // seconds past the minute, 45 / 60 = 0.75 and 90 * 0.75 gives 67, so patients spawned at
         // different moments start at different levels.
-        float curTimeInSeconds = GameTime.RealtimeSinceStartup % 60f / 60f;
+        float minuteFraction = GameTime.RealtimeSinceStartup % 60f / 60f;
         int intValue = 90;
-        ToiletNeedValue = (int)(intValue * curTimeInSeconds);
+        ToiletNeedValue = (int)(intValue * minuteFraction);
         _toiletChangeDelta = Formula.GetToiletNeedDelta();
     }
     #endregion

@@ -230,7 +230,7 @@ public class PatientSpawnSystem : GameSystem
             while (count > 0)
             {
                 count--;
-                var (waitingPointSelector, i) = GetSelector();
+                var (waitingPointSelector, layer) = GetSelector();
                 // Picks without repeating. With more configured patients than points this relies
                 // on SelectUniqueOne's behaviour when exhausted, which the refill path checks as
                 // null.
@@ -240,7 +240,7 @@ public class PatientSpawnSystem : GameSystem
                 var uniTask = patient.SpawnToWaitingPoint(waitingPoint, _cancellationTokenSource.Token);
                 // The slot is registered at once with Reached true, before the walk-in task
                 // finishes, so it can be swapped immediately.
-                AddToWaitingSlot(patient, waitingPoint, i);
+                AddToWaitingSlot(patient, waitingPoint, layer);
                 taskList.Add(uniTask);
             }
         }
@@ -271,10 +271,10 @@ public class PatientSpawnSystem : GameSystem
         var newer = _neighborhoodUnlockLevelRewardConfig;
         // The diff is sorted with negatives first, so removals free points before additions claim
         // them.
-        var response = CalculateDifference(old.WaitingPatients, newer.WaitingPatients);
+        var differences = CalculateDifference(old.WaitingPatients, newer.WaitingPatients);
 
         var taskList = new List<UniTask>();
-        foreach (var diff in response)
+        foreach (var diff in differences)
         {
             if (diff.Count < 0)
             {

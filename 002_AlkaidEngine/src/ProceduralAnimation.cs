@@ -20,13 +20,13 @@ public static class ProceduralAnimation
     {
         if (delayTime > 0)
             await UniTask.Delay(delayTime);
-        PlayerSystem gameDataSystem = GameSystemLocator.PlayerSystem;
+        PlayerSystem playerSystem = GameSystemLocator.PlayerSystem;
 
         // Counts under 10 are added at once, since splitting them into ten parts would give zero
         // per frame.
         if (count < 10)
         {
-            gameDataSystem.AddItem(itemID, count);
+            playerSystem.AddItem(itemID, count);
             return;
         }
 
@@ -37,7 +37,7 @@ public static class ProceduralAnimation
 
         while (loopIndex <= loopMax)
         {
-            gameDataSystem.AddItem(itemID, countPerLoop);
+            playerSystem.AddItem(itemID, countPerLoop);
             // Cancelling the token stops the loop mid-way, so only the parts already added are
             // kept and the remainder is never added.
             await UniTask.NextFrame(clt);
@@ -47,7 +47,7 @@ public static class ProceduralAnimation
         // Integer division drops the remainder; adding it here keeps the total equal to count.
         int finalCount = count - countPerLoop * loopMax;
         if (finalCount > 0)
-            gameDataSystem.AddItem(itemID, finalCount);
+            playerSystem.AddItem(itemID, finalCount);
     }
 
     public static async UniTaskVoid PlayMapChallengeCompleteAnimation()

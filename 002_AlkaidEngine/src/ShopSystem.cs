@@ -26,14 +26,14 @@ public class ShopSystem : GameSystem
 
     public override void Init()
     {
-        foreach (var skillConfig in GameBase.Singleton<ConfigProvider>.Instance.Tables.ShopTable.DataList)
+        foreach (var shopConfig in GameBase.Singleton<ConfigProvider>.Instance.Tables.ShopTable.DataList)
         {
-            var productID = skillConfig.GetProductID();
+            var productID = shopConfig.GetProductID();
             if (productID == "")
             {
                 continue;
             }
-            _productConfig.Add(productID, skillConfig);
+            _productConfig.Add(productID, shopConfig);
         }
     }
 
@@ -265,11 +265,11 @@ public class ShopSystem : GameSystem
 
     private void UseMoneyShelf(ShopConfig shopConfig, int count = 1)
     {
-        int count2 = GetMoneyReward(shopConfig.GoodsId, count);
+        int goldReward = GetMoneyReward(shopConfig.GoodsId, count);
 
-        GameSystemLocator.PlayerSystem.AddCurrency(CurrencyType.Gold, count2);
+        GameSystemLocator.PlayerSystem.AddCurrency(CurrencyType.Gold, goldReward);
 
-        BIReporter.OnEvent_purchase_cashpack(shopConfig, count2);
+        BIReporter.OnEvent_purchase_cashpack(shopConfig, goldReward);
     }
 
     private void UseSilverCoinShelf(int goodsId, int count = 1)
@@ -279,8 +279,7 @@ public class ShopSystem : GameSystem
 
     private void UseDiamondShelf(ShopConfig shopConfig, int count = 1)
     {
-        int count2 = shopConfig.GoodsQuantity;
-        GameSystemLocator.PlayerSystem.AddCurrency(CurrencyType.Diamond, count * count2);
+        GameSystemLocator.PlayerSystem.AddCurrency(CurrencyType.Diamond, count * shopConfig.GoodsQuantity);
     }
     /// <summary>
     /// 计算离线时间加成

@@ -204,13 +204,13 @@ public class SimulateDirector : Singleton<SimulateDirector>
 
     private void SelectPatient(ref RaycastHit hit)
     {
-        var hud = hit.collider.gameObject.GetComponent<PatientMonoBridge>();
-        if (hud == null)
+        var patientBridge = hit.collider.gameObject.GetComponent<PatientMonoBridge>();
+        if (patientBridge == null)
         {
             return;
         }
 
-        hud.OnSelect();
+        patientBridge.OnSelect();
     }
 
     private void SelectZone(ref RaycastHit hit)

@@ -329,20 +329,20 @@ public class SkillResearchSystem : GameSystem
         {
             if (_allResearchTasks[i].SkillID == skillID)
             {
-                SkillTasks tmp = _allResearchTasks[i];
-                tmp.RemainTime -= GameBase.Singleton<ConfigProvider>.Instance.Tables.GameMisicTable.AdReduceTime;
-                if (tmp.RemainTime <= 0)
+                SkillTasks task = _allResearchTasks[i];
+                task.RemainTime -= GameBase.Singleton<ConfigProvider>.Instance.Tables.GameMisicTable.AdReduceTime;
+                if (task.RemainTime <= 0)
                 {
                     _allResearchTasks.RemoveAt(i);
                     _saveData.SkillResearchTasks.Remove(skillID);
                     _saveData.SkillDatas.TryGetValue(skillID, out int curLevel);
                     curLevel++;
                     _saveData.SkillDatas[skillID] = curLevel;
-                    OnResearchComplete(tmp.SkillID);
+                    OnResearchComplete(task.SkillID);
                     return (true, -1);
                 }
-                _allResearchTasks[i] = tmp;
-                remainTime = (int)tmp.RemainTime;
+                _allResearchTasks[i] = task;
+                remainTime = (int)task.RemainTime;
                 _saveData.SkillResearchTasks[skillID] = TimeUtil.GetCurrentTimestampInSeconds() + remainTime;
                 break;
             }
@@ -385,17 +385,17 @@ public class SkillResearchSystem : GameSystem
     {
         for (int i = 0; i < _allResearchTasks.Count; i++)
         {
-            var tmp = _allResearchTasks[i];
-            tmp.RemainTime -= GameTime.UnscaledDeltaTime;
-            if (tmp.IsFinish)
+            var task = _allResearchTasks[i];
+            task.RemainTime -= GameTime.UnscaledDeltaTime;
+            if (task.IsFinish)
             {
-                _saveData.SkillResearchTasks.Remove(tmp.SkillID);
-                _saveData.SkillDatas.TryGetValue(tmp.SkillID, out int curLevel);
+                _saveData.SkillResearchTasks.Remove(task.SkillID);
+                _saveData.SkillDatas.TryGetValue(task.SkillID, out int curLevel);
                 curLevel++;
-                _saveData.SkillDatas[tmp.SkillID] = curLevel;
-                OnResearchComplete(tmp.SkillID);
+                _saveData.SkillDatas[task.SkillID] = curLevel;
+                OnResearchComplete(task.SkillID);
             }
-            _allResearchTasks[i] = tmp;
+            _allResearchTasks[i] = task;
         }
 
         for (int i = _allResearchTasks.Count - 1; i >= 0; i--)

@@ -770,8 +770,8 @@ public class Staff : Actor
             BIReporter.OnEvent_add_mechanism_active(Owner, 1);
 
             // 如果分院没有支持休息的区域, 那么使用通用区域
-            var spawnedZone = GameSystemLocator.HospitalDispatchSystem.GetAvailableZoneByZoneType((_subdistrict, GameConfig.ZoneType.StaffLounge));
-            var restingNode = spawnedZone?.GetAvailableRestingUSNode();
+            var loungeZone = GameSystemLocator.HospitalDispatchSystem.GetAvailableZoneByZoneType((_subdistrict, GameConfig.ZoneType.StaffLounge));
+            var restingNode = loungeZone?.GetAvailableRestingUSNode();
 
             if (restingNode != null)
             {

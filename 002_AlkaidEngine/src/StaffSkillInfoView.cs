@@ -273,12 +273,12 @@ public class StaffSkillInfoView : UIView
         }
 
         //STAR跟研究点是同一个资源
-        int consumeIcon = 4;
+        int consumeItemID = 4;
         // Training is paid in gold (item 1) and research in research points (item 4), so the top
         // bar shows only the matching currency.
         if (_trainingStaff != null)
         {
-            consumeIcon = 1; //金币
+            consumeItemID = 1; //金币
             _currencyWidget.OpenDollar();
             _currencyWidget.CloseResearchPoint();
         }
@@ -289,7 +289,7 @@ public class StaffSkillInfoView : UIView
         }
 
         ItemConfig consumeConfig =
-            GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get(consumeIcon);
+            GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get(consumeItemID);
         _imgCurrency.SetSprite(consumeConfig.Icon);
 
         _currencyWidget.OnRefresh();
@@ -390,10 +390,10 @@ public class StaffSkillInfoView : UIView
         _textLevel.enabled = false;
         _textWarning.gameObject.SetActive(false);
 
-        (bool hasRef, float time) = GameSystemLocator.SkillResearchSystem.GetResearchTaskState(_skill.ID);
+        (bool isResearching, float time) = GameSystemLocator.SkillResearchSystem.GetResearchTaskState(_skill.ID);
         // A research task already running for this skill means the panel resumes its countdown
         // instead of offering Research again.
-        if (hasRef)
+        if (isResearching)
         {
             _remainTime = time;
             _goProgressBg.SetActive(true);
@@ -422,8 +422,8 @@ public class StaffSkillInfoView : UIView
         _imgLevelFlag.enabled = true;
         _textLevel.enabled = true;
         _textLevel.text = $"Lv{_skill.Level} <color=green>+1</color>";
-        (bool hasRef, float time) = GameSystemLocator.SkillResearchSystem.GetResearchTaskState(_skill.ID);
-        if (hasRef)
+        (bool isResearching, float time) = GameSystemLocator.SkillResearchSystem.GetResearchTaskState(_skill.ID);
+        if (isResearching)
         {
             _remainTime = time;
             // The research group is turned on and then off again in this branch, so it ends up

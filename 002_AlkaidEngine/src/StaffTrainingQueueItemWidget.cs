@@ -66,10 +66,10 @@ public class StaffTrainingQueueItemWidget : UIWidget
                 // Only a fully shown ad earns the speed-up; any other result does nothing.
                 if (maxResult.State == MaxRewardAdsReturnState.Complete)
                 {
-                    (bool r, float remainTime) =
+                    (bool success, float remainTime) =
                         GameSystemLocator.StaffTrainingSystem.SpeedupTrainingTask(_taskGUID);
 
-                    if (!r)
+                    if (!success)
                     {
                         return;
                     }
@@ -144,27 +144,27 @@ public class StaffTrainingQueueItemWidget : UIWidget
 
     public void RefreshItemWidget(int taskIndex)
     {
-        SkillLearningTask? skillResearchTask =
+        SkillLearningTask? learningTask =
             GameSystemLocator.StaffTrainingSystem.GetTrainingTaskByIndex(taskIndex);
         // An index past the end of the queue hides the row, so spare rows disappear.
-        if (!skillResearchTask.HasValue)
+        if (!learningTask.HasValue)
         {
             gameObject.SetActive(false);
             return;
         }
 
-        _taskGUID = skillResearchTask.Value.TaskGUID;
+        _taskGUID = learningTask.Value.TaskGUID;
 
         Zone zone =
             GameBase.Singleton<SimulateDirector>.Instance
-                .GetZoneById(skillResearchTask.Value.ZoneID);
+                .GetZoneById(learningTask.Value.ZoneID);
         // If the zone or staff is missing, the row keeps its earlier contents and stays visible.
         if (zone == null)
         {
             return;
         }
 
-        Staff staff = zone.GetStaffByIndex(skillResearchTask.Value.StaffIndex);
+        Staff staff = zone.GetStaffByIndex(learningTask.Value.StaffIndex);
         if (staff == null)
         {
             return;
@@ -176,7 +176,7 @@ public class StaffTrainingQueueItemWidget : UIWidget
             GameBase.Singleton<ConfigProvider>.Instance.Tables.StaffTypeInfoTable.Get(staff.StaffType);
         _imgTypeIcon.SetSprite(staffTypeConfig.Icon);
 
-        Skill skill = GameSystemLocator.SkillResearchSystem.GetSkill(skillResearchTask.Value.SkillID);
+        Skill skill = GameSystemLocator.SkillResearchSystem.GetSkill(learningTask.Value.SkillID);
         if (skill == null)
         {
             gameObject.SetActive(false);
@@ -196,7 +196,7 @@ public class StaffTrainingQueueItemWidget : UIWidget
         _totalTime = skill.Config.TrainingTimeCost;
         // The countdown is seeded from the task's stored remaining time, so reopening the queue
         // shows real progress.
-        _remainTime = skillResearchTask.Value.RemainTime;
+        _remainTime = learningTask.Value.RemainTime;
     }
 
     private void TimeOut()

@@ -139,9 +139,9 @@ public class TasksAndDistrictsGuideStep2    : GuideStep
         // being opened.
         Time.timeScale = 0;
 
-        Transform expandBtn             = ModuleLocator.UI.GetView<MainMissionView>().rectTransform.Find("MissionContent/MainMission0/m_available/m_progressCount/m_btnClaim");
+        Transform claimBtn             = ModuleLocator.UI.GetView<MainMissionView>().rectTransform.Find("MissionContent/MainMission0/m_available/m_progressCount/m_btnClaim");
 
-        ModuleLocator.UI.ShowUI<GuideFunctionView>(ModuleLocator.Localization.GetString(DialogueID), expandBtn, 2, 0);
+        ModuleLocator.UI.ShowUI<GuideFunctionView>(ModuleLocator.Localization.GetString(DialogueID), claimBtn, 2, 0);
     }
 
     public override void OnExit()
@@ -168,9 +168,9 @@ public class TasksAndDistrictsGuideStep3 : GuideStep
     {
         Time.timeScale = 0;
 
-        Transform expandBtn             = ModuleLocator.UI.GetView<MainMissionView>().rectTransform.Find("MissionContent/MainMission0/m_available/m_progressCount/m_btnClaim");
+        Transform claimBtn             = ModuleLocator.UI.GetView<MainMissionView>().rectTransform.Find("MissionContent/MainMission0/m_available/m_progressCount/m_btnClaim");
 
-        ModuleLocator.UI.ShowUI<GuideFunctionView>(ModuleLocator.Localization.GetString(DialogueID), expandBtn, 2, 0);
+        ModuleLocator.UI.ShowUI<GuideFunctionView>(ModuleLocator.Localization.GetString(DialogueID), claimBtn, 2, 0);
     }
 
     public override void OnExit()

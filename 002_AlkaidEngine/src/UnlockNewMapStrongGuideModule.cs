@@ -53,9 +53,9 @@ public class UnlockNewMapStrongGuideModule : StrongGuideModule
     public override bool IsPrepare()
     {
         //当前医院曝光值满足解锁下一个医院
-        GameConfig.Map potraitQuantityForUnlockingNextMap = GameSystemLocator.PlayerSystem.MapConfig;
-        if (GameSystemLocator.PlayerSystem.HasEnoughItem(potraitQuantityForUnlockingNextMap.CuredReward,
-            potraitQuantityForUnlockingNextMap.UnlockTargetNumber))
+        GameConfig.Map mapConfig = GameSystemLocator.PlayerSystem.MapConfig;
+        if (GameSystemLocator.PlayerSystem.HasEnoughItem(mapConfig.CuredReward,
+            mapConfig.UnlockTargetNumber))
         {
             return true;
         }

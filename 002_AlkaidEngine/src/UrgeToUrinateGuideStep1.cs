@@ -34,8 +34,8 @@ public class UrgeToUrinateGuideStep1 : GuideStep
     {
         Time.timeScale = 0f;
         ModuleLocator.UI.CloseAllWithOut<GameMainView>();
-        Actor beActDoctor = GameSystemLocator.GuideSystem.GuideInstigator;
-        GameSystemLocator.CameraSystem.MoveCamera(beActDoctor.RootTransform.position, false, 0.2f);
+        Actor instigator = GameSystemLocator.GuideSystem.GuideInstigator;
+        GameSystemLocator.CameraSystem.MoveCamera(instigator.RootTransform.position, false, 0.2f);
         await UniTask.WaitForSeconds(0.2f, true, PlayerLoopTiming.Update);
         GuideUIStyle uiStyle = new GuideUIStyle();
         uiStyle.DialogContent = ModuleLocator.Localization.GetString(DialogueID);

@@ -195,20 +195,20 @@ public class WarningMsgSystem : GameSystem
         }
         
         //检查等级是否都相同的字段
-        bool bSameLevel = false;
+        bool levelsDiffer = false;
         int referLevel = _queryResult[0].Level;
-        // The flag becomes true when the levels differ, despite its name. The upgrade hint is
-        // shown only when the unlocked zones are at mixed levels.
+        // The flag becomes true when the levels differ. The upgrade hint is shown only when the
+        // unlocked zones are at mixed levels.
         for (int i = 1; i < _queryResult.Count; i++)
         {
             if (referLevel != _queryResult[i].Level)
             {
-                bSameLevel = true;
+                levelsDiffer = true;
                 break;
             }
         }
 
-        if (!bSameLevel)
+        if (!levelsDiffer)
         {
             return;
         }

@@ -792,11 +792,11 @@ public class Zone : IComparable<Zone>
     public async UniTask SpawnOwnedStaff()
     {
         List<UniTask> tasks = new List<UniTask>();
-        foreach (var staffMeta in _staffs)
+        foreach (var staff in _staffs)
         {
-            if (staffMeta.IsRecruited)
+            if (staff.IsRecruited)
             {
-                tasks.Add(staffMeta.SpawnToSimulateWorld(null));
+                tasks.Add(staff.SpawnToSimulateWorld(null));
             }
         }
 
@@ -1316,22 +1316,22 @@ public class Zone : IComparable<Zone>
 
                 if (!item.bValidate)
                 {
-                    foreach (var facility in item.DTMetaNode.Facilities)
+                    foreach (var facilityMeta in item.DTMetaNode.Facilities)
                     {
-                        Facility pF = GetFacilityByID(facility.FacilityInstanceID);
-                        if (!pF.HasBuilt())
+                        Facility facility = GetFacilityByID(facilityMeta.FacilityInstanceID);
+                        if (!facility.HasBuilt())
                         {
-                            GameSystemLocator.WarningMsgSystem.AddMsg(WarningType.LackFacility, this, pF);
+                            GameSystemLocator.WarningMsgSystem.AddMsg(WarningType.LackFacility, this, facility);
                             return;
                         }
                     }
                     
-                    foreach (var staff in item.DTMetaNode.Staffs)
+                    foreach (var staffMeta in item.DTMetaNode.Staffs)
                     {
-                        Staff pS = GetStaffByIndex(staff.Index);
-                        if (!pS.IsRecruited)
+                        Staff staff = GetStaffByIndex(staffMeta.Index);
+                        if (!staff.IsRecruited)
                         {
-                            GameSystemLocator.WarningMsgSystem.AddMsg(WarningType.LackStaff, this, pS);
+                            GameSystemLocator.WarningMsgSystem.AddMsg(WarningType.LackStaff, this, staff);
                             return;
                         }
                     }

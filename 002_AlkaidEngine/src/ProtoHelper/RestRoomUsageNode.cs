@@ -99,8 +99,8 @@ namespace ProtoHelper
            
             if (actor is Staff s)
             {
-                var s2 = (int)(_washBasin.GetAttributeByType(AttributeType.EnergeRecover));
-                s.ModifyStamina(s2, 0);
+                var stamina = (int)(_washBasin.GetAttributeByType(AttributeType.EnergeRecover));
+                s.ModifyStamina(stamina, 0);
                 return;
             }
         }
