@@ -93,7 +93,7 @@ public class CameraSystem : GameSystem
         _camera = GameObject.FindGameObjectWithTag(TagSettings.MainCamera).GetComponent<Camera>();
         // Set before adding CameraAdjust, whose Awake reads this size as its base and then
         // rescales it.
-        _camera.orthographicSize = 12f;
+        _camera.orthographicSize = GameSettings.CameraInitSize;
         _camera.gameObject.AddComponent<CameraAdjust>();
         // Read after CameraAdjust has run, so the max size is the aspect-adjusted value.
         _cameraMaxSize = _camera.orthographicSize;

@@ -5,10 +5,10 @@ public static class GameSystemUtils
 {
     public static void OnNotEnoughItem(int itemID, int cost)
     {
-        // 0 means no feature prompt applies.
-        GameplayFeatureType type = (GameplayFeatureType)0;
-        if (itemID == 1 || itemID == 2) type = GameplayFeatureType.UnlockShop;
-        else if (itemID == 7) type = GameplayFeatureType.Soda;
+        // None means no feature prompt applies.
+        GameplayFeatureType type = GameplayFeatureType.None;
+        if (itemID == (int)ItemID.Gold || itemID == (int)ItemID.Diamond) type = GameplayFeatureType.UnlockShop;
+        else if (itemID == (int)ItemID.Soda) type = GameplayFeatureType.Soda;
 
         // The shortfall view is shown only when the item maps to a feature that is already
         // unlocked; otherwise the generic not-enough notification is used.

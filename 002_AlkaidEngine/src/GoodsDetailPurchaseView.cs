@@ -165,9 +165,9 @@ public class GoodsDetailPurchaseView : UIView
         else
         {
             // Without enough diamonds the popup closes and the open shop is asked to scroll to
-            // index 0.
+            // the diamond shelf.
             Close();
-            GameEvent.Send(ShoppingEvent.OnScrollMove, 0);
+            GameEvent.Send(ShoppingEvent.OnScrollMove, (int)ShoppingScrollIndex.DiamondShelf);
         }
     }
 

@@ -74,13 +74,13 @@ public class ItemShortfallView : UIView
 
     private void OnClickGO()
     {
-        // Closes this popup before opening the shop; Cash opens it at index 1 and every other id
-        // at index 0.
+        // Closes this popup before opening the shop; Cash opens it at the money shelf and every
+        // other id at the diamond shelf.
         OnCloseBtn();
         if (itemId == (int)CurrencyType.Gold)
-            ModuleLocator.UI.ShowUI<ShopView>(1);
+            ModuleLocator.UI.ShowUI<ShopView>((int)ShoppingScrollIndex.MoneyShelf);
         else 
-            ModuleLocator.UI.ShowUI<ShopView>(0);
+            ModuleLocator.UI.ShowUI<ShopView>((int)ShoppingScrollIndex.DiamondShelf);
     }
 
     private void OnCloseBtn()

@@ -193,7 +193,7 @@ public class OfflineEarningView : UIView
     {
         Close();
         ModuleLocator.UI.ShowUI<ShopView>();
-        GameEvent.Send(ShoppingEvent.OnScrollMove, 3);
+        GameEvent.Send(ShoppingEvent.OnScrollMove, (int)ShoppingScrollIndex.OffLineShelf);
     }
 
     private void PlayADCallBack(MaxRewardAdsResult result)

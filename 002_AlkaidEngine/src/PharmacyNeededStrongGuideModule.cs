@@ -55,8 +55,7 @@ public class PharmacyNeededStrongGuideModule : StrongGuideModule
 		{
 			return true;
 		}
-		// Looks up 301101 directly rather than ZoneID; both hold that value here.
-		var zone=GameBase.Singleton<SimulateDirector>.Instance.GetZoneById(301101);
+		var zone=GameBase.Singleton<SimulateDirector>.Instance.GetZoneById(ZoneID);
 		if(zone==null)
         {
 			Log.Error($"在药房的引导中，找不到指定区域{ZoneID}");

@@ -61,6 +61,6 @@ public class ResearchPointClaimStrongGuideModule : StrongGuideModule
     /// </summary>
     public override bool CanCompleteDirectly()
     {
-		return GameSystemLocator.SaveDataSystem.CheckEventMask(4L);
+		return GameSystemLocator.SaveDataSystem.CheckEventMask(EventMask.ClaimResearchPoint);
     } 
 }

@@ -373,13 +373,13 @@ internal class SDKProvider
             case "政府补贴":
                 // Each position owns a distinct bit in the save's event mask; new entries must
                 // pick an unused power of two.
-                eventMaskForAD = 16;
+                eventMaskForAD = EventMask.WatchedGovernmentSubsidyAD;
                 break;
             case "技能培训项目":
-                eventMaskForAD = 32;
+                eventMaskForAD = EventMask.WatchedStaffDevelopmentAD;
                 break;
             case "双倍研究点":
-                eventMaskForAD = 64;
+                eventMaskForAD = EventMask.WatchedDoubleRPAD;
                 break;
             default:
                 return false;

@@ -37,7 +37,7 @@ public class SkillTrainingStrongGuideModule : StrongGuideModule
     /// </summary>
     public override bool CanCompleteDirectly()
     {
-		if (GameSystemLocator.SaveDataSystem.CheckEventMask(2L))
+		if (GameSystemLocator.SaveDataSystem.CheckEventMask(EventMask.StaffSkillLearn))
         {
 			return true;
 		}

@@ -155,14 +155,14 @@ public class StaffRecruitmentSystem : GameSystem
             var info = GetPityCandidateInfo(list, RankType.Purple);
             if (info != null)
             {
-                info.Rank = 2;
+                info.Rank = (int)RankType.Purple;
             }
         }
         
         if (orangePity)
         {
             var info = GetPityCandidateInfo(list, RankType.Orange);
-            info.Rank = 3;
+            info.Rank = (int)RankType.Orange;
         }
         
         list.CandidateInfos.FisherYatesShuffle();

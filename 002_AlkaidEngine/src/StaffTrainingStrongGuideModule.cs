@@ -115,7 +115,7 @@ public class StaffTrainingStrongGuideModule : StrongGuideModule
     /// </summary>
     public override bool CanCompleteDirectly()
     {
-        if (GameSystemLocator.SaveDataSystem.CheckEventMask(1L))
+        if (GameSystemLocator.SaveDataSystem.CheckEventMask(EventMask.StaffTrained))
         {
             return true;
         }

@@ -102,7 +102,7 @@ public class StaffTrainingSystem : GameSystem
         _allLearnTasks.Add(new SkillLearningTask(skill.ID, skill.Config.TrainingTimeCost, staff.Owner.Id, staff.Index));
 
         //保存
-        GameSystemLocator.SaveDataSystem.SetEventMask(2L);
+        GameSystemLocator.SaveDataSystem.SetEventMask(EventMask.StaffSkillLearn);
 
         //事件
         GameEvent.Send(StaffEvent.OnStaffStartTraining, staff, skill);
@@ -290,7 +290,7 @@ public class StaffTrainingSystem : GameSystem
 
         staff.ExecuteTraining();
 
-        GameSystemLocator.SaveDataSystem.SetEventMask(1L);
+        GameSystemLocator.SaveDataSystem.SetEventMask(EventMask.StaffTrained);
         GameSystemLocator.SaveDataSystem.SetDataDirty();
         
         BIReporter.OnEvent_empolyee_train(staff,cost);

@@ -283,7 +283,7 @@ namespace GameLogic
             _playerData.LastedRPClaimTime = TimeUtil.GetCurrentTimestampInSeconds();
             AddItem((int)ItemID.ResearchPoint, (int)pendingPoints);
             GameEvent.Send(HospitalEvent.OnClaimResearchPoints);
-            GameSystemLocator.SaveDataSystem.SetEventMask((long)SaveEventMask.Local);
+            GameSystemLocator.SaveDataSystem.SetEventMask(EventMask.ClaimResearchPoint);
             GameSystemLocator.SaveDataSystem.SetDataDirty();
             BIReporter.OnEvent_offline_reward_claim((int)BIOfflineRewardType.Reseach, (int)pendingPoints);
         }
