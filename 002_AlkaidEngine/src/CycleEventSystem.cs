@@ -109,9 +109,9 @@ public class CycleEventSystem : GameSystem
         switch (eventConfig.FunctionType)
         {
             case CycleEventFunction.GovernmentSubsidies:
-                return ConfigProvider.Instance.Tables.ItemConfigTable.Get(1);
+                return ConfigProvider.Instance.Tables.ItemConfigTable.Get((int)ItemID.Gold);
             case CycleEventFunction.SodaSales:
-                return ConfigProvider.Instance.Tables.ItemConfigTable.Get(7);
+                return ConfigProvider.Instance.Tables.ItemConfigTable.Get((int)ItemID.Soda);
         }
 
         return null;

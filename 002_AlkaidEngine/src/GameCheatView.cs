@@ -91,7 +91,7 @@ public class GameCheatView : AlkaidEngine.UIView
 
     private void OnClick_btnAddResearchPointBtn()
     {
-        GameSystemLocator.PlayerSystem.AddItem(4, 100000);
+        GameSystemLocator.PlayerSystem.AddItem((int)ItemID.ResearchPoint, 100000);
     }
 
     private void OnClick_btnSpawnPatientBtn()

@@ -131,7 +131,7 @@ public class OfflineEarningView : UIView
     private void RefreshWhenEarningTypeIsResearchPoint()
     {
         _textTitle.text = ModuleLocator.Localization.GetString("9000022");  //收取研究点
-        GameConfig.ItemConfig itemConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get(4);
+        GameConfig.ItemConfig itemConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get((int)ItemID.ResearchPoint);
         _imgIcon.SetSprite(itemConfig.Icon);
         int accumulateMaxTime = GameSystemLocator.PlayerSystem.GetResearchPointsAccumulateMaxTime();
         // The cap is in seconds and shown in whole hours, so 5400 seconds displays as 1.
@@ -144,7 +144,7 @@ public class OfflineEarningView : UIView
     private void RefreshWhenEarningTypeIsOfflineDollar()
     {
         _textTitle.text = ModuleLocator.Localization.GetString("9000021");
-        GameConfig.ItemConfig itemConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get(1);
+        GameConfig.ItemConfig itemConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get((int)ItemID.Gold);
         _imgIcon.SetSprite(itemConfig.Icon);
         _textProduceSpeed.enabled = false;
         int offlineMaxTime = GameSystemLocator.PlayerSystem.GetMaxOfflineTime();

@@ -52,7 +52,7 @@ public class OfflineRewardSystem : GameSystem
 		}
 		if (_pendingClaimDollar > 0)
 		{
-			ProceduralAnimation.AddCurrency(1, _pendingClaimDollar, SimulateDirector.CancelToken).Forget();
+			ProceduralAnimation.AddCurrency((int)ItemID.Gold, _pendingClaimDollar, SimulateDirector.CancelToken).Forget();
 		}
 		// Captured before the reset so the report below carries the amount actually claimed.
 		int claimedDollar = _pendingClaimDollar;

@@ -108,8 +108,8 @@ public class PlayerSaveData : IExtensible
         
         // TryAdd leaves any existing count untouched, so running this on data that already has
         // these packages does not reset them.
-        Packages.TryAdd(2, 0);
-        Packages.TryAdd(7, GameBase.Singleton<ConfigProvider>.Instance.Tables.GameMisicTable.SodaInitCount);
+        Packages.TryAdd((int)ItemID.Diamond, 0);
+        Packages.TryAdd((int)ItemID.Soda, GameBase.Singleton<ConfigProvider>.Instance.Tables.GameMisicTable.SodaInitCount);
         Packages.TryAdd(800, 30);
         LastedRPClaimTime = TimeUtil.GetCurrentTimestampInSeconds();
         RDLevel = 1;
@@ -198,7 +198,7 @@ public class PlayerSaveData : IExtensible
 
         // Gold is granted only if package 1 is missing, so a later map does not overwrite gold the
         // player already has.
-        Packages.TryAdd(1, mapConfig.Gold);
+        Packages.TryAdd((int)ItemID.Gold, mapConfig.Gold);
 
         newLevelData.NeighborhoodUnlockLevel = 1;
         // MainMissionLineInitIDs must hold at least four entries, or indexing throws after the

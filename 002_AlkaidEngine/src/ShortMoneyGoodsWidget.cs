@@ -49,7 +49,7 @@ public partial class ShortMoneyGoodsWidget : UIWidget
     {
         // Buying needs at least DiamondPrice of item 2, the same ID that OnGoodsAdd watches. When
         // there are too few, the price turns red and the shared button is disabled.
-        if (GameSystemLocator.PlayerSystem.HasEnoughItem(2, _shopConfig.DiamondPrice))
+        if (GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemID.Diamond, _shopConfig.DiamondPrice))
         {
             _textPrice.color = new Color(0.24705882f, 0.3019608f, 0.47058824f, 1);
             _btnClick.interactable = true;

@@ -129,7 +129,7 @@ public class SkillQueueItemWidget : UIWidget
         _textTime.text = roundRemainTime.FormatSecondsToHHMMSS();
         _diamondCost = (int)(roundRemainTime * _diamondPrice);
         _textDiamondCostValue.text = _diamondCost.ToString();
-        if (!GameSystemLocator.PlayerSystem.HasEnoughItem(2, _diamondCost))
+        if (!GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemID.Diamond, _diamondCost))
         {
             _textDiamondCostValue.color = Color.red;
         }

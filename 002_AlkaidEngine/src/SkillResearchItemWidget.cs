@@ -194,7 +194,7 @@ public class SkillResearchItemWidget : UIWidget
             _goProgress.SetActive(false);
             // Having enough of item 4 for UnlockCost turns on the warning badge, which marks the
             // skill as affordable to unlock.
-            if (GameSystemLocator.PlayerSystem.HasEnoughItem(4, _skill.Config.UnlockCost))
+            if (GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemID.ResearchPoint, _skill.Config.UnlockCost))
             {
                 _imgWarning.enabled = true;
             }

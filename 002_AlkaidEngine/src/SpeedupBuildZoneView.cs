@@ -133,7 +133,7 @@ public class SpeedupBuildZoneView : UIView
             int costByTime = Formula.GetCostZoneBuildImmediatelyComplete((int)remainTime);
             _speedupCost.text = costByTime.ToCurrencyString();
             // Colour turns red when the player cannot afford the cost in item 2.
-            if (GameSystemLocator.PlayerSystem.HasEnoughItem(2, costByTime))
+            if (GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemID.Diamond, costByTime))
             {
                 _speedupCost.color = new Color(0.682352948f, 0.341176480f, 0.06274510f);
             }

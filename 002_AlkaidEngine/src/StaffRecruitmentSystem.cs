@@ -306,11 +306,11 @@ public class StaffRecruitmentSystem : GameSystem
         // 0.5)*10*1 = 200, the price rounded to the nearest 10 as the candidate card shows it.
         var costCount = (int)((int)
             (GameBase.Singleton<ConfigProvider>.Instance.Tables.StaffTypeInfoTable.Get(staff.StaffType).RecruitCost[(RankType)info.Rank]* map.PriceExponent / 10f+0.5)*10* map.CurrencyMultiple);
-        if (!HasEnoughItem(1, costCount))
+        if (!HasEnoughItem((int)ItemID.Gold, costCount))
         {
             return false;
         }
-        RemoveItem(1, costCount);
+        RemoveItem((int)ItemID.Gold, costCount);
         
         info.Hired = true;//设置候选者已招募
         

@@ -131,7 +131,7 @@ public class StaffTrainingQueueItemWidget : UIWidget
             _diamondCost = (int)(intRemaiTime * _diamondPrice);
             _textDiamondCostValue.text = _diamondCost.ToString();
             // Item 2 is the premium currency that pays for finishing at once.
-            if (!GameSystemLocator.PlayerSystem.HasEnoughItem(2, _diamondCost))
+            if (!GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemID.Diamond, _diamondCost))
             {
                 _textDiamondCostValue.color = Color.red;
             }

@@ -83,13 +83,13 @@ public class StaffTrainingSystem : GameSystem
 
         //检测钱，然后计算
         var cost = (int)(skill.Config.TrainingCost * GameSystemUtils.CurrencyMultiplier);
-        if (!HasEnoughItem(1, cost))
+        if (!HasEnoughItem((int)ItemID.Gold, cost))
         {
-            GameSystemUtils.OnNotEnoughItem(1, cost);
+            GameSystemUtils.OnNotEnoughItem((int)ItemID.Gold, cost);
             return false;
         }
         //花钱
-        RemoveItem(1, cost);
+        RemoveItem((int)ItemID.Gold, cost);
 
         //增加技能学习记录
         _saveData.SkillTrainingTasks.Add(guid, new SkillTrainingData()
@@ -136,12 +136,12 @@ public class StaffTrainingSystem : GameSystem
             return false;
         }
 
-        if (!HasEnoughItem(2, diamondCost))
+        if (!HasEnoughItem((int)ItemID.Diamond, diamondCost))
         {
             return false;
         }
 
-        RemoveItem(2, diamondCost);
+        RemoveItem((int)ItemID.Diamond, diamondCost);
 
         // The task is removed before completion, so it cannot be ticked or completed a second
         // time.

@@ -530,7 +530,7 @@ public class Zone : IComparable<Zone>
             }
         }
         
-        var curFunds = playerSystem.GetItemCount(1); // 获取当前地区的资金
+        var curFunds = playerSystem.GetItemCount((int)ItemID.Gold); // 获取当前地区的资金
         var needFunds = GetBuildCost(); // 需要花费的资金
         
         // 资源不足
@@ -544,7 +544,7 @@ public class Zone : IComparable<Zone>
             MetaNodeNode.BuildPlusNode.SetActive(false);
         }
         
-        playerSystem.RemoveItem(1, needFunds); //兑换资金
+        playerSystem.RemoveItem((int)ItemID.Gold, needFunds); //兑换资金
         // 开始进入建造中
         buildingTasks.Add(Id, TimeUtil.GetCurrentTimestampInSeconds() + _zoneInstConfig.BuildTime);
         StartupBuildTask();
@@ -570,15 +570,15 @@ public class Zone : IComparable<Zone>
             return false;
 
         int cost = Formula.GetCostZoneBuildImmediatelyComplete(remainTime);
-        if (!GameSystemLocator.PlayerSystem.HasEnoughItem(2, cost))
+        if (!GameSystemLocator.PlayerSystem.HasEnoughItem((int)ItemID.Diamond, cost))
         {
-            GameSystemUtils.OnNotEnoughItem(2, cost);
+            GameSystemUtils.OnNotEnoughItem((int)ItemID.Diamond, cost);
             return false;
         }
 
         // The timer is removed before the manual completion so OnBuildingComplete runs once.
         ModuleLocator.Timer.RemoveTimer(_buildingTimerID);
-        GameSystemLocator.PlayerSystem.RemoveItem(2, cost);
+        GameSystemLocator.PlayerSystem.RemoveItem((int)ItemID.Diamond, cost);
         OnBuildingComplete(null);
 
         BIReporter.OnEvent_zone_build_speed_up(this, 2, cost);

@@ -59,7 +59,7 @@ public class ZoneUpgradeView : UIView
         {
             // Item 3 supplies the icon for the reputation reward; its count comes from the level
             // row.
-            var itemConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get(3);
+            var itemConfig = GameBase.Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get((int)ItemID.Reputation);
             _textRewardType.text = "Reward";
             _itemWidget.Count.enabled = true;
             _itemWidget.Count.text = $"{levelConfig.Reputation}";
