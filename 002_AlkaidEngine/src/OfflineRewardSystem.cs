@@ -168,12 +168,12 @@ public class OfflineRewardSystem : GameSystem
 		// The first minute of offline time is not counted.
 		int effectiveTime = accumulateLevelOfflineTime - 1;
 
-		// Integer maths throughout; a FixedSpawnIntervalTime under 1000 ms casts to 0 and the
+		// Integer maths throughout; a FixedSpawnIntervalTime under 1000 ms divides to 0 and the
 		// division throws.
-		int offinePatientCount = effectiveTime * 60 / (int)(rewardConfig.FixedSpawnIntervalTime / 1000) * rewardConfig.FixedSpawnCount;
+		int offinePatientCount = effectiveTime * 60 / (rewardConfig.FixedSpawnIntervalTime / 1000) * rewardConfig.FixedSpawnCount;
 		if (rewardConfig.SpawnIntervalTime != 0)
 		{
-			offinePatientCount += effectiveTime * 60 / (int)(rewardConfig.SpawnIntervalTime / 1000) * rewardConfig.SpawnCount;
+			offinePatientCount += effectiveTime * 60 / (rewardConfig.SpawnIntervalTime / 1000) * rewardConfig.SpawnCount;
 		}
 		return offinePatientCount;
 

@@ -790,8 +790,7 @@ public class Patient : Actor, IMemory
     
     private async UniTask SpawnAndInit(Vector3 spawnPosition, CancellationToken clt)
     {
-        var getGameObjectAction = GameSystemLocator.PatientSystem.SpawnPatientGameObject(this, spawnPosition, Quaternion.identity, clt);
-        GameObject gameObj = await getGameObjectAction;
+        GameObject gameObj = await GameSystemLocator.PatientSystem.SpawnPatientGameObject(this, spawnPosition, Quaternion.identity, clt);
         // A pooled spawn that completes after cancellation is discarded by throwing, so no sockets
         // or agent get bound to a cancelled patient.
         if (clt.IsCancellationRequested)

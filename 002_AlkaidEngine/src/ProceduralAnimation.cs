@@ -189,8 +189,7 @@ public static class ProceduralAnimation
         GameEvent.Send(HospitalEvent.BuildNewLevelBegin);
         //添加cinemachineBrain组件到相机
         GameSystemLocator.CameraSystem.Camera.gameObject.GetOrAddComponent<CinemachineBrain>();
-        UniTask<GameObject> taskTimeline = ModuleLocator.Resource.LoadGameObjectAsync(GameSystemLocator.PlayerSystem.MapConfig.BuildEffPrefab);
-        GameObject showPlayPrefab = await taskTimeline;
+        GameObject showPlayPrefab = await ModuleLocator.Resource.LoadGameObjectAsync(GameSystemLocator.PlayerSystem.MapConfig.BuildEffPrefab);
         showPlayPrefab.transform.position = Vector3.zero;
         // Zone clicks are ignored first, then the UI root is hidden, so raycasts are not blocked
         // during the timeline.

@@ -118,9 +118,8 @@ public class ProgressCircle : MonoBehaviour
         }
 
         _bActive = active;
-        int alpha = active ? 1 : 0;
         _canvasGroup.DOFade(
-                (float)alpha,
+                active ? 1f : 0f,
                 0.5f
             );
     }

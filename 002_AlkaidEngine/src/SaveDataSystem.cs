@@ -341,8 +341,7 @@ public class SaveDataSystem : GameSystem
         {
             if(!string.IsNullOrEmpty(json))
             {
-                PlayerSaveData data = Json.ToObject<PlayerSaveData>(json);
-                _curData = data;
+                _curData = Json.ToObject<PlayerSaveData>(json);
             }
             else 
             {

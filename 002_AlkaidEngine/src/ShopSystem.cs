@@ -327,8 +327,7 @@ public class ShopSystem : GameSystem
             return ModuleLocator.Localization.GetString("1701010");
         }
 
-        string price = value.FormattedPrice;
-        return price;
+        return value.FormattedPrice;
     }
 
     /// <summary>

@@ -451,8 +451,7 @@ public class Staff : Actor
 
     public async UniTask SpawnToSimulateWorld(Action onSpawned = null)
     {
-        var task = ModuleLocator.Resource.LoadGameObjectAsync(_actorAppearanceConfig.Model, null);
-        var go = await task;
+        var go = await ModuleLocator.Resource.LoadGameObjectAsync(_actorAppearanceConfig.Model, null);
         go.transform.rotation = BornTransform.rotation;
         RootTransform = go.transform;
         InteractCircleSocket = RootTransform.Find("InteractCircle");
@@ -530,7 +529,7 @@ public class Staff : Actor
     protected override void InitAIAttributes()
     {
         // 模拟离真实系统时间最近的60的倍数的时间点的秒数, 取值在0~0.9之间
-        var timerValue = ((float)(GameTime.RealtimeSinceStartup % 60) / 60.0f) * 0.9f;
+        var timerValue = ((GameTime.RealtimeSinceStartup % 60) / 60.0f) * 0.9f;
 
         // UID 7 gives 0.7. Taking the larger of the two values spreads staff over different
         // starting toilet needs, so they don't all go at once.

@@ -58,8 +58,7 @@ public abstract class WeakGuideModule
     protected async UniTaskVoid CreateGuideWidget(UIView view, string textID)
     {
         await UniTask.DelayFrame(1);
-        var task = view.CreateWidgetByPathAsync<WeakGuideWidget>(TargetTransform, GuideWidgetFileName, true);
-        GuideWidgetInst = await task;
+        GuideWidgetInst = await view.CreateWidgetByPathAsync<WeakGuideWidget>(TargetTransform, GuideWidgetFileName, true);
         GuideWidgetInst.SetGuideContent(TargetTransform, ModuleLocator.Localization.GetString(textID));
         GuideWidgetInst.rectTransform.SetParent(view.rectTransform);
         GuideWidgetInst.rectTransform.localScale = Vector3.one;

@@ -1996,8 +1996,7 @@ public class Zone : IComparable<Zone>
         float z = UnityEngine.Random.Range(-randomArea.z / 2,randomArea.z / 2);
         Transform colliderTf = areaCollider.transform;
         Vector3 localPos = new Vector3(x, 0, z);
-        Vector3 randomWaitArea  = colliderTf.TransformPoint(localPos);
-        return randomWaitArea;
+        return colliderTf.TransformPoint(localPos);
     }
     
     /// <summary>

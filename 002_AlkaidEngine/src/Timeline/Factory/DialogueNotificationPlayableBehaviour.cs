@@ -2,7 +2,7 @@ using AlkaidEngine;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.Timeline;
-using RObject = UnityEngine.Object;
+using Object = UnityEngine.Object;
 
 namespace Timeline.Factory
 {
