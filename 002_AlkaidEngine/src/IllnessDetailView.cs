@@ -180,9 +180,11 @@ public class IllnessDetailView : UIView
     {
         for (var i = 0; i < 3; i++)
         {
-            // Reward widgets are created again on each refresh and the array entries are
-            // overwritten.
-            illnessRewardsItemWidget[i] = CreateWidget<IllnessRewardsItemWidget>(_rewards.transform, "RewardsItem" + i);
+            // Reward widgets are created on the first refresh and reused, so a tap claims once.
+            if (illnessRewardsItemWidget[i] == null)
+            {
+                illnessRewardsItemWidget[i] = CreateWidget<IllnessRewardsItemWidget>(_rewards.transform, "RewardsItem" + i);
+            }
             illnessRewardsItemWidget[i].MaxCount = _maxTargetCount;
             illnessRewardsItemWidget[i].XStart = _xStart;
             illnessRewardsItemWidget[i].ProgressLength = _longMax;
