@@ -91,6 +91,15 @@ namespace Game.Tests
                 FollowGuide(60f);
                 Assert.True(Guides.IsGuideCompleted(GuideModuleType.OpeningStory));
                 Assert.Equal(1f, Time.timeScale);
+
+                // The camera follows the walking patient after it has stepped, in the frame's late phase.
+                var camera = GameSystemLocator.CameraSystem;
+                Assert.True(EngineLoop.RunUntil(() => camera.CameraControlState == CameraControlState.FollowActor, 5f));
+                var patient = SimulateDirector.Instance.GetFirstPatient().RootTransform;
+                var z = patient.position.z;
+                EngineLoop.RunFrames(1);
+                Assert.NotEqual(z, patient.position.z);
+                Assert.Equal(patient.position.z - 60f * camera.Camera.transform.forward.z, camera.Camera.transform.position.z, 3);
             }
             finally
             {

@@ -85,7 +85,7 @@ namespace AlkaidEngine
                 MonoEventDriver.AddUpdateListener(system.OnUpdate);
 
             if (HasAttribute<LateUpdateAttribute>(system.GetType()))
-                MonoEventDriver.AddUpdateListener(system.OnLaterUpdate);
+                MonoEventDriver.AddLateUpdateListener(system.OnLaterUpdate);
 
             if (HasAttribute<FixedUpdateAttribute>(system.GetType()))
                 MonoEventDriver.AddUpdateListener(system.OnFixedUpdate);
