@@ -216,22 +216,29 @@ public class CycleEventSystem : GameSystem
         {
             cycleEventData.TriggeredTimes++;
             cycleEventData.LastedTriggerTimeInCycle = TimeUtil.GetCurrentTimestampInSeconds();
-            // Unlike single events the shared counter is not reset here when the cycle restarts.
+            // As for single events, the shared counter is reset when the cycle restarts.
             if (cycleEventData.TriggeredTimes >= eventConfig.TimesWithinCycle)
             {
+                cycleEventData.TriggeredTimes = 0;
                 cycleEventData.EnterCycleTime = TimeUtil.GetCurrentTimestampInSeconds();
             }
         }
         else
         {
-            // A first claim stores 0 and then overwrites it with 1, since value starts at 0 when
-            // the key is absent.
+            // A first claim stores 0 and then overwrites it with the new count, since value starts
+            // at 0 when the key is absent.
             if (!cycleEventData.UniqueTriggeredTimes.TryGetValue(eventConfig.Id, out var value))
             {
                 cycleEventData.UniqueTriggeredTimes.Add(eventConfig.Id, 0);
             }
 
             value++;
+            // A config that reaches its per-cycle count resets it and restarts the group's cycle.
+            if (value >= eventConfig.TimesWithinCycle)
+            {
+                value = 0;
+                cycleEventData.EnterCycleTime = TimeUtil.GetCurrentTimestampInSeconds();
+            }
             cycleEventData.UniqueTriggeredTimes[eventConfig.Id] = value;
         }
     }
@@ -530,8 +537,8 @@ public class CycleEventSystem : GameSystem
 
         if (curMapID > eventInfo.Config.EnableMap && eventInfo.Config.DisableMap != 0)
         {
-            // On later maps the neighborhood level is compared against DisableMap.
-            if (curNeighborHoodLevel > eventInfo.Config.DisableMap)
+            // On later maps only the disable level applies, inclusive.
+            if (curNeighborHoodLevel > eventInfo.Config.DisableNeighborhoodLevel)
             {
                 return false;
             }
