@@ -49,6 +49,8 @@ public class OffLineGoodsWidget : UIWidget
     {
         ItemConfig itemConfig = Singleton<ConfigProvider>.Instance.Tables.ItemConfigTable.Get(_itemID);
         _imgGoodsIcon.SetSprite(itemConfig.Icon);
+        _textName.text = itemConfig.Name.Localize();
+        _textIntroduce.text = itemConfig.Desc.Localize();
         _textPrice.text = GameSystemLocator.ShopSystem.GetGoodsPayPrice(_shopConfig);
         // ValidMinutes is shown as whole hours with integer division, so 90 minutes displays as
         // +1H.

@@ -116,6 +116,7 @@ namespace Game.Tests
             var limit = shop.FindChildComponent<TextMeshProUGUI>("ShelvesView/Viewport/Content/OffLineShelf/ShelfTitle/Image/m_textMaxOffLineTime");
             int hours = GameSystemLocator.ShopSystem.CalculateMaxOffLineTime() / 60;
             Assert.Equal($"Max offline time: {hours} h", limit.text);
+            Assert.Equal("Offline Time\nLonger offline earnings.", string.Join("\n", shop.FindChild("ShelvesView/Viewport/Content/OffLineShelf/P_OffLineGoodsWidget(Clone)/imgTextBg").GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text)));
 
             StandIn.SetNextPurchaseAnswer(true);
             Click(shop, "ShelvesView/Viewport/Content/OffLineShelf/P_OffLineGoodsWidget(Clone)/BuyButton/m_btnBuy");
