@@ -375,9 +375,9 @@ public abstract class DTNode : ServiceNode
     protected virtual void PatientLeave()
     {
         var compassionSkill = _staff.GetSkillByAttributeType(AttributeType.CompassionateDoctor);
-        // Random in [0, value) is always below value, so the mood bonus applies whenever the staff
-        // has the skill, provided GetRandom excludes its upper bound.
-        if (compassionSkill != null && AlkaidEngine.Utility.Random.GetRandom(0, compassionSkill.Config.SubAttrValue) < compassionSkill.Config.SubAttrValue)
+        // The skill's SubAttrValue is its chance in basis points, e.g. 2500 gives the mood bonus to
+        // one patient in four.
+        if (compassionSkill != null && AlkaidEngine.Utility.Random.GetRandom(0, 10000) < compassionSkill.Config.SubAttrValue)
         {
             GameSystemLocator.StateBarSystem.PopupStateBar(_patient, StateBarUsage.Mood, _patient.Mood, compassionSkill.LevelConfig.SkillAttrValue, 100, 0);
             _patient.Mood += compassionSkill.LevelConfig.SkillAttrValue;

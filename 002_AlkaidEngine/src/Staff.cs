@@ -795,9 +795,9 @@ public class Staff : Actor
         await MoveToDestination(_pendingInteractCoffeeMachine.InteractPosition, SimulateDirector.CancelToken);
         RootTransform.rotation = _pendingInteractCoffeeMachine.InteractRotation;
         await DTUitl.WaitForAnimationFinish(this, AnimationHash.AS_StandingDrink,SimulateDirector.CancelToken);
-        // CoffeeConnoisseur is used as a plain fraction, not basis points. Example: 0.2 turns a
-        // recovery of 30 into 36.
-        var recoverValue = (int)(_pendingInteractCoffeeMachine.GetStaminaRecoverValue() * (1 + GetAttributeByType(GameConfig.AttributeType.CoffeeConnoisseur)));
+        // CoffeeConnoisseur is in basis points, like the other skill attributes. Example: 2000 turns
+        // a recovery of 30 into 36.
+        var recoverValue = (int)(_pendingInteractCoffeeMachine.GetStaminaRecoverValue() * (1 + GetAttributeByType(GameConfig.AttributeType.CoffeeConnoisseur) / 10000f));
         ModifyStamina(recoverValue);
         await MoveToDestination(BornTransform.position, SimulateDirector.CancelToken);
         RootTransform.rotation = BornTransform.rotation;
