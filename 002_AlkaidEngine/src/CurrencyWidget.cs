@@ -389,8 +389,8 @@ public class CurrencyWidget : UIWidget
     }
     
     /// <summary>
-    /// Turns on only the controls tied to the feature just unlocked. Unlike
-    /// RefreshButtonByGameFeature, this does not null-check the buttons.
+    /// Turns on only the controls tied to the feature just unlocked; as in RefreshButtonByGameFeature,
+    /// a button the prefab lacks is skipped.
     /// </summary>
     private void OnGamePlayFeatureUnlock(GameplayUnlockConfig config)
     {
@@ -400,11 +400,11 @@ public class CurrencyWidget : UIWidget
                 RefreshSoda();
                 break;
             case GameplayFeatureType.UnlockShop:
-                _btnDollar.gameObject.SetActive(true);
-                _btnDiamond.gameObject.SetActive(true);
+                _btnDollar?.gameObject.SetActive(true);
+                _btnDiamond?.gameObject.SetActive(true);
                 break;
             case GameplayFeatureType.ExchangeSoda:
-                _btnSoda.gameObject.SetActive(true);
+                _btnSoda?.gameObject.SetActive(true);
                 break;
         }
     }
