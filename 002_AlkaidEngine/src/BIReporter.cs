@@ -57,7 +57,7 @@ public static class BIReporter
     }
 
     private static readonly ad_end s_adEnd = new ad_end();
-    public static void OnEvent_ad_end(string reason, string ecpm, int adStartTime)
+    public static void OnEvent_ad_end(string reason, string ecpm, long adStartTime)
     {
         s_adEnd.ad_name = reason;
         s_adEnd.view_complete = true;

@@ -18,9 +18,9 @@ internal class SDKProvider
     /// </summary>
     private static StringBuilder _stringBuilder = new StringBuilder();
     /// <summary>
-    /// Nothing in this class ever assigns this, so ad_end always receives 0 as the start time.
+    /// The millisecond timestamp at which the running ad started, for ad_end's duration.
     /// </summary>
-    private static int _adStartTime = 0;
+    private static long _adStartTime = 0;
     private int _GetProductListTryTimes = 0;
 
 
@@ -96,6 +96,7 @@ internal class SDKProvider
                     BIReporter.OnEvent_ad_buttonclick(reason);
                     break;
                 case AdsManager.MaxRewardAdsReturnState.Start:
+                    _adStartTime = TimeUtil.GetCurrentTimestampInMilliseconds();
                     BIReporter.OnEvent_ad_start(reason);
                     break;
                 
