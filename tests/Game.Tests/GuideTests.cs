@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using AlkaidEngine;
 using TMPro;
 using UnityEngine;
@@ -95,7 +96,7 @@ namespace Game.Tests
                 // The camera follows the walking patient after it has stepped, in the frame's late phase.
                 var camera = GameSystemLocator.CameraSystem;
                 Assert.True(EngineLoop.RunUntil(() => camera.CameraControlState == CameraControlState.FollowActor, 5f));
-                var patient = SimulateDirector.Instance.GetFirstPatient().RootTransform;
+                var patient = SimulateDirector.Instance.Patients.Last(p => p.SpawnDataID == 17).RootTransform; // the story's own
                 var z = patient.position.z;
                 EngineLoop.RunFrames(1);
                 Assert.NotEqual(z, patient.position.z);
